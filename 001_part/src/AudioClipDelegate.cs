@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Callback that receives an audio clip.
+/// </summary>
+public delegate void AudioClipDelegate(AudioClip audioClip);

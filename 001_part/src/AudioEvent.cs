@@ -1,0 +1,24 @@
+/// <summary>
+/// Game moments that can trigger a sound.
+/// </summary>
+public enum AudioEvent
+{
+	MAP_STARTED,
+
+	DISCONNECT,
+	CONNECT,
+	ROTATE,
+
+    AFTER_GAME_SCREEN_LOSS,
+
+    MINE_EXPLODES,
+
+    GOAL_TILES_FILLED,
+
+    AFTER_GAME_SCREEN_STAR_PARTICLES_1,
+    AFTER_GAME_SCREEN_STAR_PARTICLES_2,
+    AFTER_GAME_SCREEN_STAR_PARTICLES_3,
+
+    TELEPORT_START,
+    TELEPORT_END
+};

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called once when a background process finishes.
+/// </summary>
+public delegate void BackgroundProcessFinalCall();

@@ -1,0 +1,10 @@
+/// <summary>
+/// Directions listed clockwise, starting from UP.
+/// </summary>
+public enum Direction
+{
+    UP,
+    RIGHT,
+    DOWN,
+    LEFT
+};

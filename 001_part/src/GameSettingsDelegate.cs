@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives game settings.
+/// </summary>
+public delegate void GameSettingsDelegate(GameSettings gridState);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives a grid state.
+/// </summary>
+public delegate void GridStateDelegate(GridState gridState);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives a single integer.
+/// </summary>
+public delegate void IntHandler(int value);

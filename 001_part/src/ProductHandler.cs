@@ -1,0 +1,6 @@
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// Callback that receives a purchased product.
+/// </summary>
+public delegate void ProductHandler (Product product);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives the time elapsed.
+/// </summary>
+public delegate void TimeElapsedHandler(float elapsedTime);
