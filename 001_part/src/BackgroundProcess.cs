@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum BackgroundProcessGroupID {
-    NONE,
-    BUTTON_HIDING,        
-    BUTTON_HIDING_INSTANT
-}
-
 /// <summary>
 /// Animates a value from initialValue to finalValue over duration seconds, passing each frame's
 /// value to frameCall.

@@ -51,4 +51,15 @@ public class ButtonManager
         // True when at least one toggle is on; an empty array yields false.
         return components.Any(c => c.isOn);
     }
+
+    // ButtonManager is no MonoBehaviour: subclasses reach Unity's Destroy and Instantiate through these.
+    protected static void Destroy(Object obj)
+    {
+        Object.Destroy(obj);
+    }
+
+    protected static T Instantiate<T>(T original) where T : Object
+    {
+        return Object.Instantiate(original);
+    }
 }

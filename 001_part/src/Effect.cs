@@ -166,11 +166,11 @@ public abstract class Effect
 	/// </summary>
 	public virtual void ResolveActivation()
 	{
-		// Only ACTIVATABLE, AutoActivate effects with at least activationCharge charges activate
+		// Only ACTIVATABLE, LAND effects with at least activationCharge charges activate
 		// here; PASS_THROUGH effects go through HandleChargeLeftTetra instead. With
 		// activationCharge 1, a single charge is enough.
 		this.isActivated = this.type == EffectType.ACTIVATABLE
-			&& this.activationMethod == ActivationMethod.AutoActivate
+			&& this.activationMethod == ActivationMethod.LAND
 			&& !(tetra.ChargeCount < activationCharge);
 		this.gridRecalcRequired = this.isActivated && this.activationRequiresGridRecalc;
 	}

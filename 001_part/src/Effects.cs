@@ -80,14 +80,14 @@ class Pusher : Effect
 	}
 
 	/// <summary>
-	///  On the final state of GridState.Done, clear the list of pushed charges
+	///  When a grid cycle ends (back in GridState.COMMANDS), clear the list of pushed charges
 	///  so that this pusher can be used again.
 	/// </summary>
 	protected override void HandleNewGridState(GridState newState)
 	{
-		if (newState == GridState.Done)
+		if (newState == GridState.COMMANDS)
 		{
-			// Resetting on Done lets the same charges be pushed again in the next cycle.
+			// Resetting at the end of a cycle lets the same charges be pushed again in the next cycle.
 			pushedCharges = new List<Charge>();
 		}
 	}

@@ -26,7 +26,7 @@ internal static class ExtensionMethods
     /// Recursive depth-first walk that builds a new list. The flag only applies at the top level:
     /// the recursive calls always include each child itself.
     /// </summary>
-    public static IEnumerable<GameObject> AllDescendants(this GameObject parent, bool excludeSelf = false)
+    public static List<GameObject> AllDescendants(this GameObject parent, bool excludeSelf = false)
     {
         List<GameObject> returnList = new List<GameObject>();
         if (!excludeSelf)
@@ -185,7 +185,7 @@ internal static class ExtensionMethods
     /// Returns a 1-based index of the first toggle that is on, or -1 if none is on. Example: the
     /// third toggle on gives 3.
     /// </summary>
-    public static int GetToggleGroupValue(Toggle[] togglesGroup)
+    public static int GetToggleGroupValue(this Toggle[] togglesGroup)
     {
         for (int i = 0; i < togglesGroup.Length; i++)
         {

@@ -920,8 +920,41 @@ static internal class GameConstants
     { 10,   "mine tiles" },
     { 11,   "weak tiles" },
     { 12,   "step tiles" },
-    { 13,   "attractor tiles" }
+    { 13,   "attractor tiles" },
+    { LOCKED_TUTORIAL, "???" }
 };
+
+    /// <summary>
+    /// Tutorial ids of the help panel's recap buttons: keys of STAR_TUTORIAL_NAME, in its order.
+    /// LOCKED_TUTORIAL is the key of the "???" text shown on a locked button.
+    /// </summary>
+    public const int TUTORIAL_BM = 1;
+    public const int TUTORIAL_RT = 4;
+    public const int TUTORIAL_SMC = 7;
+    public const int TUTORIAL_MCS = 8;
+    public const int TUTORIAL_MCP = 9;
+    public const int TUTORIAL_MT = 10;
+    public const int TUTORIAL_WT = 11;
+    public const int TUTORIAL_PT = 12;
+    public const int TUTORIAL_AT = 13;
+    public const int LOCKED_TUTORIAL = -1;
+
+    /// <summary>
+    /// Names of the objects in the game buttons and the tutorial help panel that BindTutorialButtons looks up.
+    /// </summary>
+    public static string GO_BACK_BUTTON_NAME = "btnBackToGame";
+    public static string TUTORIAL_HAND_NAME = "tutorialHand";
+    public static string TUTORIAL_SCROLLBAR_NAME = "TutorialScrollbar";
+    public static string TUTORIAL_PANEL_PREFAB = "TutorialScrollView";
+    public static string TUTORIAL_BM_OPENER = "TutorialBM";
+    public static string TUTORIAL_RT_OPENER = "TutorialRT";
+    public static string TUTORIAL_SMC_OPENER = "TutorialSMC";
+    public static string TUTORIAL_MCS_OPENER = "TutorialMCS";
+    public static string TUTORIAL_MCP_OPENER = "TutorialMCP";
+    public static string TUTORIAL_MT_OPENER = "TutorialMT";
+    public static string TUTORIAL_WT_OPENER = "TutorialWT";
+    public static string TUTORIAL_PT_OPENER = "TutorialPT";
+    public static string TUTORIAL_AT_OPENER = "TutorialAT";
 
 
     /// <summary>

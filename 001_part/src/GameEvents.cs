@@ -1,69 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-#region EventHandler delegates
-/// <summary>
-/// Handlers receive both the old and new state so a listener can react to a specific transition
-/// instead of just the destination.
-/// </summary>
-public delegate void GameStateChangeHandler(GameState oldState, GameState newState);
-
-public delegate void GridStateDelegate(GridState state);
-
-public delegate void ChargeTetraDelegate(Charge charge, Tetra tetra);
-
-public delegate void TetraDelegate(Tetra tetra);
-
-public delegate void TetraListDelegate(List<Tetra> tetras);
-
-public delegate void AudioClipDelegate(AudioClip audioClip);
-
-public delegate void ProductHandlerConsumable(UnityEngine.Purchasing.Product p, bool isFastTravel);
-
-public delegate void ProductErrorHandler(UnityEngine.Purchasing.Product p, UnityEngine.Purchasing.PurchaseFailureReason pfr);
-
-public delegate void ProductHandler(UnityEngine.Purchasing.Product p);
-
-public delegate void MapIdentifierDelegate(int star, int map, int mapID);
-
-public delegate void GameSettingsDelegate(GameSettings settings);
-
-public delegate void IntHandler(int i);
-
-public delegate void BasicHandler();
-
-public delegate void IntIntHandler(int i1, int i2);
-
-public delegate void IntStringHandler(int i, string s);
-
-public delegate void IntIntBooleanHandler(int i1, int i2, bool b);
-
-public delegate void BooleanHandler(bool b);
-
-public delegate void BooleanIntBooleanHandler(bool b1, int i, bool b2);
-
-public delegate void StringHandler(string s);
-
-public delegate void ListHandler(List<int> s);
-
-public delegate void Vector2Handler(Vector2 v);
-
-public delegate void KeyCodeHandler(KeyCode c);
-
-public delegate void DirectionHandler(Direction d);
-
-public delegate void SwipeMovingDelegate(bool moving, Direction d);
-
-public delegate void GameOverDelegate(GameOverStatus gameOverStatus, bool pSkipped);
-
-public delegate void StringDelegate(string s);
-
-public delegate void LevelRateHandler(Dictionary<string, object> dict);
-
-public delegate void TimeElapsedHandler(float t);
-
-#endregion // EventHandler delegates
-
 /// <summary>
 /// The static class GameEvents is the redirection center for all game events. Events are defined as delegates
 /// and are signaled through public static methods below, appropriately called by other classes.

@@ -26,6 +26,8 @@ public enum GameState
     GAME_EDITOR_FILES_SCREEN,
     GAME_FINAL_FEEDBACK,
     EXIT_GAME_STATE,
+    // A sentinel that never matches a state
+    NONE_OF_THE_STATES,
     // Always last
     ALL_STATES
 }

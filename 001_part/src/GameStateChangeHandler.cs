@@ -1,4 +1,5 @@
 /// <summary>
-/// Callback that receives the state being left and the state being entered.
+/// Callback that receives the state being left and the state being entered. Handlers receive both
+/// so a listener can react to a specific transition instead of just the destination.
 /// </summary>
 public delegate void GameStateChangeHandler(GameState oldState, GameState newState);

@@ -378,9 +378,9 @@ public class TetraManager
             if (GameStateManager.MayCheckForGameOverStatus)
             {
                 var gameOverStatus = WorldScript.instance.mapConfiguration.GetGameOverStatus();
-                if (gameOverStatus != GameOverStatus.NONE)
+                if (gameOverStatus != GameOverStatus.NOT_OVER)
                 {
-                    GameEvents.SignalGameEnded(gameOverStatus);
+                    GameEvents.SignalGameEnded(gameOverStatus, false);
                     GameStateManager.EnterNewState(GameState.GAME_OVER);
                     GameEvents.SignalGamePaused(true);
                     gameEnded = true;

@@ -1,0 +1,452 @@
+// Stand-in for Unity's player loop, and the host API the player program and the tests drive the game with:
+// Boot loads a scene; each Frame applies the input fed for it, sends Start to scripts not yet started,
+// Update, steps the coroutines, sends LateUpdate, carries out the Destroy calls of the frame (OnDisable,
+// OnDestroy) and advances Time by its fixed step. Input is fed a frame ahead; clicks on world objects
+// stand in for a physics raycast. An exception in a message or coroutine is logged and the frame goes on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> s_Roots = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();   // creation order
+        private static readonly List<Object> s_DestroyQueue = new List<Object>();
+        internal static int s_FrameIndex;
+        private static bool s_InFrame;
+        private static bool s_QuitPending;
+        private static string s_PendingScene;
+        private static Assembly[] s_LoadedByName;
+
+        // The assembly holding the game's scripts (scene files name their types); found by itself when
+        // it is loaded or named Game / Assembly-CSharp.
+        public static Assembly GameAssembly { get; set; }
+
+        // Set once OnApplicationQuit has been sent (Engine.Quit or the game's Application.Quit); the host
+        // then exits. No frame runs after it.
+        public static bool QuitRequested { get; private set; }
+
+        public static int FrameCount
+        {
+            get { return s_FrameIndex; }
+        }
+
+        // Loads <Application.dataPath>/Scenes/<sceneName>.scene: Awake and OnEnable run on its active objects.
+        public static void Boot(string sceneName = "Main")
+        {
+            LoadSceneNow(sceneName);
+        }
+
+        public static void Frame()
+        {
+            if (QuitRequested)
+            {
+                return;
+            }
+            if (s_InFrame)
+            {
+                throw new InvalidOperationException("Engine.Frame was called from inside a frame.");
+            }
+            s_InFrame = true;
+            try
+            {
+                s_FrameIndex++;
+                Input.BeginFrame();
+                foreach (MonoBehaviour script in s_Behaviours.ToArray())
+                {
+                    if (script.m_Live && !script.m_Started && !script.m_Destroyed)
+                    {
+                        script.m_Started = true;
+                        Lifecycle.Send(script, "Start");
+                    }
+                }
+                SendToStarted("Update");
+                CoroutineRunner.Tick();
+                SendToStarted("LateUpdate");
+                ProcessDestroys();
+                if (s_PendingScene != null)
+                {
+                    string scene = s_PendingScene;
+                    s_PendingScene = null;
+                    LoadSceneNow(scene);
+                }
+                Time.s_FinishedFrames++;
+            }
+            finally
+            {
+                s_InFrame = false;
+            }
+            if (s_QuitPending)
+            {
+                Quit();
+            }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !QuitRequested; i++)
+            {
+                Frame();
+            }
+        }
+
+        // Runs as many frames as the seconds take at the fixed step (Time.deltaTime).
+        public static void RunSeconds(float seconds)
+        {
+            Frames((int)Math.Ceiling(seconds / Time.deltaTime - 0.001));
+        }
+
+        // GetKeyDown and GetKey are true in the next frame only.
+        public static void PressKey(KeyCode key)
+        {
+            Input.s_PendingPresses.Add(key);
+        }
+
+        // Down in the next frame, held (GetKey) until ReleaseKey; GetKeyUp in the frame after the release.
+        public static void HoldKey(KeyCode key)
+        {
+            Input.s_PendingPresses.Add(key);
+            Input.s_HeldByHost.Add(key);
+        }
+
+        public static void ReleaseKey(KeyCode key)
+        {
+            Input.s_HeldByHost.Remove(key);
+        }
+
+        // GetMouseButtonDown(0) (and GetMouseButton(0)) true in the next frame, at the given screen position.
+        public static void MouseDown(Vector2 screenPosition)
+        {
+            Input.mousePosition = screenPosition;
+            Input.s_PendingMouseDown = true;
+        }
+
+        public static void MouseDown()
+        {
+            Input.s_PendingMouseDown = true;
+        }
+
+        // Queues one frame of touches; each call queues the frame after the previous one.
+        public static void FeedTouches(params Touch[] touches)
+        {
+            Input.s_PendingTouches.Enqueue((Touch[])touches.Clone());
+        }
+
+        // A one-finger drag over three frames: Began at from, Moved to to, Ended at to.
+        public static void Swipe(Vector2 from, Vector2 to, int fingerId = 0)
+        {
+            Touch began = new Touch { fingerId = fingerId, position = from, phase = TouchPhase.Began };
+            Touch moved = new Touch { fingerId = fingerId, position = to, deltaPosition = to - from, phase = TouchPhase.Moved };
+            Touch ended = moved;
+            ended.deltaPosition = Vector2.zero;
+            ended.phase = TouchPhase.Ended;
+            FeedTouches(began);
+            FeedTouches(moved);
+            FeedTouches(ended);
+        }
+
+        public static Vector3 Acceleration
+        {
+            get { return Input.acceleration; }
+            set { Input.acceleration = value; }
+        }
+
+        // Sends OnMouseUpAsButton to the scripts of an active object at once; false if it is not active.
+        public static bool ClickObject(GameObject target)
+        {
+            if (target == null || !target.m_InScene || !target.activeInHierarchy)
+            {
+                return false;
+            }
+            foreach (Component c in target.m_Components.ToArray())
+            {
+                MonoBehaviour script = c as MonoBehaviour;
+                if (script != null)
+                {
+                    Lifecycle.Send(script, "OnMouseUpAsButton");
+                }
+            }
+            return true;
+        }
+
+        // The stand-in for a physics raycast: the active object with an enabled Collider whose world (x, y)
+        // is nearest the point, within half its world scale (at least 0.6 units), gets OnMouseUpAsButton.
+        // Returns that object, or null when nothing is near.
+        public static GameObject ClickWorldPoint(Vector2 point)
+        {
+            GameObject best = null;
+            float bestDistance = float.MaxValue;
+            foreach (GameObject go in AllObjects(false))
+            {
+                Collider collider = go.GetComponent<Collider>();
+                if (collider == null || !collider.enabled)
+                {
+                    continue;
+                }
+                Vector3 p = go.m_Transform.position;
+                Vector3 s = go.m_Transform.lossyScale;
+                float radius = Math.Max(0.6f, 0.5f * Math.Max(Math.Abs(s.x), Math.Abs(s.y)));
+                float distance = (float)Math.Sqrt((p.x - point.x) * (p.x - point.x) + (p.y - point.y) * (p.y - point.y));
+                if (distance <= radius && distance < bestDistance)
+                {
+                    best = go;
+                    bestDistance = distance;
+                }
+            }
+            if (best != null)
+            {
+                ClickObject(best);
+            }
+            return best;
+        }
+
+        public static void ApplicationFocus(bool hasFocus)
+        {
+            SendToActive("OnApplicationFocus", hasFocus);
+        }
+
+        public static void ApplicationPause(bool paused)
+        {
+            SendToActive("OnApplicationPause", paused);
+        }
+
+        // OnApplicationQuit on every script, PlayerPrefs saved (as Unity does at quit), then QuitRequested.
+        public static void Quit()
+        {
+            if (QuitRequested)
+            {
+                return;
+            }
+            s_QuitPending = false;
+            foreach (MonoBehaviour script in s_Behaviours.ToArray())
+            {
+                if (!script.m_Destroyed)
+                {
+                    Lifecycle.Send(script, "OnApplicationQuit");
+                }
+            }
+            try
+            {
+                PlayerPrefs.Save();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            QuitRequested = true;
+        }
+
+        // The scene's top-level objects, in hierarchy order.
+        public static GameObject[] RootObjects
+        {
+            get { return s_Roots.FindAll(go => !go.m_Destroyed).ToArray(); }
+        }
+
+        // Every scene object in hierarchy order (depth first, parents first); inactive ones only if asked.
+        public static List<GameObject> AllObjects(bool includeInactive)
+        {
+            List<GameObject> result = new List<GameObject>();
+            foreach (GameObject root in s_Roots.ToArray())
+            {
+                Collect(root, includeInactive, result);
+            }
+            return result;
+        }
+
+        private static void Collect(GameObject go, bool includeInactive, List<GameObject> result)
+        {
+            if (go.m_Destroyed || (!includeInactive && !go.m_ActiveSelf))
+            {
+                return;
+            }
+            result.Add(go);
+            foreach (Transform child in go.m_Transform.m_Children)
+            {
+                Collect(child.m_GameObject, includeInactive, result);
+            }
+        }
+
+        private static void SendToStarted(string message)
+        {
+            foreach (MonoBehaviour script in s_Behaviours.ToArray())
+            {
+                if (script.m_Live && script.m_Started && !script.m_Destroyed)
+                {
+                    Lifecycle.Send(script, message);
+                }
+            }
+        }
+
+        private static void SendToActive(string message, object argument)
+        {
+            foreach (MonoBehaviour script in s_Behaviours.ToArray())
+            {
+                if (!script.m_Destroyed && script.m_GameObject.activeInHierarchy)
+                {
+                    Lifecycle.Send(script, message, argument);
+                }
+            }
+        }
+
+        // Puts a new tree into the scene (a root unless it has a parent); no message is sent here.
+        internal static void Attach(GameObject go)
+        {
+            MarkInScene(go);
+            if (go.m_Transform.m_Parent == null && !s_Roots.Contains(go))
+            {
+                s_Roots.Add(go);
+            }
+        }
+
+        private static void MarkInScene(GameObject go)
+        {
+            go.m_InScene = true;
+            foreach (Component c in go.m_Components)
+            {
+                MonoBehaviour script = c as MonoBehaviour;
+                if (script != null)
+                {
+                    s_Behaviours.Add(script);
+                }
+            }
+            foreach (Transform child in go.m_Transform.m_Children)
+            {
+                MarkInScene(child.m_GameObject);
+            }
+        }
+
+        internal static void QueueDestroy(Object obj)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+            if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return;
+            }
+            if (!s_DestroyQueue.Contains(obj))
+            {
+                s_DestroyQueue.Add(obj);
+            }
+        }
+
+        private static void ProcessDestroys()
+        {
+            for (int round = 0; round < 100 && s_DestroyQueue.Count > 0; round++)
+            {
+                Object[] batch = s_DestroyQueue.ToArray();
+                s_DestroyQueue.Clear();
+                foreach (Object obj in batch)
+                {
+                    try
+                    {
+                        Lifecycle.DestroyNow(obj);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
+            s_Behaviours.RemoveAll(script => script.m_Destroyed);
+        }
+
+        internal static void RequestQuit()
+        {
+            if (s_InFrame)
+            {
+                s_QuitPending = true;
+            }
+            else
+            {
+                Quit();
+            }
+        }
+
+        internal static void RequestSceneLoad(string sceneName)
+        {
+            if (s_InFrame)
+            {
+                s_PendingScene = sceneName;
+            }
+            else
+            {
+                LoadSceneNow(sceneName);
+            }
+        }
+
+        // Destroys the current scene's objects, then builds the scene file; Awake / OnEnable follow on the
+        // active objects in file order once all of them exist.
+        private static void LoadSceneNow(string sceneName)
+        {
+            string file = Path.Combine(Application.dataPath, "Scenes", sceneName + ".scene");
+            if (!File.Exists(file))
+            {
+                throw new FileNotFoundException("Scene '" + sceneName + "' not found: " + file, file);
+            }
+            foreach (GameObject root in s_Roots.ToArray())
+            {
+                try
+                {
+                    Lifecycle.DestroyNow(root);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            s_Roots.Clear();
+            s_Behaviours.RemoveAll(script => script.m_Destroyed);
+            List<GameObject> roots = SceneFile.Read(file);
+            foreach (GameObject root in roots)
+            {
+                Attach(root);
+            }
+            foreach (GameObject root in roots)
+            {
+                Lifecycle.RefreshTree(root);
+            }
+        }
+
+        // Where scene files look for the game's script types.
+        internal static List<Assembly> GameAssemblies()
+        {
+            List<Assembly> result = new List<Assembly>();
+            if (GameAssembly != null)
+            {
+                result.Add(GameAssembly);
+            }
+            if (s_LoadedByName == null)
+            {
+                List<Assembly> loaded = new List<Assembly>();
+                foreach (string name in new[] { "Game", "Assembly-CSharp" })
+                {
+                    try
+                    {
+                        loaded.Add(Assembly.Load(name));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                s_LoadedByName = loaded.ToArray();
+            }
+            result.AddRange(s_LoadedByName);
+            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                string name = asm.GetName().Name;
+                if (!asm.IsDynamic && asm != typeof(Object).Assembly && !name.StartsWith("System")
+                    && !name.StartsWith("Microsoft") && name != "netstandard" && name != "mscorlib" && !result.Contains(asm))
+                {
+                    result.Add(asm);
+                }
+            }
+            return result;
+        }
+    }
+}

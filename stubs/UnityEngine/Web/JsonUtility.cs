@@ -1,0 +1,313 @@
+// Stand-in for Unity's JsonUtility: Unity's serializer rules on JSON text. Serialized: public fields and
+// [SerializeField] private fields (not [NonSerialized], static or readonly) of primitive, string, enum
+// (as its number), [Serializable] class/struct, and arrays / List<T> of those; properties are ignored.
+// Reading ignores unknown keys and trailing NUL bytes and keeps fields the text does not name.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        private const int MaxDepth = 10;
+        private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
+
+        public static string ToJson(object obj)
+        {
+            return ToJson(obj, false);
+        }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null)
+            {
+                return "";
+            }
+            if (obj is Object && !(obj is MonoBehaviour))
+            {
+                throw new ArgumentException("JsonUtility.ToJson does not support engine types.");
+            }
+            StringBuilder sb = new StringBuilder();
+            WriteObject(sb, obj, prettyPrint, 0);
+            return sb.ToString();
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            object result = FromJson(json, typeof(T));
+            return result == null ? default(T) : (T)result;
+        }
+
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json))
+            {
+                return null;
+            }
+            if (type == null)
+            {
+                throw new ArgumentNullException("type");
+            }
+            if (type.IsAbstract || type.IsInterface || typeof(Object).IsAssignableFrom(type))
+            {
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            }
+            JsonElement root;
+            try
+            {
+                using (JsonDocument document = JsonDocument.Parse(json.TrimEnd('\0', ' ', '\t', '\r', '\n')))
+                {
+                    root = document.RootElement.Clone();
+                }
+            }
+            catch (JsonException e)
+            {
+                throw new ArgumentException("JSON parse error: " + e.Message);
+            }
+            if (root.ValueKind != JsonValueKind.Object)
+            {
+                throw new ArgumentException("JSON must represent an object type.");
+            }
+            return Fill(Create(type), root);
+        }
+
+        // The serialized fields of a type, base class fields first (Unity's order).
+        private static List<FieldInfo> Fields(Type type)
+        {
+            List<FieldInfo> fields = new List<FieldInfo>();
+            for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType) && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                int at = 0;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
+                    {
+                        fields.Insert(at++, f);
+                    }
+                }
+            }
+            return fields;
+        }
+
+        private static bool IsList(Type t)
+        {
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+        }
+
+        private static Type ElementType(Type t)
+        {
+            return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+        }
+
+        private static bool IsSerializable(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string))
+            {
+                return t != typeof(IntPtr) && t != typeof(UIntPtr);
+            }
+            if ((t.IsArray && t.GetArrayRank() == 1) || IsList(t))
+            {
+                Type e = ElementType(t);
+                return !e.IsArray && !IsList(e) && IsSerializable(e);
+            }
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType
+                && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                && (t.Namespace == null || !t.Namespace.StartsWith("System", StringComparison.Ordinal));
+        }
+
+        private static object Create(Type type)
+        {
+            if (type.IsValueType)
+            {
+                return Activator.CreateInstance(type);
+            }
+            ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type);
+        }
+
+        private static void NewLine(StringBuilder sb, bool pretty, int depth)
+        {
+            if (pretty)
+            {
+                sb.Append('\n').Append(' ', 4 * depth);
+            }
+        }
+
+        private static void WriteObject(StringBuilder sb, object obj, bool pretty, int depth)
+        {
+            sb.Append('{');
+            bool first = true;
+            foreach (FieldInfo f in depth > MaxDepth ? new List<FieldInfo>() : Fields(obj.GetType()))
+            {
+                sb.Append(first ? "" : ",");
+                NewLine(sb, pretty, depth + 1);
+                WriteString(sb, f.Name);
+                sb.Append(pretty ? ": " : ":");
+                WriteValue(sb, f.GetValue(obj), f.FieldType, pretty, depth + 1);
+                first = false;
+            }
+            if (!first)
+            {
+                NewLine(sb, pretty, depth);
+            }
+            sb.Append('}');
+        }
+
+        private static void WriteValue(StringBuilder sb, object value, Type type, bool pretty, int depth)
+        {
+            if (type == typeof(string))
+            {
+                WriteString(sb, (string)value ?? "");
+            }
+            else if (type == typeof(bool))
+            {
+                sb.Append((bool)value ? "true" : "false");
+            }
+            else if (type == typeof(float) || type == typeof(double))
+            {
+                string text = type == typeof(float) ? ((float)value).ToString("R", Invariant) : ((double)value).ToString("R", Invariant);
+                sb.Append(text).Append(text.IndexOfAny(new[] { '.', 'E', 'N', 'I' }) < 0 ? ".0" : "");
+            }
+            else if (type.IsEnum || type == typeof(char))
+            {
+                sb.Append(Convert.ToInt64(value, Invariant));
+            }
+            else if (type.IsPrimitive)
+            {
+                sb.Append(Convert.ToString(value, Invariant));
+            }
+            else if (type.IsArray || IsList(type))
+            {
+                IList items = (IList)value ?? new object[0];
+                sb.Append('[');
+                for (int i = 0; i < items.Count; i++)
+                {
+                    sb.Append(i == 0 ? "" : ",");
+                    NewLine(sb, pretty, depth + 1);
+                    WriteValue(sb, items[i], ElementType(type), pretty, depth + 1);
+                }
+                if (items.Count > 0)
+                {
+                    NewLine(sb, pretty, depth);
+                }
+                sb.Append(']');
+            }
+            else
+            {
+                // Unity's serializer has no null for a serializable class: it writes one with default values.
+                WriteObject(sb, value ?? Create(type), pretty, depth);
+            }
+        }
+
+        private static void WriteString(StringBuilder sb, string s)
+        {
+            sb.Append('"');
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    case '\b': sb.Append("\\b"); break;
+                    case '\f': sb.Append("\\f"); break;
+                    default:
+                        if (c < ' ')
+                        {
+                            sb.Append("\\u").Append(((int)c).ToString("x4", Invariant));
+                        }
+                        else
+                        {
+                            sb.Append(c);
+                        }
+                        break;
+                }
+            }
+            sb.Append('"');
+        }
+
+        private static object Fill(object target, JsonElement json)
+        {
+            Dictionary<string, FieldInfo> fields = new Dictionary<string, FieldInfo>();
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                fields[f.Name] = f;
+            }
+            foreach (JsonProperty property in json.EnumerateObject())
+            {
+                FieldInfo f;
+                if (fields.TryGetValue(property.Name, out f))
+                {
+                    f.SetValue(target, Read(property.Value, f.FieldType, f.GetValue(target)));
+                }
+            }
+            return target;
+        }
+
+        // The value of a field of the given type from JSON; a value of the wrong kind leaves it as it was.
+        private static object Read(JsonElement v, Type type, object current)
+        {
+            JsonValueKind kind = v.ValueKind;
+            if (type == typeof(string))
+            {
+                return kind == JsonValueKind.String ? v.GetString() : kind == JsonValueKind.Number ? v.GetRawText() : current;
+            }
+            if (type == typeof(bool))
+            {
+                return kind == JsonValueKind.True ? true : kind == JsonValueKind.False ? false : current;
+            }
+            if (type.IsEnum || type.IsPrimitive)
+            {
+                if (kind != JsonValueKind.Number)
+                {
+                    return current;
+                }
+                if (type == typeof(float) || type == typeof(double))
+                {
+                    return Convert.ChangeType(v.GetDouble(), type, Invariant);
+                }
+                long whole;
+                if (!v.TryGetInt64(out whole))
+                {
+                    whole = (long)v.GetDouble();
+                }
+                return type.IsEnum ? Enum.ToObject(type, whole) : Convert.ChangeType(whole, type, Invariant);
+            }
+            if (type.IsArray || IsList(type))
+            {
+                if (kind != JsonValueKind.Array)
+                {
+                    return current;
+                }
+                Type elementType = ElementType(type);
+                List<object> items = new List<object>();
+                foreach (JsonElement item in v.EnumerateArray())
+                {
+                    items.Add(Read(item, elementType, elementType == typeof(string) ? "" : elementType.IsValueType ? Create(elementType) : null));
+                }
+                IList result = type.IsArray ? Array.CreateInstance(elementType, items.Count) : (IList)Activator.CreateInstance(type);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    if (type.IsArray)
+                    {
+                        result[i] = items[i];
+                    }
+                    else
+                    {
+                        result.Add(items[i]);
+                    }
+                }
+                return result;
+            }
+            return kind == JsonValueKind.Object ? Fill(current ?? Create(type), v) : current;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for Unity's WWWForm: text fields sent url-encoded (application/x-www-form-urlencoded) by WWW.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Text;
+
+namespace UnityEngine
+{
+    public sealed class WWWForm
+    {
+        private readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        // As in Unity, a null value throws (Unity encodes it with Encoding.GetBytes).
+        public void AddField(string fieldName, string value)
+        {
+            if (value == null)
+            {
+                throw new ArgumentNullException("value", "WWWForm.AddField(\"" + fieldName + "\"): value is null");
+            }
+            fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        }
+
+        public void AddField(string fieldName, int i)
+        {
+            AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
+        }
+
+        // As in Unity: a new dictionary on every call, holding the form's content type.
+        public Dictionary<string, string> headers
+        {
+            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
+        }
+
+        public byte[] data
+        {
+            get
+            {
+                string text = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+                return Encoding.UTF8.GetBytes(text);
+            }
+        }
+    }
+}

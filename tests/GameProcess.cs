@@ -1,0 +1,77 @@
+using System.Diagnostics;
+using System.Reflection;
+
+/// <summary>
+/// Boots the game in a process of its own (GameEvents, GameStateManager and GameConstants are static):
+/// this test assembly, started as `host`, sets the GameConstants flags a test needs and runs the player
+/// on a typed script. Each run gets its own persistent data folder unless a test passes one to share a save.
+/// </summary>
+public static class GameProcess
+{
+    public static readonly string RepoRoot = FindRepoRoot();
+
+    public static int Main(string[] args)
+    {
+        foreach (string setting in args.Skip(1))
+        {
+            string[] pair = setting.Split('=', 2);
+            FieldInfo field = typeof(GameConstants).GetField(pair[0], BindingFlags.Public | BindingFlags.Static);
+            field.SetValue(null, Convert.ChangeType(pair[1], field.FieldType));
+        }
+        return Player.Run(Console.In);
+    }
+
+    public static string NewDataFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>Runs the script (player commands, one a line) and returns all the game printed.</summary>
+    public static string Run(string script, string dataFolder = null, string httpOrigin = null, params string[] flags)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add("exec");
+        start.ArgumentList.Add(typeof(GameProcess).Assembly.Location);
+        start.ArgumentList.Add("host");
+        foreach (string flag in flags)
+        {
+            start.ArgumentList.Add(flag);
+        }
+        start.Environment["STANDIN_DATA_PATH"] = Path.Combine(RepoRoot, "001_part");
+        start.Environment["STANDIN_PERSISTENT_DATA_PATH"] = dataFolder ?? NewDataFolder();
+        start.Environment.Remove("STANDIN_HTTP_ORIGIN");
+        if (httpOrigin != null)
+        {
+            start.Environment["STANDIN_HTTP_ORIGIN"] = httpOrigin;
+        }
+        using Process process = Process.Start(start);
+        Task<string> output = process.StandardOutput.ReadToEndAsync();
+        Task<string> errors = process.StandardError.ReadToEndAsync();
+        process.StandardInput.Write(script.Replace("\r", ""));
+        process.StandardInput.Close();
+        if (!process.WaitForExit(120000))
+        {
+            process.Kill(true);
+            throw new TimeoutException("the game did not end:\n" + output.Result);
+        }
+        return output.Result + errors.Result;
+    }
+
+    static string FindRepoRoot()
+    {
+        string folder = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(folder, "001_part")))
+        {
+            folder = Path.GetDirectoryName(folder);
+        }
+        return folder;
+    }
+}
