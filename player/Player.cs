@@ -206,6 +206,15 @@ public static class Player
             {
                 parts.Add("[input \"" + field.text + "\"]");
             }
+            bool isUi = o.transform is RectTransform;
+            if (isUi && o.GetComponent<Image>() != null)
+            {
+                parts.Add("[image]");
+            }
+            if (isUi && o.GetComponent<Animator>() != null && o.GetComponent<Button>() == null)
+            {
+                parts.Add("[animated]");
+            }
             if (text != null && !string.IsNullOrEmpty(text.text))
             {
                 parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
@@ -220,6 +229,14 @@ public static class Player
                 Vector3 at = o.transform.position;
                 Console.WriteLine("world " + Path(o) + " (" + at.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
                     + at.y.ToString("0.##", CultureInfo.InvariantCulture) + ")" + (mesh != null ? " \"" + mesh.text + "\"" : ""));
+            }
+        }
+        foreach (AudioSource source in Engine.AllObjects(false).SelectMany(o => o.GetComponentsInChildren<AudioSource>().Where(a => a.gameObject == o)))
+        {
+            if (source.isPlaying && source.clip != null)
+            {
+                Console.WriteLine("audio " + Path(source.gameObject) + " \"" + source.clip.name + "\" volume "
+                    + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
             }
         }
         Console.WriteLine("=== end ===");

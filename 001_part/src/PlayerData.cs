@@ -811,8 +811,8 @@ public class PlayerData
     {
         this.LoadFromDatabase();
 
-        // Load fast travels to playerData
-        LoadFastTravels();
+        // Load fast travels into the live playerData, which LoadFromDatabase may have replaced
+        WorldScript.instance.playerData.LoadFastTravels();
     }
 
     private void HandleGamePaused(bool status)

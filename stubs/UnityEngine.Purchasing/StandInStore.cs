@@ -62,7 +62,11 @@ namespace UnityEngine.Purchasing
         {
             Product[] products = definitions.Select(d => new Product(d, MetadataFor(d))).ToArray();
             Controller controller = new Controller(listener, new ProductCollection(products));
-            Post(() => listener.OnInitialized(controller, extensions));
+            Post(() =>
+            {
+                Debug.Log("[IAP] store initialized with " + products.Length + " products, none bought");
+                listener.OnInitialized(controller, extensions);
+            });
         }
 
         private static ProductMetadata MetadataFor(ProductDefinition d)

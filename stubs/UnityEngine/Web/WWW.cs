@@ -21,6 +21,7 @@ namespace UnityEngine
         };
 
         private volatile bool done;
+        private Task pending;
         private string errorText;
         private byte[] data = new byte[0];
 
@@ -69,9 +70,18 @@ namespace UnityEngine
             }
         }
 
+        // A coroutine that yields the request resumes in the next frame with its answer: the frame waits for it
+        // (at most the client's timeout), so frames play the same way whatever the speed of the machine.
         public override bool keepWaiting
         {
-            get { return !done; }
+            get
+            {
+                if (!done && pending != null)
+                {
+                    pending.Wait();
+                }
+                return !done;
+            }
         }
 
         public void Dispose()
@@ -131,7 +141,7 @@ namespace UnityEngine
                     }
                 }
             }
-            Task.Run(async () =>
+            pending = Task.Run(async () =>
             {
                 try
                 {
