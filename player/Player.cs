@@ -16,7 +16,8 @@ public static class Player
 
     public static int Main(string[] args)
     {
-        return Run(Console.In);
+        Environment.Exit(Run(Console.In)); // the run ends as Unity's does: with the game's own threads
+        return 0;
     }
 
     /// <summary>Boots the game and runs the commands read from input until it ends or the game quits.</summary>

@@ -18,7 +18,8 @@ public static class GameProcess
             FieldInfo field = typeof(GameConstants).GetField(pair[0], BindingFlags.Public | BindingFlags.Static);
             field.SetValue(null, Convert.ChangeType(pair[1], field.FieldType));
         }
-        return Player.Run(Console.In);
+        Environment.Exit(Player.Run(Console.In));
+        return 0;
     }
 
     public static string NewDataFolder()

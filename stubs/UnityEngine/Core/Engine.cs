@@ -2,7 +2,8 @@
 // Boot loads a scene; each Frame applies the input fed for it, sends Start to scripts not yet started,
 // Update, steps the coroutines, sends LateUpdate, carries out the Destroy calls of the frame (OnDisable,
 // OnDestroy) and advances Time by its fixed step. Input is fed a frame ahead; clicks on world objects
-// stand in for a physics raycast. An exception in a message or coroutine is logged and the frame goes on.
+// stand in for a physics raycast. An exception in a message or coroutine is logged and the frame goes on;
+// one left unhandled on a thread the game started is logged and ends that thread only, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +38,7 @@ namespace UnityEngine
         // Loads <Application.dataPath>/Scenes/<sceneName>.scene: Awake and OnEnable run on its active objects.
         public static void Boot(string sceneName = "Main")
         {
+            System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; });
             LoadSceneNow(sceneName);
         }
 
