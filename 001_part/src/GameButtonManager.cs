@@ -147,6 +147,7 @@ class GameButtonManager : ButtonManager
 
         // Swipe counter text.
         swipeCounterText = canvasGroup.FindDescendantObject("swipeCounter").GetComponent<Text>();
+        collectedStarsParent = canvasGroup.FindDescendantObject("CollectableStars");
 
         lastTutorialScrollValue = 1.0f;
     }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Resources: Load(path) gives the prefab in
 // <dataPath>/Resources/<path>.prefab (read once, kept outside the scene; Instantiate copies it). A path
 // without a file gives a blank asset of the asked type named after the last path segment (a GameObject
-// for the non-generic Load, whose callers all want a root-only prefab). Loaded assets are cached per path.
+// with a RectTransform for the non-generic Load, whose callers all want a root-only UI prefab). Loaded
+// assets are cached per path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +69,7 @@ namespace UnityEngine
                 try
                 {
                     cached = new GameObject(name);
+                    ((GameObject)cached).AddComponentInternal(typeof(RectTransform));
                 }
                 finally
                 {
