@@ -117,11 +117,12 @@ namespace UnityEngine
             return null;
         }
 
-        // Unity: only a component on an active object is found.
+        // Unity: the object itself is always searched, its children only when active.
         public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(false);
-            return all.Length > 0 ? all[0] : default(T);
+            List<T> all = new List<T>();
+            CollectInChildren(this, false, all);
+            return all.Count > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
