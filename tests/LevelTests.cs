@@ -1,0 +1,90 @@
+using Xunit;
+
+/// <summary>
+/// Playing a level (J7), its result (J8) and the tutorials (J10), each through a boot of the game on star 1
+/// (Titan): 1 won by a swipe right, 2 needs the tile at (-1, 0) turned once first, 3 has a mine on the left,
+/// 4 a weak tile, 5 a pusher, 6 an attractor at (-1, 0) that pulls the charge round a corner when turned.
+/// </summary>
+public class LevelTests
+{
+    // Menu, new adventure, the galaxy intro closed, star 1, the reader (a tap closes a recap it may
+    // open), Play: the first map of star 1.
+    const string ToFirstMap = "wait 3\nclick NewAdventureButton\nwait 2\ntap\nwait 8\ntap\nwait 1\nclick star_1\nwait 4\n"
+        + "tap\nwait 2\nclick PlayButton\nwait 3\n";
+    // Wins of maps 1-5; the result screen closes by itself and the next map loads.
+    static readonly string[] Wins = { "key D\nwait 6\n", "tap -1 0\nwait 1\nkey D\nwait 6\n", "key D\nwait 6\n", "key D\nwait 6\n", "key D\nwait 6\n" };
+
+    static string Screens(string output, int index)
+    {
+        string[] screens = output.Split("=== screen: ");
+        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
+    }
+
+    static int Count(string text, string part)
+    {
+        return text.Split(part).Length - 1;
+    }
+
+    [Fact]
+    public void J7_ALevelLoadsATileClickTurnsItASwipeMovesTheChargeAndTheButtonsWork()
+    {
+        string output = GameProcess.Run(ToFirstMap + "show\nclick RestartButton\nwait 1\nswipe 100 500 400 500\nwait 2\nshow\nwait 4\n"
+            + "key D\nwait 2\nshow\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\nwait 4\nclick ExitGameButton\nwait 2\nshow\n");
+        Assert.Contains("state GAME_REGULAR", Screens(output, 0));
+        Assert.Contains("world block(Clone) (-2, 2)", Screens(output, 0));
+        Assert.Contains("world goal(Clone) (-1, 2)", Screens(output, 0));
+        Assert.Contains("swipeCounter \"moves used\\n0\"", Screens(output, 0));
+        Assert.Contains("[GoogleAnalytics] event map_event/restart", output);
+        Assert.Contains("state GAME_OVER", Screens(output, 1));
+        Assert.Contains("moveCounter/counter \"1\"", Screens(output, 1));
+        Assert.Contains("state GAME_REGULAR", Screens(output, 2));
+        Assert.Contains("player: tapped block(Clone)", output);
+        Assert.Contains("state GAME_OVER", Screens(output, 3));
+        Assert.Contains("state READER_SCREEN", Screens(output, 4));
+        Assert.DoesNotContain("EXCEPTION", output);
+    }
+
+    [Fact]
+    public void J8_TheResultCountsStarsSavesThemAndLeadsOnLossesReplayTheMap()
+    {
+        string data = GameProcess.NewDataFolder();
+        string output = GameProcess.Run(ToFirstMap + "key D\nwait 2.5\nshow\nwait 4\n" + Wins[1] + "key A\nwait 6\n"
+            + Wins[2] + Wins[3] + Wins[4] + string.Concat("DADADSD".Select(k => "key " + k + "\nwait 0.5\n")) + "wait 2\nshow\nwait 5\ntap\nwait 2\nshow\n", data);
+        Assert.Contains("resultView(Clone)/StarCollection/starHollow3/starFull", Screens(output, 0));
+        Assert.Equal(2, Count(output, "Load game with Star: 1 Map: 2"));
+        Assert.Contains("starHollow/starFull", Screens(output, 1));
+        Assert.DoesNotContain("starHollow2/starFull", Screens(output, 1));
+        Assert.Contains("Tutorial being shown: 1000", output);
+        Assert.Contains("state READER_SCREEN", Screens(output, 2));
+        string save = File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"));
+        Assert.Contains("starsFromMap", save);
+        Assert.DoesNotContain("EXCEPTION", output);
+    }
+
+    [Fact]
+    public void J10_TheHelpPanelMarksLockedRecapsAndAReopensAfterARecap()
+    {
+        string output = GameProcess.Run(ToFirstMap + "click TutorialButton\nwait 1\nshow\nclick TutorialBM\nwait 1.5\nshow\ntap\nwait 2\nshow\n"
+            + "click btnBackToGame\nwait 1.5\nshow\n");
+        Assert.Contains("TutorialBM [button] [image]", Screens(output, 0));
+        Assert.Contains("TutorialBM/Text \"basic movement\"", Screens(output, 0));
+        Assert.Contains("TutorialSMC [button, locked] [image]", Screens(output, 0));
+        Assert.Contains("TutorialSMC/Text \"???\"", Screens(output, 0));
+        Assert.Contains("state GAME_TUTORIAL_SCREEN", Screens(output, 1));
+        Assert.Contains("Tutorial being shown: 1", output);
+        Assert.Contains("state GAME_REGULAR", Screens(output, 2));
+        Assert.Contains("TutorialHelpPanel(Clone)/btnBackToGame", Screens(output, 2));
+        Assert.DoesNotContain("TutorialHelpPanel", Screens(output, 3));
+        Assert.DoesNotContain("EXCEPTION", output);
+    }
+
+    [Fact]
+    public void ARotationTurnsTheColoursClockwiseAndASwipeFlowsOnlyAlongThem()
+    {
+        // Map 2: the charge's one connector points up; one turn points it right at the sink, two turn it down.
+        string output = GameProcess.Run(ToFirstMap + Wins[0] + "tap -1 0\nwait 1\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\n"
+            + "tap -1 0\nwait 1\ntap -1 0\nwait 1\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\n");
+        Assert.Contains("state GAME_REGULAR", Screens(output, 0));
+        Assert.Contains("state GAME_OVER", Screens(output, 1));
+    }
+}
