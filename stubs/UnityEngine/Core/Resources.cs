@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Resources: Load(path) gives the prefab in
 // <dataPath>/Resources/<path>.prefab (read once, kept outside the scene; Instantiate copies it). A path
 // without a file gives a blank asset of the asked type named after the last path segment (a GameObject
-// for the non-generic Load, whose callers all want a root-only prefab). Loaded assets are cached per path.
+// with a RectTransform for the non-generic Load, whose callers all want a root-only UI panel). Loaded
+// assets are cached per path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,7 +53,7 @@ namespace UnityEngine
             return (GameObject)cached;
         }
 
-        // A blank asset of the given type (an empty GameObject outside the scene for GameObject or Object).
+        // A blank asset of the given type (an empty UI panel outside the scene for GameObject or Object).
         internal static Object Placeholder(Type type, string path)
         {
             string key = type.FullName + ":" + path;
@@ -67,7 +68,9 @@ namespace UnityEngine
                 GameObject.s_Detached++;
                 try
                 {
-                    cached = new GameObject(name);
+                    GameObject panel = new GameObject(name);
+                    panel.AddComponentInternal(typeof(RectTransform));
+                    cached = panel;
                 }
                 finally
                 {
