@@ -26,7 +26,7 @@ public class AdventureTests
     static string SaveWithSolvedStars(params int[] stars)
     {
         string data = GameProcess.NewDataFolder();
-        string solved = string.Join(",", stars.Select(s => "{\"starIndex\":" + s + ",\"solvedMaps\":1}"));
+        string solved = string.Join(",", stars.Select(s => "{\"starIndex\":" + s + ",\"solvedMaps\":6}"));
         string player = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[" + solved
             + "],\"starsFromMap\":[{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":3}],\"seenTutorials\":[1000,1001,1002,1004]}";
         File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(new[] { new[] { "playerdata", "s", player } }));
