@@ -62,7 +62,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J10_TheHelpPanelMarksLockedRecapsAndAReopensAfterARecap()
+    public void J10_AMapTutorialOpensFirstAndTheHelpPanelMarksLockedRecapsAndReopensAfterOne()
     {
         string output = GameProcess.Run(ToFirstMap + "click TutorialButton\nwait 1\nshow\nclick TutorialBM\nwait 1.5\nshow\ntap\nwait 2\nshow\n"
             + "click btnBackToGame\nwait 1.5\nshow\n");
@@ -76,6 +76,14 @@ public class LevelTests
         Assert.Contains("TutorialHelpPanel(Clone)/btnBackToGame", Screens(output, 2));
         Assert.DoesNotContain("TutorialHelpPanel", Screens(output, 3));
         Assert.DoesNotContain("EXCEPTION", output);
+
+        // The tutorial star's first map opens its tutorial first; a tap (after a second) closes it.
+        output = GameProcess.Run("wait 3\nclick NewAdventureButton\nwait 2\ntap\nwait 8\ntap\nwait 1\nclick star_1000\nwait 6\n"
+            + "click PlayButton\nwait 4\nshow\ntap\nwait 2\nshow\n");
+        Assert.Contains("Tutorial being shown: 1\n", output.Replace("\r", ""));
+        Assert.Contains("state GAME_TUTORIAL_SCREEN", Screens(output, 0));
+        Assert.Contains("state GAME_REGULAR", Screens(output, 1));
+        Assert.Contains("Load game with Star: 1000 Map: 0", output);
     }
 
     [Fact]
