@@ -5,6 +5,8 @@ using System.Reflection;
 /// Boots the game in a process of its own (GameEvents, GameStateManager and GameConstants are static):
 /// this test assembly, started as `host`, sets the GameConstants flags a test needs and runs the player
 /// on a typed script. Each run gets its own persistent data folder unless a test passes one to share a save.
+/// Started as `probe Class.Method`, it boots the game to the main menu and then calls that static method of
+/// a test class, which drives the game's own objects and prints what the test checks.
 /// </summary>
 public static class GameProcess
 {
@@ -12,13 +14,26 @@ public static class GameProcess
 
     public static int Main(string[] args)
     {
-        foreach (string setting in args.Skip(1))
+        foreach (string setting in args.Skip(args[0] == "probe" ? 2 : 1))
         {
             string[] pair = setting.Split('=', 2);
             FieldInfo field = typeof(GameConstants).GetField(pair[0], BindingFlags.Public | BindingFlags.Static);
             field.SetValue(null, Convert.ChangeType(pair[1], field.FieldType));
         }
+        if (args[0] == "probe")
+        {
+            Player.Run(new StringReader("wait 3\n"));
+            string[] method = args[1].Split('.');
+            typeof(GameProcess).Assembly.GetType(method[0]).GetMethod(method[1]).Invoke(null, null);
+            return 0;
+        }
         return Player.Run(Console.In);
+    }
+
+    /// <summary>Boots the game and runs the static probe method Class.Method in it; returns all it printed.</summary>
+    public static string Probe(string classAndMethod)
+    {
+        return Run("", null, null, "probe", classAndMethod);
     }
 
     public static string NewDataFolder()
@@ -40,7 +55,10 @@ public static class GameProcess
         };
         start.ArgumentList.Add("exec");
         start.ArgumentList.Add(typeof(GameProcess).Assembly.Location);
-        start.ArgumentList.Add("host");
+        if (flags.FirstOrDefault() != "probe")
+        {
+            start.ArgumentList.Add("host");
+        }
         foreach (string flag in flags)
         {
             start.ArgumentList.Add(flag);

@@ -1,0 +1,77 @@
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The grid rules a level rests on (chains of connected tiles, the grid's JSON round trip), checked on the
+/// game's own TetraManager inside a booted game (tiles need the game's objects).
+/// </summary>
+public class GridRulesTests
+{
+    /// <summary>A 5x5 grid: cells (x, y, effect, charge, colors UP/RIGHT/DOWN/LEFT), the rest empty.</summary>
+    static string Grid(params (int x, int y, string effect, int charge, int[] colors)[] cells)
+    {
+        var grid = new StringBuilder("{\"tetraGrid\":[");
+        for (int i = 0; i < 25; i++)
+        {
+            var cell = cells.FirstOrDefault(c => c.x * 5 + c.y == i);
+            grid.Append(i > 0 ? "," : "").Append(cell.effect == null ? "{\"effect\":\"\"}"
+                : "{\"x\":" + cell.x + ",\"y\":" + cell.y + ",\"effect\":\"" + cell.effect + "\",\"charge\":" + cell.charge
+                + ",\"rotatable\":false,\"rotation\":0,\"colors\":[" + string.Join(",", cell.colors) + "],\"passiveCharge\":0,\"lorePoints\":0}");
+        }
+        return grid.Append("]}").ToString();
+    }
+
+    static readonly string Chains = Grid(
+        (0, 0, "no_effect", 1, new[] { 0, 1, 0, 0 }), (1, 0, "no_effect", 0, new[] { 0, 0, 1, 1 }), (1, 1, "sink", 0, new[] { 1, 0, 0, 0 }),
+        (2, 0, "no_effect", 0, new[] { 0, 0, 0, 2 }),
+        (0, 2, "no_effect", 0, new[] { 0, 2, 0, 0 }), (1, 2, "mine", 0, new[] { 0, 0, 0, 3 }));
+
+    public static void ChainsProbe()
+    {
+        TetraManager grid = WorldScript.instance.tetraManager;
+        grid.Deserialize(Chains);
+        grid.RecalculateGrid();
+        foreach (XY xy in new[] { new XY(0, 0), new XY(2, 0), new XY(0, 2), new XY(1, 2) })
+        {
+            Console.WriteLine("chain of " + xy + ": " + grid.ChainContainingTetra(grid.TetraAt(xy)).Count);
+        }
+        Console.WriteLine("sinks " + grid.HasAnyOfCertainEffect(typeof(Sink)) + " all active " + grid.AllOfCertainEffectAreActivated(typeof(Sink)));
+    }
+
+    [Fact]
+    public void TilesChainOnlyThroughFacingConnectorsOfOneColour()
+    {
+        string output = GameProcess.Probe("GridRulesTests.ChainsProbe");
+        Assert.Contains("chain of (0, 0): 3", output);   // right into (1,0), down into the sink at (1,1)
+        Assert.Contains("chain of (2, 0): 1", output);   // (1,0) has no connector on its right
+        Assert.Contains("chain of (0, 2): 1", output);   // colour 2 faces colour 3
+        Assert.Contains("chain of (1, 2): 1", output);
+        Assert.Contains("sinks True all active False", output);
+    }
+
+    public static void RoundTripProbe()
+    {
+        TetraManager grid = WorldScript.instance.tetraManager;
+        grid.Deserialize(Chains);
+        string saved = grid.Serialize();
+        grid.Deserialize(saved);
+        Console.WriteLine("again equal: " + (grid.Serialize() == saved));
+        GridRepresentation read = JsonUtility.FromJson<GridRepresentation>(saved);
+        foreach (Tetra_JsonProxy cell in read.tetraGrid.Where(c => !string.IsNullOrEmpty(c.effect)))
+        {
+            Console.WriteLine("cell " + cell);
+        }
+    }
+
+    [Fact]
+    public void SerializeGivesBackWhatDeserializeRead()
+    {
+        string output = GameProcess.Probe("GridRulesTests.RoundTripProbe");
+        Assert.Contains("again equal: True", output);
+        Assert.Contains("cell [0,0], colors: 0 1 0 0 , effect: no_effect, charge: 1,", output);
+        Assert.Contains("cell [1,1], colors: 1 0 0 0 , effect: sink, charge: 0,", output);
+        Assert.Contains("cell [1,2], colors: 0 0 0 3 , effect: mine,", output);
+        Assert.Equal(6, output.Split("cell [").Length - 1);
+    }
+}
