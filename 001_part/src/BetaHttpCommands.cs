@@ -12,18 +12,21 @@ public class BetaHttpCommands : MonoBehaviour
     /// </summary>
     Dictionary<System.Type, string> file_paths = new Dictionary<System.Type, string>()
     {
-        { typeof(LevelFeedbackMessage), Application.persistentDataPath+"\\LevelFeedbackMsgs.txt" },
-        { typeof(SignupMessage), Application.persistentDataPath+"\\SignupMsgs.txt" },
-        { typeof(FinalFeedbackMessage), Application.persistentDataPath+"\\FinalMsgs.txt" }
+        { typeof(LevelFeedbackMessage), Application.persistentDataPath+"/LevelFeedbackMsgs.txt" },
+        { typeof(SignupMessage), Application.persistentDataPath+"/SignupMsgs.txt" },
+        { typeof(FinalFeedbackMessage), Application.persistentDataPath+"/FinalMsgs.txt" }
     };
 
     void Start()
     {
         storedMessages = new Queue<BetaMessage>();
+        StartCoroutine(LoadStoredMessages<LevelFeedbackMessage>());
+        StartCoroutine(LoadStoredMessages<SignupMessage>());
+        StartCoroutine(LoadStoredMessages<FinalFeedbackMessage>());
         if(storedMessages.Count > 0)
         {
             print("Sending old messages to server...");
-            StartCoroutine("SendMessageQueue");
+            SendMessageQueue();
         }
     }
 
@@ -137,17 +140,17 @@ public class BetaHttpCommands : MonoBehaviour
             if (msg is LevelFeedbackMessage)
             {
                 msgCount++;
-                StartCoroutine("CreateFormAndSend", (LevelFeedbackMessage)msg);
+                CreateFormAndSend((LevelFeedbackMessage)msg);
             }
             else if (msg is SignupMessage)
             {
                 msgCount++;
-                StartCoroutine("CreateFormAndSend", (SignupMessage)msg);
+                CreateFormAndSend((SignupMessage)msg);
             }
             else if (msg is FinalFeedbackMessage)
             {
                 msgCount++;
-                StartCoroutine("CreateFormAndSend", (FinalFeedbackMessage)msg);
+                CreateFormAndSend((FinalFeedbackMessage)msg);
             }
         }
         print("Old messages sent: " + msgCount + " !");

@@ -198,28 +198,28 @@ public class FinalFeedbackButtonManager : ButtonManager {
 	private FinalFeedbackMessage GenerateMessage () {
 		var message = new FinalFeedbackMessage();
 		
-		message.a1 = pages[1].FindDescendantObject("OverallPuzzlesRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a1 = pages[1].FindDescendantObject("OverallPuzzlesRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a2 = pages[1].FindDescendantObject("PuzzlesInput").GetComponent <InputField>().text;
 		
-		message.a3 = pages[2].FindDescendantObject("OverallStoryRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a3 = pages[2].FindDescendantObject("OverallStoryRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a4 = pages[2].FindDescendantObject("OVStoryInput").GetComponent <InputField>().text;
 		
-		message.a5 = pages[3].FindDescendantObject("OverallGfxRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a5 = pages[3].FindDescendantObject("OverallGfxRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a6 = pages[3].FindDescendantObject("OVGfxInput").GetComponent <InputField>().text;
 
-		message.a7 = pages[4].FindDescendantObject("OverallSfxRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a7 = pages[4].FindDescendantObject("OverallSfxRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a8 = pages[4].FindDescendantObject("OVSfxInput").GetComponent<InputField>().text;
 		
-		message.a9 = pages[5].FindDescendantObject("OverallExpRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a9 = pages[5].FindDescendantObject("OverallExpRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message. a10 = pages[5].FindDescendantObject("OVExpInput").GetComponent <InputField>().text;
 		
-		message.a11 = pages[6].FindDescendantObject("LearningRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
-		message.a12 = pages[6].FindDescendantObject("EnjoymentRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
-		message.a13 = pages[6].FindDescendantObject("DifficultyRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();			
+		message.a11 = pages[6].FindDescendantObject("LearningRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
+		message.a12 = pages[6].FindDescendantObject("EnjoymentRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
+		message.a13 = pages[6].FindDescendantObject("DifficultyRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();			
 		
 		// A group value of 1 maps to "Yes" and 2 maps to "No". Anything else, including no
 		// selection, is sent as an empty string.
-		switch (pages[7].FindDescendantObject("ReadRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue()) {
+		switch (pages[7].FindDescendantObject("ReadRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue()) {
 			case 1:
 				message.a14 = "Yes";
 				break;
@@ -231,16 +231,16 @@ public class FinalFeedbackButtonManager : ButtonManager {
 				break;	
 		}		
 		
-		message.a15 = pages[8].FindDescendantObject("HowEnjoyableRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a15 = pages[8].FindDescendantObject("HowEnjoyableRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a16 = pages[8].FindDescendantObject("DidLikeInput").GetComponent <InputField>().text	;
 		message.a17 = pages[8].FindDescendantObject("DidntLikeInput").GetComponent <InputField>().text;
  
-		message.a18 = pages[9].FindDescendantObject("ReadableRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a18 = pages[9].FindDescendantObject("ReadableRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
  
 		message.a19 = pages[10].FindDescendantObject("WhyNotReadInput").GetComponent <InputField>().text;
 		
 		// Values 1 to 3 map to the listed reasons, and anything else is sent as empty.
-		switch (pages[10].FindDescendantObject("WhatToReadButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue()) {
+		switch (pages[10].FindDescendantObject("WhatToReadButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue()) {
 			case 1:
 				message.a20 = "better readability";
 				break;
@@ -257,31 +257,31 @@ public class FinalFeedbackButtonManager : ButtonManager {
 		
 		// Only a value of 1 counts as "yes". Any other value, including no selection, is sent as
 		// "no".
-		message.a21 = (pages[11].FindDescendantObject("WantToKnowMoreButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue() == 1)
+		message.a21 = (pages[11].FindDescendantObject("WantToKnowMoreButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue() == 1)
 			? "yes" : "no";
-		message.a22 = (pages[11].FindDescendantObject("EasyFollowButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue() == 1)
+		message.a22 = (pages[11].FindDescendantObject("EasyFollowButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue() == 1)
 			? "yes" : "no";
 		message.a23 = pages[11].FindDescendantObject("CombinationInput").GetComponent <InputField>().text;
 		
-		message.a24 = (pages[12].FindDescendantObject("RelevantButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue() == 1)
+		message.a24 = (pages[12].FindDescendantObject("RelevantButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue() == 1)
 			? "yes" : "no";
-		message.a25 = pages[12].FindDescendantObject("UnderstandRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a25 = pages[12].FindDescendantObject("UnderstandRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		
-		message.a26 = pages[13].FindDescendantObject("LinkRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
-		message.a27 = pages[13].FindDescendantObject("AdvisorRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a26 = pages[13].FindDescendantObject("LinkRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
+		message.a27 = pages[13].FindDescendantObject("AdvisorRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 
-		message.a28 = pages[14].FindDescendantObject("OverallGfxButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a28 = pages[14].FindDescendantObject("OverallGfxButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a29 = pages[14].FindDescendantObject("3WordsGfxInput").GetComponent <InputField>().text;
-		message.a30 = pages[14].FindDescendantObject("OverallUiButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a30 = pages[14].FindDescendantObject("OverallUiButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 				
-		message.a31 = pages[15].FindDescendantObject("OverallSfxButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a31 = pages[15].FindDescendantObject("OverallSfxButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a32 = pages[15].FindDescendantObject("3WordsSfxInput").GetComponent <InputField>().text;			
 
-		message.a33 = pages[16].FindDescendantObject("ContinuePlayingRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a33 = pages[16].FindDescendantObject("ContinuePlayingRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a34 = pages[16].FindDescendantObject("PayInput").GetComponent <InputField>().text;
 		message.a35 = pages[16].FindDescendantObject("ImproveInput").GetComponent <InputField>().text;			
 		
-		message.a36 = pages[17].FindDescendantObject("RecommendRadioButtons").GetComponentsInChildren <Toggle>().GetToggleGroupValue();
+		message.a36 = pages[17].FindDescendantObject("RecommendRadioButtons").GetComponentsInChildren <Toggle>(true).GetToggleGroupValue();
 		message.a37 = pages[17].FindDescendantObject("3WordsGameInput").GetComponent <InputField>().text;
 		message.a38 = pages[17].FindDescendantObject("MobileGamesInput").GetComponent <InputField>().text;
 						

@@ -1,0 +1,101 @@
+using Xunit;
+
+/// <summary>The beta polls (HIDE_BETA_POLLS false), each through a boot of the game, the beta-server stand-in receiving the forms.</summary>
+public class BetaPollTests
+{
+    const string Polls = "HIDE_BETA_POLLS=False";
+    // The menu is up after 3 s and sends a first start-up on to the signup form.
+    const string Signup = "wait 3\nclick GenderRB2\nclick GamerRB1\ntype EmailInput tester@example.org\n"
+        + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\n";
+
+    static string Screens(string output, int index)
+    {
+        string[] screens = output.Split("=== screen: ");
+        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
+    }
+
+    static List<string> Online(Func<string, string> run)
+    {
+        var server = new BetaServer.Server();
+        server.Start(0);
+        try
+        {
+            run("http://127.0.0.1:" + server.Port);
+            return server.Posts;
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void SignupKeepsItsFormOpenUntilEveryMandatoryFieldIsFilledThenPostsItAndGoesToTheMenu()
+    {
+        string data = GameProcess.NewDataFolder();
+        string output = null;
+        List<string> posts = Online(origin => output = GameProcess.Run("wait 3\nclick GenderRB2\nclick GamerRB1\n"
+            + "type gamesPlayedInput 12\ntype EmailInput tester@example\nclick ContinueButton\nshow\n"
+            + "type EmailInput tester@example.org\ntype gamesPlayedInput\nclick ContinueButton\nshow\n"
+            + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\nshow\n", data, origin, Polls));
+        Assert.Contains("state SIGNUP_MENU", Screens(output, 0));
+        Assert.Contains("ContinueButton [button, locked]", Screens(output, 0));
+        Assert.Contains("state SIGNUP_MENU", Screens(output, 1));
+        Assert.Contains("ContinueButton [button, locked]", Screens(output, 1));
+        Assert.Contains("state MENU_MAIN", Screens(output, 2));
+        string post = Assert.Single(posts);
+        Assert.StartsWith("POST /betatesters/ ", post);
+        Assert.Contains("\"email\":\"tester@example.org\",\"gender\":\"Man\",\"gamerProfile\":\"Casual\",\"puzzlesPlayed\":\"12\"", post);
+
+        output = GameProcess.Run("wait 3\nshow\n", data, null, Polls);
+        Assert.Contains("state MENU_MAIN", Screens(output, 0));
+        Assert.DoesNotContain("SignupBackground", output);
+    }
+
+    [Fact]
+    public void FinalFeedbackStepsItsPagesThenPostsEveryPagesAnswersAndTheAskScreenSaysYouCanExit()
+    {
+        string output = null;
+        List<string> posts = Online(origin => output = GameProcess.Run(Signup + "click QuitButton\nwait 1.5\nshow\n"
+            + "click CG_AskForFinalFeedback/YesButton\nwait 1.5\nshow\n"
+            + "click NextButton\nclick OverallPuzzlesRadioButtons/3\ntype PuzzlesInput fine\n"
+            + "click NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nshow\n"
+            + "click PreviousButton\nshow\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\n"
+            + "click RecommendRadioButtons/4\nshow\nclick FinishButton\nwait 1.5\nshow\n", null, origin, Polls));
+        Assert.Contains("state ASK_FOR_FINAL_FEEDBACK", Screens(output, 0));
+        Assert.Contains("state GAME_FINAL_FEEDBACK", Screens(output, 1));
+        Assert.Contains("FinalBackground(Clone)/NextButton [button]", Screens(output, 1));
+        Assert.DoesNotContain("PreviousButton", Screens(output, 1));
+        // Page 6 goes on to page 14, and Previous from there goes back to page 6.
+        Assert.Contains("FFPages/Page14/", Screens(output, 2));
+        Assert.Contains("FFPages/Page6/", Screens(output, 3));
+        Assert.DoesNotContain("FFPages/Page14/", Screens(output, 3));
+        Assert.Contains("FFPages/Page17/", Screens(output, 4));
+        Assert.Contains("FinishButton [button]", Screens(output, 4));
+        Assert.DoesNotContain("NextButton", Screens(output, 4));
+        Assert.Contains("state ASK_FOR_FINAL_FEEDBACK", Screens(output, 5));
+        Assert.Contains("GameResultText \"You can now exit the game\"", Screens(output, 5));
+        Assert.Contains("NoButton/Text \"Exit\"", Screens(output, 5));
+        Assert.DoesNotContain("YesButton", Screens(output, 5));
+        string post = Assert.Single(posts, p => p.StartsWith("POST /finalfeedback/ "));
+        Assert.Contains("\"a1\":\"3\",\"a2\":\"fine\",\"a3\":\"-1\"", post);
+        Assert.Contains("\"a36\":\"4\"", post);
+    }
+
+    [Fact]
+    public void AMessageThatFailsToSendIsStoredAndSentAtTheNextStart()
+    {
+        string data = GameProcess.NewDataFolder();
+        GameProcess.Run(Signup, data, null, Polls);
+        string stored = File.ReadAllText(Path.Combine(data, "SignupMsgs.txt"));
+        Assert.Contains("\"Email\":\"tester@example.org\"", stored);
+
+        string output = null;
+        List<string> posts = Online(origin => output = GameProcess.Run("wait 1\n", data, origin, Polls));
+        Assert.Contains("Old messages sent: 1 !", output);
+        string post = Assert.Single(posts);
+        Assert.StartsWith("POST /betatesters/ ", post);
+        Assert.Contains("\"email\":\"tester@example.org\"", post);
+        Assert.Equal("", File.ReadAllText(Path.Combine(data, "SignupMsgs.txt")));
+    }
+}
