@@ -47,6 +47,22 @@ public static class GameProcess
     /// <summary>Runs the script (player commands, one a line) and returns all the game printed.</summary>
     public static string Run(string script, string dataFolder = null, string httpOrigin = null, params string[] flags)
     {
+        using Process process = Start(dataFolder, httpOrigin, flags);
+        Task<string> output = process.StandardOutput.ReadToEndAsync();
+        Task<string> errors = process.StandardError.ReadToEndAsync();
+        process.StandardInput.Write(script.Replace("\r", ""));
+        process.StandardInput.Close();
+        if (!process.WaitForExit(120000))
+        {
+            process.Kill(true);
+            throw new TimeoutException("the game did not end:\n" + output.Result);
+        }
+        return output.Result + errors.Result;
+    }
+
+    /// <summary>Starts the game as Run does, for a test that types its commands while it talks to the game.</summary>
+    public static Process Start(string dataFolder = null, string httpOrigin = null, params string[] flags)
+    {
         var start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
@@ -71,17 +87,7 @@ public static class GameProcess
         {
             start.Environment["STANDIN_HTTP_ORIGIN"] = httpOrigin;
         }
-        using Process process = Process.Start(start);
-        Task<string> output = process.StandardOutput.ReadToEndAsync();
-        Task<string> errors = process.StandardError.ReadToEndAsync();
-        process.StandardInput.Write(script.Replace("\r", ""));
-        process.StandardInput.Close();
-        if (!process.WaitForExit(120000))
-        {
-            process.Kill(true);
-            throw new TimeoutException("the game did not end:\n" + output.Result);
-        }
-        return output.Result + errors.Result;
+        return Process.Start(start);
     }
 
     static string FindRepoRoot()

@@ -771,9 +771,9 @@ public class TetraManager
 
     private void HandleSwipePerformed(Direction swipeDirection)
     {
-        // Swipes are ignored unless the game is in regular, unpaused play; the swipe is stored and
-        // picked up by the next COMMANDS pass.
-        if (GameStateManager.currentState != GameState.GAME_REGULAR || WorldScript.instance.playerData.IsGamePaused()) return;
+        // Swipes are ignored unless the game is in regular or editor, unpaused play; the swipe is stored
+        // and picked up by the next COMMANDS pass.
+        if ((GameStateManager.currentState != GameState.GAME_REGULAR && GameStateManager.currentState != GameState.GAME_EDITOR) || WorldScript.instance.playerData.IsGamePaused()) return;
         this.swipeDirection = swipeDirection;
     }
 
