@@ -91,14 +91,15 @@ public class EditorTests
         {
             for (var clock = Stopwatch.StartNew(); ; Thread.Sleep(20))
             {
-                int at;
-                lock (output) { at = output.ToString().IndexOf(text, seen); }
+                string printed;
+                lock (output) { printed = output.ToString(); }
+                int at = printed.IndexOf(text, seen);
                 if (at >= 0)
                 {
                     seen = at + text.Length;
                     return;
                 }
-                Assert.True(clock.Elapsed.TotalSeconds < 60, "no \"" + text + "\" in:\n" + output);
+                Assert.True(clock.Elapsed.TotalSeconds < 60, "no \"" + text + "\" in:\n" + printed);
             }
         }
         // The game takes a message in a frame after it read it; frames run only on typed commands.
@@ -124,7 +125,10 @@ public class EditorTests
             string grid = Ask("GET", "GET received", "wait 1\n");
             Assert.Contains("\"x\":1,\"y\":0,\"effect\":\"sink\"", grid);
             Assert.Contains("\"x\":0,\"y\":0,\"effect\":\"no_effect\",\"charge\":1,", grid);
-            Assert.Contains("world goal(Clone)", output.ToString());
+            lock (output) { Assert.Contains("world goal(Clone)", output.ToString()); }
+            Type("key D\nwait 3\ntap\nwait 3\nshow\n");   // played and won, then back in the editor
+            WaitFor("state GAME_EDITOR ===");
+            Assert.Equal(grid, Ask("GET", "GET received", "wait 1\n"));   // the level as loaded, not as played
         }
         finally
         {

@@ -138,6 +138,7 @@ public class NetworkCommandManager
         if (decodedString.StartsWith("GET"))
         {
             Debug.Log("GET received");
+            this.outputJson = string.Empty;
             this.requestSerializedMapFromEditor = true;
 
             while (this.outputJson == string.Empty) { }
@@ -197,6 +198,7 @@ public class NetworkCommandManager
 
         if (this.requestSerializedMapFromEditor)
         {
+            this.requestSerializedMapFromEditor = false;
             if(GameStateManager.currentState == GameState.GAME_EDITOR)
             {
                 GameEvents.SignalNetworkCommandSerialize();
