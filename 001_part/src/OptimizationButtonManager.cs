@@ -146,7 +146,7 @@ internal class OptimizationButtonManager : ButtonManager
 
     private void MapConfToValues()
     {
-        SliderFor("MusicVolumeSlider").value = WorldScript.instance.soundManager.mainSource.volume;
+        SliderFor("MusicVolumeSlider").value = pd.musicVolume;
         SliderFor("EffectsVolumeSlider").value = WorldScript.instance.soundManager.effectSource.volume;
         vibrationEnabled.isOn = GameConstants.IS_VIBRATION_ENABLED;
         // The enum value is used straight as the dropdown index. This matches only while the

@@ -825,6 +825,7 @@ public class PlayerData
         this.musicVolume = settings.musicVolume;
         this.effectsVolume = settings.effectsvolume;
         GameConstants.IS_VIBRATION_ENABLED = settings.VibrationOn;
+        this.phoneVibration = settings.VibrationOn;
 
         SaveToDatabase();
     }
@@ -1009,6 +1010,7 @@ public class PlayerData
 
         WorldScript.instance.playerData = loadedPlayerData;
         WorldScript.instance.playerData.RegisterHandlers();
+        GameConstants.IS_VIBRATION_ENABLED = loadedPlayerData.phoneVibration;
 
         // Send game settings after loading from database. Sound manager and voice over manager listen to this call
         // Needed so save file is loaded in the same frame and not at awake stage. Required otherwise sound volumes are defaulted to 1.
