@@ -13,6 +13,18 @@ public class OnlineTests
         return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
     }
 
+    // From the galaxy map to star 1's first map (a swipe right wins it).
+    const string ToLevel = "click star_1\nwait 5\nclick PlayButton\nwait 3\n";
+
+    /// <summary>A data folder whose save holds one fast travel of each kind.</summary>
+    static string DataWithFastTravels()
+    {
+        string data = GameProcess.NewDataFolder();
+        string tickets = JsonSerializer.Serialize(new FastTravels { ftOneStar = 1, ftTwoStar = 1 }, new JsonSerializerOptions { IncludeFields = true });
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(new[] { new[] { "FastTravels", "s", tickets } }));
+        return data;
+    }
+
     static string Pref(string data, string key)
     {
         using JsonDocument prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
@@ -35,18 +47,21 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ShopListsProductsAndTheStoreAnswersUnpaidByDefault()
+    public void ShopListsProductsFromTheMapSettingsAndALevelAndTheStoreAnswersUnpaidByDefault()
     {
-        string data = GameProcess.NewDataFolder();
+        string data = DataWithFastTravels();
         string output = RunOnline(ToGalaxyMap + "click ShopIcon\nwait 1\nclick ftPanel\nwait 0.5\nshow\n"
             + "click 2Star_3Pack/bottom\nwait 0.5\nshow\ntap\nclick btnQuit\nclick btnQuit\nwait 1\n"
-            + "click GameSettings\nwait 1\nselect selectColor 2\nwait 1\nshow\nquit\n", data);
+            + "click GameSettings\nwait 1\nselect selectColor 2\nwait 1\nshow\nclick btnQuit\nwait 1\nclick OptimizationDone\nwait 1\n"
+            + ToLevel + "click SkipButton\nwait 0.5\nclick ToShopView\nwait 1\nshow\nquit\n", data);
         Assert.Contains("state SHOP_VIEW", Screens(output, 0));
         Assert.Contains("skipView(Clone)/2Star_10Pack/price \"$0.99\"", Screens(output, 0));
         Assert.Contains("purchaseResult \"Purchasing product \\n2 star 3 pack\\n has failed for UserCancelled", Screens(output, 1));
-        Assert.Contains("\"ftTwoStar\":0", Pref(data, "FastTravels"));
+        Assert.Contains("\"ftOneStar\":1,\"ftTwoStar\":1", Pref(data, "FastTravels"));
         Assert.Contains("state SHOP_VIEW", Screens(output, 2));
         Assert.Contains("colorView(Clone)/BUNDLE/bottom [button]", Screens(output, 2));
+        Assert.Contains("state SHOP_VIEW", Screens(output, 3));
+        Assert.Contains("skipView(Clone)/1Star_1Pack/bottom [button]", Screens(output, 3));
         Assert.DoesNotContain("EXCEPTION", output);
 
         output = GameProcess.Run(ToGalaxyMap + "click ShopIcon\nwait 1\nshow\n");
@@ -80,16 +95,37 @@ public class OnlineTests
     }
 
     [Fact]
-    public void SettingsChangedAndDoneAreThereAfterARestart()
+    public void SettingsChangedAndDoneAreThereAfterARestartAndOpenFromALevel()
     {
         string data = GameProcess.NewDataFolder();
         RunOnline(ToGalaxyMap + "click GameSettings\nwait 1\nslide MusicVolumeSlider 0.3\nslide EffectsVolumeSlider 0.4\n"
             + "click rdbEnableVibration\nselect selectColor 1\nclick OptimizationDone\nwait 1\nquit\n", data);
-        string output = RunOnline("wait 6\nclick ContinueAdventureButton\nwait 3\nclick GameSettings\nwait 1\nshow\n", data);
+        string output = RunOnline("wait 6\nclick ContinueAdventureButton\nwait 3\nclick GameSettings\nwait 1\nshow\n"
+            + "click OptimizationDone\nwait 1\n" + ToLevel + "click GameSettings\nwait 1\nshow\nslide EffectsVolumeSlider 0.6\n"
+            + "click OptimizationDone\nwait 1.5\nshow\nquit\n", data);
         string settings = Screens(output, 0);
         Assert.Contains("MusicVolumeSlider [slider 0.3]", settings);
         Assert.Contains("EffectsVolumeSlider [slider 0.4]", settings);
         Assert.Contains("rdbEnableVibration [toggle on]", settings);
         Assert.Contains("selectColor [dropdown 1 For All Eyes]", settings);
+        Assert.Contains("state GAME_OPTIMIZATION", Screens(output, 1));
+        Assert.Contains("rdbEnableVibration [toggle on]", Screens(output, 1));
+        Assert.Contains("state GAME_REGULAR", Screens(output, 2));
+        Assert.Contains("\"effectsVolume\":0.6", Pref(data, "playerdata"));
+    }
+
+    [Fact]
+    public void FastTravelTicketsSkipALevelWithTheirStarsAndAreUsedUp()
+    {
+        string data = DataWithFastTravels();
+        string output = RunOnline(ToGalaxyMap + ToLevel + "click SkipButton\nwait 0.5\nshow\nclick twoStarFT\nwait 6\n"
+            + "click SkipButton\nwait 0.5\nclick oneStarFT\nwait 6\nshow\nquit\n", data);
+        Assert.Contains("PurchaseFTPanel(Clone)/ft1 \"x1\"", Screens(output, 0));
+        Assert.Contains("PurchaseFTPanel(Clone)/ft2 \"x1\"", Screens(output, 0));
+        Assert.DoesNotContain("SkipButton", Screens(output, 1));
+        Assert.Contains("\"ftOneStar\":0,\"ftTwoStar\":0", Pref(data, "FastTravels"));
+        string player = Pref(data, "playerdata");
+        Assert.Contains("{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":2}", player);
+        Assert.Contains("{\"starIndex\":1,\"mapIndex\":1,\"starsCollected\":1}", player);
     }
 }

@@ -99,7 +99,7 @@ class ShopViewManager : ButtonManager
         mainView = canvasGroup.FindDescendantObject("mainView");
         contentIndicator = canvasGroup.FindDescendantObject("contentIndicators");
         purchaseResult = canvasGroup.FindDescendantObject("purchaseResult");
-        purchaseResultText = purchaseResult.GetComponent<Text>();
+        purchaseResultText = purchaseResult.GetComponentInChildren<Text>();
         loadingPanel = canvasGroup.FindDescendantObject("LoadingPanel");
         ciAnimator = contentIndicator.GetComponent<Animator>();
         ciLeft = contentIndicator.FindDescendantObject("Left");
