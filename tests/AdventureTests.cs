@@ -1,6 +1,7 @@
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
+using static GameProcess;
 
 /// <summary>
 /// The adventure up to the level (new / continue and the save, the galaxy map, the portal, the reader), each
@@ -9,12 +10,6 @@ using Xunit;
 public class AdventureTests
 {
     const string ToMenu = "wait 3\n";
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     static string SavedPlayer(string data)
     {

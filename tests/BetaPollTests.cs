@@ -1,4 +1,5 @@
 using Xunit;
+using static GameProcess;
 
 /// <summary>The beta polls (HIDE_BETA_POLLS false), each through a boot of the game, the beta-server stand-in receiving the forms.</summary>
 public class BetaPollTests
@@ -7,12 +8,6 @@ public class BetaPollTests
     // The menu is up after 3 s and sends a first start-up on to the signup form.
     const string Signup = "wait 3\nclick GenderRB2\nclick GamerRB1\ntype EmailInput tester@example.org\n"
         + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\n";
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     static List<string> Online(Func<string, string> run)
     {

@@ -1,16 +1,11 @@
 using Xunit;
+using static GameProcess;
 
 /// <summary>Start-up, menu, exit, sound, analytics and the internet check, each through a boot of the game.</summary>
 public class BootTests
 {
     // The first state entries wait for the music to fade (1 s each): the menu is up after 3 s.
     const string ToMenu = "wait 3\n";
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     [Fact]
     public void StartShowsTheIntroThenTheMainMenuAndATapSkipsTheIntro()

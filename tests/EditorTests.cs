@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using System.Text;
 using SQLite4Unity3d;
 using Xunit;
+using static GameProcess;
 
 /// <summary>
 /// The level editor, its files screen, its TCP command server and the archive screen, behind flags set before
@@ -13,12 +14,6 @@ public class EditorTests
 {
     const string Editor = "SHOW_EDITOR_BUTTON=True";
     const string ToEditor = "wait 3\nclick SingleGameButton\nwait 2\n";
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     /// <summary>A 5x5 grid of the given tiles (x, y, effect, charge, colours UP RIGHT DOWN LEFT), the rest empty.</summary>
     static string Grid(params (int x, int y, string effect, int charge, string colors)[] tiles)

@@ -39,6 +39,13 @@ public static class GameProcess
         return Run("", null, null, "probe", classAndMethod);
     }
 
+    /// <summary>The index-th screen that `show` printed in a run's output ("" when there is none).</summary>
+    public static string Screens(string output, int index)
+    {
+        string[] screens = output.Split("=== screen: ");
+        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
+    }
+
     public static string NewDataFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

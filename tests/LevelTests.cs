@@ -1,4 +1,5 @@
 using Xunit;
+using static GameProcess;
 
 /// <summary>
 /// Playing a level (J7), its result (J8) and the tutorials (J10), each through a boot of the game on star 1
@@ -13,12 +14,6 @@ public class LevelTests
         + "tap\nwait 2\nclick PlayButton\nwait 3\n";
     // Wins of maps 1-5; the result screen closes by itself and the next map loads.
     static readonly string[] Wins = { "key D\nwait 6\n", "tap -1 0\nwait 1\nkey D\nwait 6\n", "key D\nwait 6\n", "key D\nwait 6\n", "key D\nwait 6\n" };
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     static int Count(string text, string part)
     {

@@ -1,17 +1,12 @@
 using System.Text.Json;
 using Xunit;
+using static GameProcess;
 
 /// <summary>The online jobs (shop and purchases, settings, skipping with fast travels), each through a boot of the game.</summary>
 public class OnlineTests
 {
     // Online after the first check (5 s), then a new adventure, with the galaxy map's intro closed by a tap.
     const string ToGalaxyMap = "wait 6\nclick NewAdventureButton\nwait 3\ntap\nwait 1\n";
-
-    static string Screens(string output, int index)
-    {
-        string[] screens = output.Split("=== screen: ");
-        return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
-    }
 
     // From the galaxy map to star 1's first map (a swipe right wins it).
     const string ToLevel = "click star_1\nwait 5\nclick PlayButton\nwait 3\n";
