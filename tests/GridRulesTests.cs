@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The grid rules a level rests on (chains of connected tiles, the grid's JSON round trip), checked on the
+/// The grid rules a level rests on (chains of connected tiles, sink and mine activation and the game-over
+/// status, the grid's JSON round trip), checked on the
 /// game's own TetraManager inside a booted game (tiles need the game's objects).
 /// </summary>
 public class GridRulesTests
@@ -73,5 +74,32 @@ public class GridRulesTests
         Assert.Contains("cell [1,1], colors: 1 0 0 0 , effect: sink, charge: 0,", output);
         Assert.Contains("cell [1,2], colors: 0 0 0 3 , effect: mine,", output);
         Assert.Equal(6, output.Split("cell [").Length - 1);
+    }
+
+    public static void GameOverProbe()
+    {
+        TetraManager grid = WorldScript.instance.tetraManager;
+        var sink = (0, 0, "sink", 1, new[] { 0, 0, 0, 0 });
+        var emptySink = (2, 2, "sink", 0, new[] { 0, 0, 0, 0 });
+        var mine = (4, 4, "mine", 1, new[] { 0, 0, 0, 0 });
+        foreach (var (name, level) in new[] { ("won", Grid(sink)), ("open", Grid(sink, emptySink)), ("lost", Grid(sink, mine)) })
+        {
+            grid.Deserialize(level);
+            grid.RecalculateGrid();
+            foreach (Tetra tetra in grid.AllTetras)
+            {
+                tetra.PerformEffectUpdate();
+            }
+            Console.WriteLine(name + ": " + WorldScript.instance.mapConfiguration.GetGameOverStatus());
+        }
+    }
+
+    [Fact]
+    public void AChargedSinkActivatesAllActiveSinksWinAndAnActiveMineLoses()
+    {
+        string output = GameProcess.Probe("GridRulesTests.GameOverProbe");
+        Assert.Contains("won: GAME_WIN", output);
+        Assert.Contains("open: NOT_OVER", output);
+        Assert.Contains("lost: GAME_LOSS", output);
     }
 }
