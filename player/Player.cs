@@ -228,8 +228,10 @@ public static class Player
             {
                 TextMesh mesh = o.GetComponent<TextMesh>();
                 Vector3 at = o.transform.position;
+                TetraScript tile = o.GetComponent<TetraScript>();
                 Console.WriteLine("world " + Path(o) + " (" + at.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
-                    + at.y.ToString("0.##", CultureInfo.InvariantCulture) + ")" + (mesh != null ? " \"" + mesh.text + "\"" : ""));
+                    + at.y.ToString("0.##", CultureInfo.InvariantCulture) + ")" + (mesh != null ? " \"" + mesh.text + "\"" : "")
+                    + (tile != null ? " colours " + string.Join("", tile.tetra.colors) + " charges " + tile.tetra.ChargeCount : ""));
             }
         }
         foreach (AudioSource source in Engine.AllObjects(false).SelectMany(o => o.GetComponentsInChildren<AudioSource>().Where(a => a.gameObject == o)))
