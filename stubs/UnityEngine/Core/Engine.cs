@@ -107,25 +107,7 @@ namespace UnityEngine
             Input.s_PendingPresses.Add(key);
         }
 
-        // Down in the next frame, held (GetKey) until ReleaseKey; GetKeyUp in the frame after the release.
-        public static void HoldKey(KeyCode key)
-        {
-            Input.s_PendingPresses.Add(key);
-            Input.s_HeldByHost.Add(key);
-        }
-
-        public static void ReleaseKey(KeyCode key)
-        {
-            Input.s_HeldByHost.Remove(key);
-        }
-
-        // GetMouseButtonDown(0) (and GetMouseButton(0)) true in the next frame, at the given screen position.
-        public static void MouseDown(Vector2 screenPosition)
-        {
-            Input.mousePosition = screenPosition;
-            Input.s_PendingMouseDown = true;
-        }
-
+        // GetMouseButtonDown(0) true in the next frame.
         public static void MouseDown()
         {
             Input.s_PendingMouseDown = true;
@@ -148,12 +130,6 @@ namespace UnityEngine
             FeedTouches(began);
             FeedTouches(moved);
             FeedTouches(ended);
-        }
-
-        public static Vector3 Acceleration
-        {
-            get { return Input.acceleration; }
-            set { Input.acceleration = value; }
         }
 
         // Sends OnMouseUpAsButton to the scripts of an active object at once; false if it is not active.
@@ -242,11 +218,6 @@ namespace UnityEngine
         }
 
         // The scene's top-level objects, in hierarchy order.
-        public static GameObject[] RootObjects
-        {
-            get { return s_Roots.FindAll(go => !go.m_Destroyed).ToArray(); }
-        }
-
         // Every scene object in hierarchy order (depth first, parents first); inactive ones only if asked.
         public static List<GameObject> AllObjects(bool includeInactive)
         {

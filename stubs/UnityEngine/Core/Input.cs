@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Input, Touch and TouchPhase. The host feeds the input a frame ahead
-// (Engine.PressKey, HoldKey, MouseDown, FeedTouches); at the start of each frame it becomes the current
-// input: GetKeyDown and GetMouseButtonDown are true only in the frame of the press.
+// (Engine.PressKey, MouseDown, FeedTouches); at the start of each frame it becomes the current input: a
+// key is down (GetKeyDown) and held (GetKey) only in the frame of the press, as is the mouse button.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,35 +26,26 @@ namespace UnityEngine
     {
         // Fed by the host for the next frame.
         internal static readonly HashSet<KeyCode> s_PendingPresses = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> s_HeldByHost = new HashSet<KeyCode>();
         internal static bool s_PendingMouseDown;
         internal static readonly Queue<Touch[]> s_PendingTouches = new Queue<Touch[]>();
 
         // This frame's input.
         private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        private static bool s_MouseDown, s_MouseHeld;
+        private static bool s_MouseDown;
         private static Touch[] s_Touches = new Touch[0];
 
         internal static void BeginFrame()
         {
-            HashSet<KeyCode> before = s_Held;
             s_Down = new HashSet<KeyCode>(s_PendingPresses);
-            s_Held = new HashSet<KeyCode>(s_PendingPresses);
-            s_Held.UnionWith(s_HeldByHost);
-            s_Up = new HashSet<KeyCode>(before);
-            s_Up.ExceptWith(s_Held);
             s_PendingPresses.Clear();
             s_MouseDown = s_PendingMouseDown;
-            s_MouseHeld = s_PendingMouseDown;
             s_PendingMouseDown = false;
             s_Touches = s_PendingTouches.Count > 0 ? s_PendingTouches.Dequeue() : new Touch[0];
         }
 
         public static bool GetKey(KeyCode key)
         {
-            return s_Held.Contains(key);
+            return s_Down.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -62,23 +53,11 @@ namespace UnityEngine
             return s_Down.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return s_Up.Contains(key);
-        }
-
         // Only the left button (0) is ever pressed here.
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_MouseHeld;
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && s_MouseDown;
         }
-
-        public static Vector3 mousePosition { get; internal set; }
 
         public static int touchCount
         {
@@ -95,6 +74,6 @@ namespace UnityEngine
             return s_Touches[index];
         }
 
-        public static Vector3 acceleration { get; internal set; }
+        public static Vector3 acceleration { get; private set; }
     }
 }

@@ -1,16 +1,11 @@
-// Stand-in for Unity's UnityEngine.Random: Range (float inclusive, int max-exclusive), value, InitState.
+// Stand-in for Unity's UnityEngine.Random: Range (float inclusive, int max-exclusive), value.
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        private static readonly System.Random generator = new System.Random();
 
         // A float in [0, 1], both ends included as in Unity.
         public static float value

@@ -6,6 +6,7 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, Vector4> properties = new Dictionary<string, Vector4>();
+        private Color m_Color = Color.white;
 
         public Material()
         {
@@ -23,6 +24,7 @@ namespace UnityEngine
             {
                 name = source.name;
                 shader = source.shader;
+                m_Color = source.m_Color;
                 foreach (KeyValuePair<string, Vector4> pair in source.properties)
                 {
                     properties[pair.Key] = pair.Value;
@@ -32,16 +34,11 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        // Unity's Material.color is the "_Color" property (white when never set).
+        // Unity's Material.color (white when never set).
         public Color color
         {
-            get { return HasProperty("_Color") ? GetColor("_Color") : Color.white; }
-            set { SetColor("_Color", value); }
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            return properties.ContainsKey(propertyName);
+            get { return m_Color; }
+            set { m_Color = value; }
         }
 
         public void SetFloat(string propertyName, float value)
@@ -49,87 +46,26 @@ namespace UnityEngine
             properties[propertyName] = new Vector4(value, 0f, 0f, 0f);
         }
 
-        public float GetFloat(string propertyName)
-        {
-            Vector4 v;
-            return properties.TryGetValue(propertyName, out v) ? v.x : 0f;
-        }
-
         public void SetVector(string propertyName, Vector4 vector)
         {
             properties[propertyName] = vector;
-        }
-
-        public Vector4 GetVector(string propertyName)
-        {
-            Vector4 v;
-            return properties.TryGetValue(propertyName, out v) ? v : Vector4.zero;
-        }
-
-        public void SetColor(string propertyName, Color color)
-        {
-            properties[propertyName] = color;
-        }
-
-        public Color GetColor(string propertyName)
-        {
-            Vector4 v;
-            return properties.TryGetValue(propertyName, out v) ? (Color)v : Color.clear;
         }
     }
 
     public sealed class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, Vector4> properties = new Dictionary<string, Vector4>();
-
-        public bool isEmpty
-        {
-            get { return properties.Count == 0; }
-        }
-
-        public void Clear()
-        {
-            properties.Clear();
-        }
+        private readonly Dictionary<string, float> properties = new Dictionary<string, float>();
 
         public void SetFloat(string name, float value)
         {
-            properties[name] = new Vector4(value, 0f, 0f, 0f);
-        }
-
-        public float GetFloat(string name)
-        {
-            Vector4 v;
-            return properties.TryGetValue(name, out v) ? v.x : 0f;
-        }
-
-        public void SetVector(string name, Vector4 value)
-        {
             properties[name] = value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 v;
-            return properties.TryGetValue(name, out v) ? v : Vector4.zero;
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            properties[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Vector4 v;
-            return properties.TryGetValue(name, out v) ? (Color)v : Color.clear;
         }
 
         // Copies this block's values into another (used by renderers to keep their own copy).
         public void CopyTo(MaterialPropertyBlock other)
         {
             other.properties.Clear();
-            foreach (KeyValuePair<string, Vector4> pair in properties)
+            foreach (KeyValuePair<string, float> pair in properties)
             {
                 other.properties[pair.Key] = pair.Value;
             }
