@@ -11,21 +11,13 @@ public class AdventureTests
 {
     const string ToMenu = "wait 3\n";
 
-    static string SavedPlayer(string data)
-    {
-        var entries = JsonSerializer.Deserialize<List<string[]>>(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
-        return entries.First(e => e[0] == "playerdata")[2];
-    }
-
     /// <summary>A data folder holding a started adventure (PlayerPrefs file of the stand-in) with these stars solved.</summary>
     static string SaveWithSolvedStars(params int[] stars)
     {
-        string data = GameProcess.NewDataFolder();
         string solved = string.Join(",", stars.Select(s => "{\"starIndex\":" + s + ",\"solvedMaps\":6}"));
         string player = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[" + solved
             + "],\"starsFromMap\":[{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":3}],\"seenTutorials\":[1000,1001,1002,1004]}";
-        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(new[] { new[] { "playerdata", "s", player } }));
-        return data;
+        return DataWithSave(new[] { "playerdata", "s", player });
     }
 
     [Fact]
@@ -33,7 +25,7 @@ public class AdventureTests
     {
         string data = GameProcess.NewDataFolder();
         string output = GameProcess.Run(ToMenu + "click NewAdventureButton\nwait 2\ntap\nwait 1\nclick star_1000\nwait 5\nquit\n", data);
-        Assert.Contains("\"currentStarIndex\":1000", SavedPlayer(data));
+        Assert.Contains("\"currentStarIndex\":1000", SavedPref(data, "playerdata"));
 
         output = GameProcess.Run(ToMenu + "show\nclick NewAdventureButton\nwait 1.5\nshow\nclick NoButton\nwait 1.5\n"
             + "click ContinueAdventureButton\nwait 2\nshow\nquit\n", data);
@@ -41,12 +33,12 @@ public class AdventureTests
         Assert.Contains("state CONFIRM_NEW_ADVENTURE", Screens(output, 1));
         Assert.Contains("state GALAXY_MAP", Screens(output, 2));
         Assert.DoesNotContain("IntroTutorialScreen", Screens(output, 2));
-        Assert.Contains("\"currentStarIndex\":1000", SavedPlayer(data));
+        Assert.Contains("\"currentStarIndex\":1000", SavedPref(data, "playerdata"));
         Assert.DoesNotContain("EXCEPTION", output);
 
         output = GameProcess.Run(ToMenu + "click NewAdventureButton\nwait 1.5\nclick YesButton\nwait 2\nshow\nquit\n", data);
         Assert.Contains("IntroTutorialScreen/introText", Screens(output, 0));
-        Assert.Contains("\"currentStarIndex\":1,", SavedPlayer(data));
+        Assert.Contains("\"currentStarIndex\":1,", SavedPref(data, "playerdata"));
     }
 
     [Fact]

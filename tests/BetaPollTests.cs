@@ -51,11 +51,9 @@ public class BetaPollTests
     public void LevelFeedbackFollowsAWonLevelOncePerMapAndPostsItsRatingsAndComment()
     {
         // A save past signup whose star 1 is solved and whose map 1 (the first of star 1) already has feedback.
-        string data = GameProcess.NewDataFolder();
         string player = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[{\"starIndex\":1,\"solvedMaps\":6}],"
             + "\"seenTutorials\":[1000,1001,1002,1004],\"feedbackGivenByMapID\":[1]}";
-        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), System.Text.Json.JsonSerializer.Serialize(
-            new[] { new[] { "firstStartup", "i", "1" }, new[] { "playerdata", "s", player } }));
+        string data = DataWithSave(new[] { "firstStartup", "i", "1" }, new[] { "playerdata", "s", player });
         string output = null;
         List<string> posts = Online(origin => output = GameProcess.Run("wait 3\nclick ContinueAdventureButton\nwait 2\nclick star_1\nwait 4\n"
             + "click PlayButton\nwait 3\nkey D\nwait 6\nshow\ntap -1 0\nwait 1\nkey D\nwait 6\nshow\nclick ChallengeRB2\nshow\n"
@@ -71,8 +69,7 @@ public class BetaPollTests
         Assert.StartsWith("POST /levelfeedback/ ", post);
         Assert.Contains("\"mapID\":\"2\",\"numberOfMoves\":\"2\"", post);
         Assert.Contains("\"enjoyable\":\"4\",\"challenge\":\"2\",\"comment\":\"too easy\"", post);
-        var save = System.Text.Json.JsonSerializer.Deserialize<List<string[]>>(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
-        Assert.Contains("\"feedbackGivenByMapID\":[1,2]", save.First(e => e[0] == "playerdata")[2]);
+        Assert.Contains("\"feedbackGivenByMapID\":[1,2]", SavedPref(data, "playerdata"));
     }
 
     [Fact]

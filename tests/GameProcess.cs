@@ -46,6 +46,21 @@ public static class GameProcess
         return index + 1 < screens.Length ? screens[index + 1].Split("=== end ===")[0] : "";
     }
 
+    /// <summary>A new data folder whose save (the stand-in's PlayerPrefs file) holds these entries: key, type ("s", "i"), value.</summary>
+    public static string DataWithSave(params string[][] entries)
+    {
+        string folder = NewDataFolder();
+        File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"), System.Text.Json.JsonSerializer.Serialize(entries));
+        return folder;
+    }
+
+    /// <summary>The value saved under key in the data folder's PlayerPrefs file.</summary>
+    public static string SavedPref(string dataFolder, string key)
+    {
+        var entries = System.Text.Json.JsonSerializer.Deserialize<List<string[]>>(File.ReadAllText(Path.Combine(dataFolder, "PlayerPrefs.json")));
+        return entries.First(e => e[0] == key)[2];
+    }
+
     public static string NewDataFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

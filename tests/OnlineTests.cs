@@ -14,16 +14,8 @@ public class OnlineTests
     /// <summary>A data folder whose save holds one fast travel of each kind.</summary>
     static string DataWithFastTravels()
     {
-        string data = GameProcess.NewDataFolder();
         string tickets = JsonSerializer.Serialize(new FastTravels { ftOneStar = 1, ftTwoStar = 1 }, new JsonSerializerOptions { IncludeFields = true });
-        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(new[] { new[] { "FastTravels", "s", tickets } }));
-        return data;
-    }
-
-    static string Pref(string data, string key)
-    {
-        using JsonDocument prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
-        return prefs.RootElement.EnumerateArray().First(e => e[0].GetString() == key)[2].GetString();
+        return DataWithSave(new[] { "FastTravels", "s", tickets });
     }
 
     /// <summary>Runs the script with the beta server as the game's only internet.</summary>
@@ -52,7 +44,7 @@ public class OnlineTests
         Assert.Contains("state SHOP_VIEW", Screens(output, 0));
         Assert.Contains("skipView(Clone)/2Star_10Pack/price \"$0.99\"", Screens(output, 0));
         Assert.Contains("purchaseResult \"Purchasing product \\n2 star 3 pack\\n has failed for UserCancelled", Screens(output, 1));
-        Assert.Contains("\"ftOneStar\":1,\"ftTwoStar\":1", Pref(data, "FastTravels"));
+        Assert.Contains("\"ftOneStar\":1,\"ftTwoStar\":1", SavedPref(data, "FastTravels"));
         Assert.Contains("state SHOP_VIEW", Screens(output, 2));
         Assert.Contains("colorView(Clone)/BUNDLE/bottom [button]", Screens(output, 2));
         Assert.Contains("state SHOP_VIEW", Screens(output, 3));
@@ -72,7 +64,7 @@ public class OnlineTests
             + "click 1Star_1Pack/bottom\nwait 0.5\nclick 1Star_5Pack/bottom\nwait 0.5\n"
             + "click 2Star_3Pack/bottom\nwait 0.5\nclick 2Star_10Pack/bottom\nwait 0.5\nshow\nquit\n", data, "PayForPurchases=true");
         Assert.Contains("has completed succesfully", Screens(output, 0));
-        Assert.Contains("\"ftOneStar\":6,\"ftTwoStar\":13", Pref(data, "FastTravels"));
+        Assert.Contains("\"ftOneStar\":6,\"ftTwoStar\":13", SavedPref(data, "FastTravels"));
     }
 
     [Fact]
@@ -84,7 +76,7 @@ public class OnlineTests
         Assert.Contains("IOT_color_pack paid", output);
         Assert.Contains("Invalid receipt, not unlocking content", output);
         Assert.DoesNotContain("OWNED", Screens(output, 0));
-        Assert.DoesNotContain("IOT", Pref(data, "purchaseData"));
+        Assert.DoesNotContain("IOT", SavedPref(data, "purchaseData"));
         Assert.Contains("selectColor [dropdown 0 Default]", Screens(output, 1));
         Assert.DoesNotContain("Ice Of Titan", output);
     }
@@ -106,7 +98,7 @@ public class OnlineTests
         Assert.Contains("state GAME_OPTIMIZATION", Screens(output, 1));
         Assert.Contains("rdbEnableVibration [toggle on]", Screens(output, 1));
         Assert.Contains("state GAME_REGULAR", Screens(output, 2));
-        Assert.Contains("\"effectsVolume\":0.6", Pref(data, "playerdata"));
+        Assert.Contains("\"effectsVolume\":0.6", SavedPref(data, "playerdata"));
     }
 
     [Fact]
@@ -118,8 +110,8 @@ public class OnlineTests
         Assert.Contains("PurchaseFTPanel(Clone)/ft1 \"x1\"", Screens(output, 0));
         Assert.Contains("PurchaseFTPanel(Clone)/ft2 \"x1\"", Screens(output, 0));
         Assert.DoesNotContain("SkipButton", Screens(output, 1));
-        Assert.Contains("\"ftOneStar\":0,\"ftTwoStar\":0", Pref(data, "FastTravels"));
-        string player = Pref(data, "playerdata");
+        Assert.Contains("\"ftOneStar\":0,\"ftTwoStar\":0", SavedPref(data, "FastTravels"));
+        string player = SavedPref(data, "playerdata");
         Assert.Contains("{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":2}", player);
         Assert.Contains("{\"starIndex\":1,\"mapIndex\":1,\"starsCollected\":1}", player);
     }
