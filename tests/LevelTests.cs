@@ -40,6 +40,18 @@ public class LevelTests
     }
 
     [Fact]
+    public void ASwipeThatMovesNoChargeAndAnAttractorPullByATapCountNoMove()
+    {
+        // Map 1: W runs into the wall, on the fresh map and after Restart; map 6: W, then a tap turns the attractor, which pulls the charge.
+        string output = GameProcess.Run(ToFirstMap + "key W\nwait 1\nshow\nclick RestartButton\nwait 1\nkey W\nwait 1\nkey D\nwait 2.5\nshow\nwait 4\n"
+            + string.Concat(Wins.Skip(1)) + "key W\nwait 1\ntap -1 0\nwait 2\nshow\n");
+        Assert.Contains("swipeCounter \"moves used\\n0\"", Screens(output, 0));
+        Assert.Contains("moveCounter/counter \"1\"", Screens(output, 1));
+        Assert.Contains("world attractor(Clone) (-1, 0) colours 1111 charges 1", Screens(output, 2));
+        Assert.Contains("swipeCounter \"moves used\\n0\"", Screens(output, 2));
+    }
+
+    [Fact]
     public void J8_TheResultCountsStarsSavesThemAndLeadsOnLossesReplayTheMap()
     {
         string data = GameProcess.NewDataFolder();

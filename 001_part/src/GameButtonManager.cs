@@ -409,6 +409,7 @@ class GameButtonManager : ButtonManager
     {
         // Restart clears the moves and reports zero, then reloads the optimum for the current map.
         playerSwipeCount = 0;
+        chargeMoved = swipePerformed = false;
         GameEvents.SignalMapSwipeCount(0);
         optimumSwipeCount = WorldScript.instance.gameDatabase.LoadOptimumSwipeForMap(pd.currentStarIndex, pd.currentMapInStar);
         swipeCounterText.text = "moves used\n" + playerSwipeCount;
@@ -711,7 +712,7 @@ class GameButtonManager : ButtonManager
 
     /// <summary>
     /// A move counts only when a swipe and a charge stop at a tetra both came before this flow.
-    /// Either one alone leaves the count unchanged, and both flags are cleared together, so one
+    /// Either one alone leaves the count unchanged, and both flags are cleared after every flow, so one
     /// flow adds at most one move.
     /// </summary>
     private void HandleChargeFlowPerformed()
@@ -722,10 +723,9 @@ class GameButtonManager : ButtonManager
             // move.
             allowedToCountSwipes = true;
             playerSwipeCount++;
-
-            chargeMoved = false;
-            swipePerformed = false;
         }
+        chargeMoved = false;
+        swipePerformed = false;
     }
 
 
