@@ -46,6 +46,7 @@ public class ReaderButtonManager : ButtonManager
         // Handlers are added in the constructor and never removed, so they live as long as the
         // event sources.
         GameEvents.StarClicked += new IntStringHandler(HandleStarClicked);
+        GameEvents.CurrentStarChangeRequested += index => HandleStarClicked(index, StarUtils.StarByIndex(index).GetComponent<StarScript>().starName);
         GameEvents.StarWasSolved += new IntHandler(HandleStarWasSolved);
         GameEvents.SwipePerformed += new DirectionHandler(HandleSwipePerformed);
         GameEvents.SwipeMoved += new SwipeMovingDelegate(HandleSwipeMoved);
@@ -75,7 +76,7 @@ public class ReaderButtonManager : ButtonManager
         markerScript = ExtensionMethods.FindDescendantObject(canvasGroup, "StarStageMarkers").GetComponent<StageMarkers>();
         buttonPanel = ExtensionMethods.FindDescendantObject(canvasGroup, "HidableButtonPanel").gameObject;
         starNameTextComponent = ExtensionMethods.FindDescendantObject(canvasGroup, "StarName").GetComponent<Text>();
-        // starName comes from HandleStarClicked, which has to run before the reader opens.
+        // starName comes from HandleStarClicked (a star click or a galaxy jump), which has to run before the reader opens.
         starNameTextComponent.text = starName;
 
         allButtons = new List<Button>();
