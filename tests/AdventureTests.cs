@@ -64,17 +64,19 @@ public class AdventureTests
     [Fact]
     public void PortalLeadsToGalaxyOneThroughTheEpisodeIntroAndBack()
     {
-        string output = GameProcess.Run(ToMenu + "click ContinueAdventureButton\nwait 2\nshow\nclick star_1000\nwait 6\nclick GalaxyButton\nwait 2\nclick portal_100\nwait 1.5\nshow\nwait 6\nshow\n"
+        string output = GameProcess.Run(ToMenu + "click ContinueAdventureButton\nwait 2\nshow\nclick star_1000\nwait 6\nclick GalaxyButton\nwait 2\nclick portal_100\nwait 1.5\nshow\nwait 8\nshow\n"
             + "click GalaxyButton\nwait 2\nshow\nclick portal_98\nwait 6\nshow\n", SaveWithSolvedStars(1, 2));
         Assert.Contains("StarMap_0/Stars/portal_100", Screens(output, 0));
         Assert.Contains("state INTRO_TEXT", Screens(output, 1));
-        Assert.Contains("StarMap_1/Stars/star_101/star_number(Clone)/Text (30, -4) \"16\"", Screens(output, 1));
+        Assert.Contains("galaxyChangePanel/episode \"EPISODE 2\"", Screens(output, 1));
+        Assert.Contains("galaxyChangePanel/Text_3 \"The journey goes on.\"", Screens(output, 1));
         Assert.Contains("state READER_SCREEN", Screens(output, 2));
         Assert.Contains("\"\\nVega: a bright star of the second galaxy.\\n\"", Screens(output, 2));
         Assert.Contains("StarName \"Vega\"", Screens(output, 2));
         Assert.Contains("SynopsisButton [button, locked]", Screens(output, 2));
         Assert.Contains("state GALAXY_MAP", Screens(output, 3));
         Assert.Contains("StarMap_1/Stars/portal_98", Screens(output, 3));
+        Assert.Contains("StarMap_1/Stars/star_101/star_number(Clone)/Text (30, -4) \"16\"", Screens(output, 3));
         Assert.Contains("state GALAXY_MAP", Screens(output, 4));
         Assert.Contains("StarMap_0/Stars/star_2 ", Screens(output, 4));
         Assert.DoesNotContain("StarMap_1", Screens(output, 4));

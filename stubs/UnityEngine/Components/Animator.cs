@@ -1,8 +1,10 @@
 // Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo. The animator holds its speed, its
 // controller and its parameters (bools and triggers); there is no animation data, so every state has
 // already ended: GetCurrentAnimatorStateInfo gives normalizedTime 1 on every layer, and the
-// controller made on first read has no clips.
+// controller made on first read has no clips unless the scene text names them (clips).
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -31,6 +33,19 @@ namespace UnityEngine
                 return m_Controller;
             }
             set { m_Controller = value; }
+        }
+
+        // Stand-in only, for the scene text: the controller's clips as "name:seconds" (a name and a length, no curves).
+        public string[] clips
+        {
+            set
+            {
+                runtimeAnimatorController.m_Clips = Array.ConvertAll(value, clip => new AnimationClip
+                {
+                    name = clip.Split(':')[0],
+                    m_Length = float.Parse(clip.Split(':')[1], CultureInfo.InvariantCulture)
+                });
+            }
         }
 
         public void SetBool(string name, bool value)
