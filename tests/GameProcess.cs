@@ -54,6 +54,15 @@ public static class GameProcess
         return folder;
     }
 
+    /// <summary>A data folder holding a started adventure (PlayerPrefs file of the stand-in) with these stars solved.</summary>
+    public static string SaveWithSolvedStars(params int[] stars)
+    {
+        string solved = string.Join(",", stars.Select(s => "{\"starIndex\":" + s + ",\"solvedMaps\":6}"));
+        string player = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[" + solved
+            + "],\"starsFromMap\":[{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":3}],\"seenTutorials\":[1000,1001,1002,1004]}";
+        return DataWithSave(new[] { "playerdata", "s", player });
+    }
+
     /// <summary>The value saved under key in the data folder's PlayerPrefs file.</summary>
     public static string SavedPref(string dataFolder, string key)
     {

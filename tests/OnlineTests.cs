@@ -115,4 +115,17 @@ public class OnlineTests
         Assert.Contains("{\"starIndex\":1,\"mapIndex\":0,\"starsCollected\":2}", player);
         Assert.Contains("{\"starIndex\":1,\"mapIndex\":1,\"starsCollected\":1}", player);
     }
+
+    [Fact]
+    public void Star7IsReachedFromStar1AndItsTutorialGivesAFreeTicketOfEachKindThatSkipsAMap()
+    {
+        string data = SaveWithSolvedStars(1);
+        string output = RunOnline("wait 6\nclick ContinueAdventureButton\nwait 3\nclick star_7\nwait 5\nclick PlayButton\nwait 3\n"
+            + "tap\nwait 2\nclick SkipButton\nwait 0.5\nshow\nclick oneStarFT\nwait 6\nquit\n", data);
+        Assert.Contains("Tutorial being shown: 1003", output);
+        Assert.Contains("PurchaseFTPanel(Clone)/ft1 \"x1\"", Screens(output, 0));
+        Assert.Contains("PurchaseFTPanel(Clone)/ft2 \"x1\"", Screens(output, 0));
+        Assert.Contains("\"ftOneStar\":0,\"ftTwoStar\":1", SavedPref(data, "FastTravels"));
+        Assert.Contains("{\"starIndex\":7,\"mapIndex\":0,\"starsCollected\":1}", SavedPref(data, "playerdata"));
+    }
 }
