@@ -67,6 +67,11 @@ public class EditorTests
         GridJSON saved = Assert.Single(database.Table<GridJSON>().Where(row => row.slot >= 0).ToList());
         Assert.Equal((3, "mine"), (saved.slot, saved.name));
         Assert.Contains("\"effect\":\"no_effect\"", saved.grid_data);
+
+        // The next start keeps the database copy in the data folder: the slot loads back.
+        output = GameProcess.Run(ToEditor + "key F2\nwait 1\nshow\nclick SaveLoadPanel_3/LoadButton\nframes 1\nshow\n", data, null, Editor);
+        Assert.Contains("SaveLoadPanel_3/InputField/Placeholder \"mine\"", Screens(output, 0));
+        Assert.Contains("world block(Clone)", Screens(output, 1));
     }
 
     [Fact]

@@ -24,27 +24,26 @@ public class GameDatabase
     /// <param name="DatabaseName"></param>
     public GameDatabase(string DatabaseName)
     {
-        // Any copy already in persistent storage is deleted and replaced on every construction, so
-        // anything written to the database file (including custom grid slots) does not survive a
-        // new GameDatabase.
+        // The bundled database is copied to persistent storage only when no copy is there, so
+        // anything written to the database file (including custom grid slots) survives a new
+        // GameDatabase.
         string tempFolder = string.Format("{0}/{1}", Application.persistentDataPath, DatabaseName);
         Debug.Log("Persistent datapath: " + tempFolder);
-        if (File.Exists(tempFolder))
+        if (!File.Exists(tempFolder))
         {
-            File.Delete(tempFolder);
+            string URL = "jar:file://" + Application.dataPath + "!/assets/" + DatabaseName;
+            // The jar:file URL reads the bundled file from inside the Android package, where File APIs
+            // cannot reach; SQLite needs a real file, hence the copy to persistent storage.
+            var loadDb = new WWW(URL);
+            // Busy-waits on the calling thread until the read finishes, so the constructor blocks
+            // until the whole file is loaded.
+            while (!loadDb.isDone) { }
+            Debug.Log("[Unity Android] Copying to persistent datapath.");
+            File.WriteAllBytes(tempFolder, loadDb.bytes);
+
+            Debug.Log("Database written");
         }
 
-        string URL = "jar:file://" + Application.dataPath + "!/assets/" + DatabaseName;
-        // The jar:file URL reads the bundled file from inside the Android package, where File APIs
-        // cannot reach; SQLite needs a real file, hence the copy to persistent storage.
-        var loadDb = new WWW(URL);
-        // Busy-waits on the calling thread until the read finishes, so the constructor blocks
-        // until the whole file is loaded.
-        while (!loadDb.isDone) { }
-        Debug.Log("[Unity Android] Copying to persistent datapath.");
-        File.WriteAllBytes(tempFolder, loadDb.bytes);
-
-        Debug.Log("Database written");
         string path = tempFolder;
 
         // The connection opens the copy, never the bundled asset, so writes go to the persistent

@@ -123,11 +123,12 @@ public class NetworkCommandManager
         this.networkStream = client.GetStream();
 
         byte[] receivedBytes = new byte[16384];
+        // Only the bytes read are kept, for the log and the decoded text.
+        Array.Resize(ref receivedBytes, this.networkStream.Read(receivedBytes, 0, receivedBytes.Length));
         lock (this.receivedMessages)
         {
             receivedMessages.Add(receivedBytes);
         }
-        this.networkStream.Read(receivedBytes, 0, receivedBytes.Length);
         string decodedString = System.Text.Encoding.ASCII.GetString(receivedBytes);
 
         if (decodedString.StartsWith("LOAD"))

@@ -1,7 +1,7 @@
 // Stand-in for Unity's JsonUtility: Unity's serializer rules on JSON text. Serialized: public fields and
 // [SerializeField] private fields (not [NonSerialized], static or readonly) of primitive, string, enum
 // (as its number), [Serializable] class/struct, and arrays / List<T> of those; properties are ignored.
-// Reading ignores unknown keys and trailing NUL bytes and keeps fields the text does not name.
+// Reading ignores unknown keys and keeps fields the text does not name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,7 +61,7 @@ namespace UnityEngine
             JsonElement root;
             try
             {
-                using (JsonDocument document = JsonDocument.Parse(json.TrimEnd('\0', ' ', '\t', '\r', '\n')))
+                using (JsonDocument document = JsonDocument.Parse(json))
                 {
                     root = document.RootElement.Clone();
                 }
