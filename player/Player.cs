@@ -26,6 +26,13 @@ public static class Player
         Engine.GameAssembly = typeof(WorldScript).Assembly;
         Engine.Boot("Main");
         Engine.Frame();
+        Commands(input);
+        return 0;
+    }
+
+    /// <summary>Runs the commands read from input in the booted game until it ends or the game quits.</summary>
+    public static void Commands(TextReader input)
+    {
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
@@ -44,7 +51,6 @@ public static class Player
             }
         }
         Console.Out.Flush();
-        return 0;
     }
 
     static void Execute(string line)
@@ -240,6 +246,10 @@ public static class Player
             {
                 Console.WriteLine("audio " + Path(source.gameObject) + " \"" + source.clip.name + "\" volume "
                     + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
+            }
+            if (source.lastOneShotClip != null)
+            {
+                Console.WriteLine("audio " + Path(source.gameObject) + " last effect \"" + source.lastOneShotClip.name + "\"");
             }
         }
         Console.WriteLine("=== end ===");

@@ -51,13 +51,15 @@ public class BootTests
     }
 
     [Fact]
-    public void EachStatePlaysItsMusic()
+    public void EachStatePlaysItsMusicAndAWinItsEffect()
     {
-        string output = GameProcess.Run(ToMenu + "show\nclick NewAdventureButton\nwait 3\nshow\n");
+        string output = GameProcess.Run(ToMenu + "show\nclick NewAdventureButton\nwait 3\nshow\n"
+            + "tap\nwait 8\ntap\nwait 1\nclick star_1\nwait 4\ntap\nwait 2\nclick PlayButton\nwait 3\nkey D\nwait 1\nshow\n");
         string menuMusic = GameConstants.BACKGROUND_MUSIC_INFO[GameState.MENU_MAIN].resourceName;
         string galaxyMusic = GameConstants.GALAXY_BACKGROUND_MUSIC[0].resourceName;
         Assert.Contains("audio CameraContainer/GridCamera \"" + menuMusic + "\"", Screens(output, 0));
         Assert.Contains("audio CameraContainer/GridCamera \"" + galaxyMusic + "\"", Screens(output, 1));
+        Assert.Contains("audio CameraContainer/GridCamera last effect \"sfx_level_success_charge_obtained\"", Screens(output, 2));
     }
 
     [Fact]

@@ -3,8 +3,7 @@ using System.Reflection;
 
 /// <summary>
 /// Boots the game in a process of its own (GameEvents, GameStateManager and GameConstants are static):
-/// this test assembly, started as `host`, sets the GameConstants flags a test needs (or the billing stand-in's
-/// StandInStore.PayForPurchases, only ever from a test) and runs the player
+/// this test assembly, started as `host`, sets the GameConstants flags a test needs and runs the player
 /// on a typed script. Each run gets its own persistent data folder unless a test passes one to share a save.
 /// Started as `probe Class.Method`, it boots the game to the main menu and then calls that static method of
 /// a test class, which drives the game's own objects and prints what the test checks.
@@ -18,8 +17,7 @@ public static class GameProcess
         foreach (string setting in args.Skip(args[0] == "probe" ? 2 : 1))
         {
             string[] pair = setting.Split('=', 2);
-            FieldInfo field = typeof(GameConstants).GetField(pair[0], BindingFlags.Public | BindingFlags.Static)
-                ?? typeof(UnityEngine.Purchasing.StandInStore).GetField(pair[0], BindingFlags.Public | BindingFlags.Static);
+            FieldInfo field = typeof(GameConstants).GetField(pair[0], BindingFlags.Public | BindingFlags.Static);
             field.SetValue(null, Convert.ChangeType(pair[1], field.FieldType));
         }
         if (args[0] == "probe")

@@ -56,13 +56,20 @@ public class OnlineTests
         Assert.Contains("CG_GalaxyButtons/NoInternetPanel \"No internet connection\"", Screens(output, 0));
     }
 
+    /// <summary>Run in the booted game: from here on the billing stand-in pays (this test's own call), then the typed script plays.</summary>
+    public static void PayingStoreProbe()
+    {
+        UnityEngine.Purchasing.StandInStore.PayForPurchases = true;
+        Player.Commands(Console.In);
+    }
+
     [Fact]
     public void PaidConsumablePacksAddTheFastTravelsTheirIdsName()
     {
         string data = GameProcess.NewDataFolder();
         string output = RunOnline(ToGalaxyMap + "click ShopIcon\nwait 1\nclick ftPanel\nwait 0.5\n"
             + "click 1Star_1Pack/bottom\nwait 0.5\nclick 1Star_5Pack/bottom\nwait 0.5\n"
-            + "click 2Star_3Pack/bottom\nwait 0.5\nclick 2Star_10Pack/bottom\nwait 0.5\nshow\nquit\n", data, "PayForPurchases=true");
+            + "click 2Star_3Pack/bottom\nwait 0.5\nclick 2Star_10Pack/bottom\nwait 0.5\nshow\nquit\n", data, "probe", "OnlineTests.PayingStoreProbe");
         Assert.Contains("has completed succesfully", Screens(output, 0));
         Assert.Contains("\"ftOneStar\":6,\"ftTwoStar\":13", SavedPref(data, "FastTravels"));
     }
@@ -72,7 +79,7 @@ public class OnlineTests
     {
         string data = GameProcess.NewDataFolder();
         string output = RunOnline(ToGalaxyMap + "click ShopIcon\nwait 1\nclick ctPanel\nwait 0.5\nclick IOT/bottom\nwait 0.5\n"
-            + "show\nclick btnQuit\nclick btnQuit\nwait 1\nclick GameSettings\nwait 1\nshow\nquit\n", data, "PayForPurchases=true");
+            + "show\nclick btnQuit\nclick btnQuit\nwait 1\nclick GameSettings\nwait 1\nshow\nquit\n", data, "probe", "OnlineTests.PayingStoreProbe");
         Assert.Contains("IOT_color_pack paid", output);
         Assert.Contains("Invalid receipt, not unlocking content", output);
         Assert.DoesNotContain("OWNED", Screens(output, 0));

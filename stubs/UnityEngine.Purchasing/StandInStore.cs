@@ -1,5 +1,6 @@
 // Stand-in for the store behind Unity IAP (Google Play on Android): the controller and extensions that
-// UnityPurchasing.Initialize hands to the listener. Tests drive it through the public statics below.
+// UnityPurchasing.Initialize hands to the listener. Every purchase fails unpaid (UserCancelled) unless a
+// test's own code sets PayForPurchases.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,37 +11,16 @@ namespace UnityEngine.Purchasing
 {
     public static class StandInStore
     {
-        // Set by tests only: InitiatePurchase pays (ProcessPurchase with a receipt) instead of failing.
+        // Set by a test's own code only: InitiatePurchase pays (ProcessPurchase with a receipt) instead of failing.
         public static bool PayForPurchases;
-
-        // What an unpaid purchase fails with.
-        public static PurchaseFailureReason UnpaidReason = PurchaseFailureReason.UserCancelled;
-
-        // Records: product ids passed to InitiatePurchase, to ConfirmPendingPurchase, and the Google key.
-        public static readonly List<string> Initiated = new List<string>();
-        public static readonly List<string> Confirmed = new List<string>();
-        public static string GooglePublicKey { get; internal set; }
 
         private static readonly Queue<Action> pending = new Queue<Action>();
         private static readonly Extensions extensions = new Extensions();
         private static StandInStoreRunner runner;
         private static int transactions;
 
-        // Forgets the records and the switches (for tests).
-        public static void Reset()
-        {
-            PayForPurchases = false;
-            UnpaidReason = PurchaseFailureReason.UserCancelled;
-            Initiated.Clear();
-            Confirmed.Clear();
-            GooglePublicKey = null;
-            pending.Clear();
-            transactions = 0;
-        }
-
-        // Answers the listener calls waiting since the last frame. Called every frame by an
-        // "IAPUtil" object (as Unity IAP does); a test without the engine may call it itself.
-        public static void RunPending()
+        // Answers the listener calls waiting since the last frame; an "IAPUtil" object calls it every frame.
+        internal static void RunPending()
         {
             int count = pending.Count;
             for (int i = 0; i < count && pending.Count > 0; i++)
@@ -136,12 +116,10 @@ namespace UnityEngine.Purchasing
                     Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
                     return;
                 }
-                Initiated.Add(product.definition.id);
                 if (!PayForPurchases)
                 {
-                    PurchaseFailureReason reason = UnpaidReason;
-                    Debug.Log("[IAP] " + product.definition.id + " not paid: " + reason);
-                    Post(() => listener.OnPurchaseFailed(product, reason));
+                    Debug.Log("[IAP] " + product.definition.id + " not paid");
+                    Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled));
                     return;
                 }
                 transactions++;
@@ -156,14 +134,9 @@ namespace UnityEngine.Purchasing
                 });
             }
 
+            // A paid purchase here is complete when ProcessPurchase is called: nothing is left pending.
             public void ConfirmPendingPurchase(Product product)
             {
-                if (product == null)
-                {
-                    Debug.Log("Unable to confirm purchase with null Product");
-                    return;
-                }
-                Confirmed.Add(product.definition.id);
             }
         }
 
@@ -183,9 +156,9 @@ namespace UnityEngine.Purchasing
             {
             }
 
+            // Nothing here signs or checks receipts with the key.
             public void SetPublicKey(string key)
             {
-                GooglePublicKey = key;
             }
         }
     }

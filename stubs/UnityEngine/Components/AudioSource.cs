@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.AudioSource: holds its clip, volume (0..1), loop, playOnAwake and
-// mute settings and its playing state, and records one-shots (the last clip and volume scale, and a
-// count). No sound is made; a clip plays until stopped (clips carry no length data).
+// Stand-in for Unity's UnityEngine.AudioSource: holds its clip, volume (0..1), loop and playOnAwake
+// settings and its playing state, and the clip of its last one-shot (the effect the player's `show`
+// prints). No sound is made; a clip plays until stopped (clips carry no length data).
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -9,11 +9,8 @@ namespace UnityEngine
         private float m_Volume = 1f;
         private bool m_Loop;
         private bool m_PlayOnAwake = true;
-        private bool m_Mute;
         private bool m_IsPlaying;
         private AudioClip m_LastOneShotClip;
-        private float m_LastOneShotVolumeScale;
-        private int m_OneShotCount;
 
         public AudioClip clip
         {
@@ -39,41 +36,24 @@ namespace UnityEngine
             set { m_PlayOnAwake = value; }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
         public bool isPlaying
         {
             get { return m_IsPlaying; }
         }
 
-        // Not Unity API: what the stand-in records of PlayOneShot calls.
+        // Not Unity API: the clip of the last PlayOneShot.
         public AudioClip lastOneShotClip
         {
             get { return m_LastOneShotClip; }
         }
 
-        public float lastOneShotVolumeScale
-        {
-            get { return m_LastOneShotVolumeScale; }
-        }
-
-        public int oneShotCount
-        {
-            get { return m_OneShotCount; }
-        }
-
-        // Restarts the clip (or resumes after Pause); with no clip nothing plays.
+        // Restarts the clip; with no clip nothing plays.
         public void Play()
         {
-            if (!CanPlay())
+            if (Playable())
             {
-                return;
+                m_IsPlaying = m_Clip != null;
             }
-            m_IsPlaying = m_Clip != null;
         }
 
         public void Stop()
@@ -81,35 +61,23 @@ namespace UnityEngine
             m_IsPlaying = false;
         }
 
-        public void Pause()
-        {
-            m_IsPlaying = false;
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            if (clip == null)
+            if (clip != null && Playable())
             {
-                Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-                return;
+                m_LastOneShotClip = clip;
             }
-            if (!CanPlay())
-            {
-                return;
-            }
-            m_LastOneShotClip = clip;
-            m_LastOneShotVolumeScale = volumeScale;
-            m_OneShotCount++;
         }
 
-        private bool CanPlay()
+        // An inactive or disabled source plays nothing.
+        private bool Playable()
         {
-            if (!enabled || gameObject == null || !gameObject.activeInHierarchy)
+            bool playable = enabled && gameObject != null && gameObject.activeInHierarchy;
+            if (!playable)
             {
-                Debug.LogWarning("Can not play a disabled audio source");
-                return false;
+                Debug.LogWarning("AudioSource on an inactive or disabled object: nothing played");
             }
-            return true;
+            return playable;
         }
     }
 }
