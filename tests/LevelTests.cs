@@ -2,7 +2,7 @@ using Xunit;
 using static GameProcess;
 
 /// <summary>
-/// Playing a level (J7), its result (J8) and the tutorials (J10), each through a boot of the game on star 1
+/// Playing a level, its result and the tutorials, each through a boot of the game on star 1
 /// (Titan): 1 won by a swipe right, 2 needs the tile at (-1, 0) turned once first, 3 has a mine on the left,
 /// 4 a weak tile, 5 a pusher, 6 an attractor at (-1, 0) that pulls the charge round a corner when turned.
 /// </summary>
@@ -21,7 +21,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J7_ALevelLoadsATileClickTurnsItASwipeMovesTheChargeAndTheButtonsWork()
+    public void ALevelLoadsATileClickTurnsItASwipeMovesTheChargeAndTheButtonsWork()
     {
         string output = GameProcess.Run(ToFirstMap + "show\nclick RestartButton\nwait 1\nswipe 100 500 400 500\nwait 2\nshow\nwait 4\n"
             + "key D\nwait 2\nshow\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\nwait 4\nclick ExitGameButton\nwait 2\nshow\n");
@@ -52,7 +52,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J8_TheResultCountsStarsSavesThemAndLeadsOnLossesReplayTheMap()
+    public void TheResultCountsStarsSavesThemAndLeadsOnLossesReplayTheMap()
     {
         string data = GameProcess.NewDataFolder();
         string output = GameProcess.Run(ToFirstMap + "key D\nwait 2.5\nshow\nwait 4\n" + Wins[1] + "key A\nwait 6\n"
@@ -69,7 +69,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J10_AMapTutorialOpensFirstAndTheHelpPanelMarksLockedRecapsAndReopensAfterOne()
+    public void AMapTutorialOpensFirstAndTheHelpPanelMarksLockedRecapsAndReopensAfterOne()
     {
         string output = GameProcess.Run(ToFirstMap + "click TutorialButton\nwait 1\nshow\nclick TutorialBM\nwait 1.5\nshow\ntap\nwait 2\nshow\n"
             + "click btnBackToGame\nwait 1.5\nshow\n");

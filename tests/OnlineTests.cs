@@ -53,7 +53,7 @@ public class OnlineTests
 
         output = GameProcess.Run(ToGalaxyMap + "click ShopIcon\nwait 1\nshow\n");
         Assert.Contains("state GALAXY_MAP", Screens(output, 0));
-        Assert.Contains("CG_GalaxyButtons/NoInternetPanel \"No internet connection\"", Screens(output, 0));
+        Assert.Contains("CG_GalaxyButtons/NoInternetPanel [image]", Screens(output, 0));
     }
 
     /// <summary>Run in the booted game: from here on the billing stand-in pays (this test's own call), then the typed script plays.</summary>

@@ -986,7 +986,7 @@ public class PlayerData
     }
 
     /// <summary>
-    /// Attempts to read the player data from the GameDatabase and overwrites the fields of the current instance.
+    /// Attempts to read the player data from the GameDatabase; a loaded save replaces this instance as WorldScript.instance.playerData (its handlers move to the new instance).
     /// </summary>
     public void LoadFromDatabase()
     {

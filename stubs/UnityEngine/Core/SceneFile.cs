@@ -1,14 +1,19 @@
-// Stand-in for Unity's scene and prefab assets: a reader for the plain text format of DESIGN.md ("Scene and
-// prefab files"). One object per line, two spaces of indent per level, tokens separated by spaces, names
-// with spaces quoted. After the name: #Tag, ~ (starts inactive), (x,y[,z]) local position, Type (adds a
-// component: the game's global namespace first, then UnityEngine, UnityEngine.UI; RectTransform replaces
-// the Transform), Type.member=value (a field or property of that component; GameObject.member for the
-// object itself). Values: numbers, true/false, null, "text", enum names, (a,b,c[,d]) vectors and colours,
-// @path / @"path with spaces" (an object by path from the file's top level: a GameObject, or its component
-// of the member's type), [a,b,...] a List<T> or array. A bare word or "text" for an asset-typed member
-// gives a blank asset of that name. Components a [RequireComponent] asks for are added when the line lacks
-// them. Empty lines and lines starting with // are skipped. The objects are built outside the scene;
-// @paths are resolved once every object exists.
+// Stand-in for Unity's scene and prefab assets: a reader for their plain text format. A file lists only the
+// objects the scripts look up or bind, one per line, two spaces of indent per level (a prefab file has one
+// top-level object), tokens separated by spaces, names with spaces quoted. After the name: #Tag, ~ (starts
+// inactive), (x,y[,z]) local position, Type (adds a component: the game's global namespace first, then
+// UnityEngine, UnityEngine.UI; RectTransform replaces the Transform), Type.member=value (a field or property
+// of that component; GameObject.member for the object itself). Values: numbers, true/false, null, "text",
+// enum names, (a,b,c[,d]) vectors and colours, @path / @"path with spaces" (an object by path from the
+// file's top level: a GameObject, or its component of the member's type), [a,b,...] a List<T> or array. A
+// bare word or "text" for an asset-typed member gives a blank asset of that name. Components a
+// [RequireComponent] asks for are added when the line lacks them. Empty lines and lines starting with //
+// are skipped. Example:
+//   World WorldScript WorldScript.starMapContainer=@StarMapContainer
+//   Menus RectTransform
+//     galaxyChangePanel ~ RectTransform Animator Animator.clips=[galaxy_intro_fade_in_fade_out:4]
+//       episode RectTransform Text
+// The objects are built outside the scene; @paths are resolved once every object exists.
 using System;
 using System.Collections;
 using System.Collections.Generic;
