@@ -96,7 +96,7 @@ public class AdventureTests
         Assert.Contains("state GAME_REGULAR", Screens(output, 4));
     }
 
-    /// <summary>A data folder whose StreamingAssets holds a small game database, made with the given SQL.</summary>
+    /// <summary>The game's database class on a small database of a few rows, in a new data folder.</summary>
     static GameDatabase SmallDatabase(string name)
     {
         string folder = GameProcess.NewDataFolder();
@@ -114,23 +114,13 @@ public class AdventureTests
             db.Execute("INSERT INTO StoryText (star, scan_result, text_star_1, text_star_2, text_star_3) VALUES (?, ?, ?, ?, ?)", 5, "scan", "one", "", "three");
             db.Execute("INSERT INTO GalaxyIntroText (galaxy, text_1, text_2, text_3) VALUES (?, ?, ?, ?)", 1, "a", "b", "c");
         }
-        string data = Environment.GetEnvironmentVariable(Application.DataPathSetting);
-        string persistent = Environment.GetEnvironmentVariable(Application.PersistentDataPathSetting);
-        try
-        {
-            Environment.SetEnvironmentVariable(Application.DataPathSetting, folder);
-            Environment.SetEnvironmentVariable(Application.PersistentDataPathSetting, folder);
-            return new GameDatabase(name);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable(Application.DataPathSetting, data);
-            Environment.SetEnvironmentVariable(Application.PersistentDataPathSetting, persistent);
-        }
+        // Only inside a probe's own process: the game's data folders move to this one.
+        Environment.SetEnvironmentVariable(Application.DataPathSetting, folder);
+        Environment.SetEnvironmentVariable(Application.PersistentDataPathSetting, folder);
+        return new GameDatabase(name);
     }
 
-    [Fact]
-    public void DatabaseFindsMapsByPositionInTheStarAndStoryByCollectedStars()
+    public static void DatabaseProbe()
     {
         GameDatabase db = SmallDatabase("adventure_db");
         Assert.Equal("first", db.LoadGridByStarIndex(5, 0));
@@ -151,12 +141,18 @@ public class AdventureTests
         Assert.Equal("Could not load text", db.LoadText(6, 1, false));
         Assert.Equal(new List<string> { "a", "b", "c" }, db.LoadGalaxyIntroText(1));
         Assert.Null(db.LoadGalaxyIntroText(2));
+        Console.WriteLine("database rules hold");
     }
 
     [Fact]
-    public void PlayerDataSavedAndLoadedKeepsProgressButNotTheRunningMap()
+    public void DatabaseFindsMapsByPositionInTheStarAndStoryByCollectedStars()
     {
-        WorldScript world = WorldScript.instance ?? new GameObject("World").AddComponent<WorldScript>();
+        Assert.Contains("database rules hold", GameProcess.Probe("AdventureTests.DatabaseProbe"));
+    }
+
+    public static void SaveProbe()
+    {
+        WorldScript world = WorldScript.instance;
         world.gameDatabase = SmallDatabase("player_db");
         PlayerData saved = new PlayerData { adventureStarted = true, currentGalaxy = 1, currentStarIndex = 5, currentMapInStar = 2 };
         saved.MarkAsSolved();
@@ -175,18 +171,23 @@ public class AdventureTests
         Assert.Equal(1, loaded.SolvedMapCountAtStar(5));
         Assert.Equal(new List<int> { 1002 }, loaded.seenTutorials);
         Assert.False(string.IsNullOrEmpty(loaded.guid));
+        Console.WriteLine("save rules hold");
     }
 
     [Fact]
-    public void StateStackReturnsToTheStateBelowAndSkipsTheConfirmation()
+    public void PlayerDataSavedAndLoadedKeepsProgressButNotTheRunningMap()
     {
+        Assert.Contains("save rules hold", GameProcess.Probe("AdventureTests.SaveProbe"));
+    }
+
+    public static void StateStackProbe()
+    {
+        // The game's frames run the transitions (fades take up to a second).
         void Settle()
         {
-            GameStateManager.Update();
+            Engine.RunSeconds(2);
         }
-        Settle();
-        GameStateManager.EnterNewState(GameState.MENU_MAIN);
-        Settle();
+        // The booted game is at the main menu.
         GameStateManager.EnterNewState(GameState.CONFIRM_NEW_ADVENTURE);
         Settle();
         GameStateManager.EnterNewState(GameState.GALAXY_MAP);
@@ -206,5 +207,12 @@ public class AdventureTests
         Settle();
         Assert.Equal(GameState.MENU_MAIN, GameStateManager.currentState);
         Assert.False(GameStateManager.InAdventureMode);
+        Console.WriteLine("state rules hold");
+    }
+
+    [Fact]
+    public void StateStackReturnsToTheStateBelowAndSkipsTheConfirmation()
+    {
+        Assert.Contains("state rules hold", GameProcess.Probe("AdventureTests.StateStackProbe"));
     }
 }

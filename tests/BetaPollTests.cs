@@ -9,30 +9,15 @@ public class BetaPollTests
     const string Signup = "wait 3\nclick GenderRB2\nclick GamerRB1\ntype EmailInput tester@example.org\n"
         + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\n";
 
-    static List<string> Online(Func<string, string> run)
-    {
-        var server = new BetaServer.Server();
-        server.Start(0);
-        try
-        {
-            run("http://127.0.0.1:" + server.Port);
-            return server.Posts;
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     [Fact]
     public void SignupKeepsItsFormOpenUntilEveryMandatoryFieldIsFilledThenPostsItAndGoesToTheMenu()
     {
         string data = GameProcess.NewDataFolder();
-        string output = null;
-        List<string> posts = Online(origin => output = GameProcess.Run("wait 3\nclick GenderRB2\nclick GamerRB1\n"
+        var posts = new List<string>();
+        string output = RunOnline("wait 3\nclick GenderRB2\nclick GamerRB1\n"
             + "type gamesPlayedInput 12\ntype EmailInput tester@example\nclick ContinueButton\nshow\n"
             + "type EmailInput tester@example.org\ntype gamesPlayedInput\nclick ContinueButton\nshow\n"
-            + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\nshow\n", data, origin, Polls));
+            + "type gamesPlayedInput 12\nclick ContinueButton\nwait 2\nshow\n", data, posts, Polls);
         Assert.Contains("state SIGNUP_MENU", Screens(output, 0));
         Assert.Contains("ContinueButton [button, locked]", Screens(output, 0));
         Assert.Contains("state SIGNUP_MENU", Screens(output, 1));
@@ -54,10 +39,10 @@ public class BetaPollTests
         string player = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[{\"starIndex\":1,\"solvedMaps\":6}],"
             + "\"seenTutorials\":[1000,1001,1002,1004],\"feedbackGivenByMapID\":[1]}";
         string data = DataWithSave(new[] { "firstStartup", "i", "1" }, new[] { "playerdata", "s", player });
-        string output = null;
-        List<string> posts = Online(origin => output = GameProcess.Run("wait 3\nclick ContinueAdventureButton\nwait 2\nclick star_1\nwait 4\n"
+        var posts = new List<string>();
+        string output = RunOnline("wait 3\nclick ContinueAdventureButton\nwait 2\nclick star_1\nwait 4\n"
             + "click PlayButton\nwait 3\nkey D\nwait 6\nshow\ntap -1 0\nwait 1\nkey D\nwait 6\nshow\nclick ChallengeRB2\nshow\n"
-            + "click EnjoyableRB4\ntype CommentInput too easy\nclick ContinueButton\nwait 3\nshow\nquit\n", data, origin, Polls));
+            + "click EnjoyableRB4\ntype CommentInput too easy\nclick ContinueButton\nwait 3\nshow\nquit\n", data, posts, Polls);
         // Replay: map 1 is won and map 2 loads without a feedback form; map 2 won opens it.
         Assert.Contains("state GAME_REGULAR", Screens(output, 0));
         Assert.Contains("Load game with Star: 1 Map: 1", output);
@@ -75,13 +60,13 @@ public class BetaPollTests
     [Fact]
     public void FinalFeedbackStepsItsPagesThenPostsEveryPagesAnswersAndTheAskScreenSaysYouCanExit()
     {
-        string output = null;
-        List<string> posts = Online(origin => output = GameProcess.Run(Signup + "click QuitButton\nwait 1.5\nshow\n"
+        var posts = new List<string>();
+        string output = RunOnline(Signup + "click QuitButton\nwait 1.5\nshow\n"
             + "click CG_AskForFinalFeedback/YesButton\nwait 1.5\nshow\n"
             + "click NextButton\nclick OverallPuzzlesRadioButtons/3\ntype PuzzlesInput fine\n"
             + "click NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\nshow\n"
             + "click PreviousButton\nshow\nclick NextButton\nclick NextButton\nclick NextButton\nclick NextButton\n"
-            + "click RecommendRadioButtons/4\nshow\nclick FinishButton\nwait 1.5\nshow\n", null, origin, Polls));
+            + "click RecommendRadioButtons/4\nshow\nclick FinishButton\nwait 1.5\nshow\n", null, posts, Polls);
         Assert.Contains("state ASK_FOR_FINAL_FEEDBACK", Screens(output, 0));
         Assert.Contains("state GAME_FINAL_FEEDBACK", Screens(output, 1));
         Assert.Contains("FinalBackground(Clone)/NextButton [button]", Screens(output, 1));
@@ -110,8 +95,8 @@ public class BetaPollTests
         string stored = File.ReadAllText(Path.Combine(data, "SignupMsgs.txt"));
         Assert.Contains("\"Email\":\"tester@example.org\"", stored);
 
-        string output = null;
-        List<string> posts = Online(origin => output = GameProcess.Run("wait 1\n", data, origin, Polls));
+        var posts = new List<string>();
+        string output = RunOnline("wait 1\n", data, posts, Polls);
         Assert.Contains("Old messages sent: 1 !", output);
         string post = Assert.Single(posts);
         Assert.StartsWith("POST /betatesters/ ", post);

@@ -73,18 +73,9 @@ public class BootTests
     [Fact]
     public void TheGameIsOnlineOnlyWithTheBetaServerAndTheSetting()
     {
-        var server = new BetaServer.Server();
-        server.Start(0);
-        try
-        {
-            string online = GameProcess.Run("wait 6\n", null, "http://127.0.0.1:" + server.Port);
-            Assert.Contains("Has internet connection? True", online);
-            Assert.Contains("[IAP] store initialized", online);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        string online = RunOnline("wait 6\n");
+        Assert.Contains("Has internet connection? True", online);
+        Assert.Contains("[IAP] store initialized", online);
         string offline = GameProcess.Run("wait 6\n");
         Assert.Contains("Has internet connection? False", offline);
         Assert.DoesNotContain("[IAP]", offline);

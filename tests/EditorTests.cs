@@ -15,14 +15,6 @@ public class EditorTests
     const string Editor = "SHOW_EDITOR_BUTTON=True";
     const string ToEditor = "wait 3\nclick SingleGameButton\nwait 2\n";
 
-    /// <summary>A 5x5 grid of the given tiles (x, y, effect, charge, colours UP RIGHT DOWN LEFT), the rest empty.</summary>
-    static string Grid(params (int x, int y, string effect, int charge, string colors)[] tiles)
-    {
-        return "{\"tetraGrid\":[" + string.Join(",", Enumerable.Range(0, 25).Select(i => tiles.Where(t => t.x * 5 + t.y == i)
-            .Select(t => $"{{\"x\":{t.x},\"y\":{t.y},\"effect\":\"{t.effect}\",\"charge\":{t.charge},\"colors\":[{t.colors}]}}")
-            .DefaultIfEmpty("{\"effect\":\"\"}").First())) + "]}";
-    }
-
     // A level won by one swipe right: a tile with a charge and colour 1 on its right, a sink right of it.
     static readonly string Level = Grid((0, 0, "no_effect", 1, "0,1,0,0"), (1, 0, "sink", 0, "0,0,0,1"));
 

@@ -91,6 +91,30 @@ public static class GameProcess
         return output.Result + errors.Result;
     }
 
+    /// <summary>Runs the script as Run does, with the beta-server stand-in as the game's only internet; the forms it received go into posts.</summary>
+    public static string RunOnline(string script, string dataFolder = null, List<string> posts = null, params string[] flags)
+    {
+        var server = new BetaServer.Server();
+        server.Start(0);
+        try
+        {
+            return Run(script, dataFolder, "http://127.0.0.1:" + server.Port, flags);
+        }
+        finally
+        {
+            server.Stop();
+            posts?.AddRange(server.Posts);
+        }
+    }
+
+    /// <summary>A 5x5 grid of the given tiles (x, y, effect, charge, colours UP RIGHT DOWN LEFT), the rest empty.</summary>
+    public static string Grid(params (int x, int y, string effect, int charge, string colors)[] tiles)
+    {
+        return "{\"tetraGrid\":[" + string.Join(",", Enumerable.Range(0, 25).Select(i => tiles.Where(t => t.x * 5 + t.y == i)
+            .Select(t => $"{{\"x\":{t.x},\"y\":{t.y},\"effect\":\"{t.effect}\",\"charge\":{t.charge},\"colors\":[{t.colors}]}}")
+            .DefaultIfEmpty("{\"effect\":\"\"}").First())) + "]}";
+    }
+
     /// <summary>Starts the game as Run does, for a test that types its commands while it talks to the game.</summary>
     public static Process Start(string dataFolder = null, string httpOrigin = null, params string[] flags)
     {

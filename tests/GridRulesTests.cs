@@ -1,4 +1,3 @@
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -9,24 +8,10 @@ using Xunit;
 /// </summary>
 public class GridRulesTests
 {
-    /// <summary>A 5x5 grid: cells (x, y, effect, charge, colors UP/RIGHT/DOWN/LEFT), the rest empty.</summary>
-    static string Grid(params (int x, int y, string effect, int charge, int[] colors)[] cells)
-    {
-        var grid = new StringBuilder("{\"tetraGrid\":[");
-        for (int i = 0; i < 25; i++)
-        {
-            var cell = cells.FirstOrDefault(c => c.x * 5 + c.y == i);
-            grid.Append(i > 0 ? "," : "").Append(cell.effect == null ? "{\"effect\":\"\"}"
-                : "{\"x\":" + cell.x + ",\"y\":" + cell.y + ",\"effect\":\"" + cell.effect + "\",\"charge\":" + cell.charge
-                + ",\"rotatable\":false,\"rotation\":0,\"colors\":[" + string.Join(",", cell.colors) + "],\"passiveCharge\":0,\"lorePoints\":0}");
-        }
-        return grid.Append("]}").ToString();
-    }
-
-    static readonly string Chains = Grid(
-        (0, 0, "no_effect", 1, new[] { 0, 1, 0, 0 }), (1, 0, "no_effect", 0, new[] { 0, 0, 1, 1 }), (1, 1, "sink", 0, new[] { 1, 0, 0, 0 }),
-        (2, 0, "no_effect", 0, new[] { 0, 0, 0, 2 }),
-        (0, 2, "no_effect", 0, new[] { 0, 2, 0, 0 }), (1, 2, "mine", 0, new[] { 0, 0, 0, 3 }));
+    static readonly string Chains = GameProcess.Grid(
+        (0, 0, "no_effect", 1, "0,1,0,0"), (1, 0, "no_effect", 0, "0,0,1,1"), (1, 1, "sink", 0, "1,0,0,0"),
+        (2, 0, "no_effect", 0, "0,0,0,2"),
+        (0, 2, "no_effect", 0, "0,2,0,0"), (1, 2, "mine", 0, "0,0,0,3"));
 
     public static void ChainsProbe()
     {
@@ -79,10 +64,10 @@ public class GridRulesTests
     public static void GameOverProbe()
     {
         TetraManager grid = WorldScript.instance.tetraManager;
-        var sink = (0, 0, "sink", 1, new[] { 0, 0, 0, 0 });
-        var emptySink = (2, 2, "sink", 0, new[] { 0, 0, 0, 0 });
-        var mine = (4, 4, "mine", 1, new[] { 0, 0, 0, 0 });
-        foreach (var (name, level) in new[] { ("won", Grid(sink)), ("open", Grid(sink, emptySink)), ("lost", Grid(sink, mine)) })
+        var sink = (0, 0, "sink", 1, "0,0,0,0");
+        var emptySink = (2, 2, "sink", 0, "0,0,0,0");
+        var mine = (4, 4, "mine", 1, "0,0,0,0");
+        foreach (var (name, level) in new[] { ("won", GameProcess.Grid(sink)), ("open", GameProcess.Grid(sink, emptySink)), ("lost", GameProcess.Grid(sink, mine)) })
         {
             grid.Deserialize(level);
             grid.RecalculateGrid();

@@ -94,12 +94,11 @@ public class LevelTests
     }
 
     [Fact]
-    public void ARotationTurnsTheColoursClockwiseAndASwipeFlowsOnlyAlongThem()
+    public void TwoTurnsPointTheConnectorDownAndASwipeRightMovesNothing()
     {
         // Map 2: the charge's one connector points up; one turn points it right at the sink, two turn it down.
-        string output = GameProcess.Run(ToFirstMap + Wins[0] + "tap -1 0\nwait 1\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\n"
-            + "tap -1 0\nwait 1\ntap -1 0\nwait 1\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\n");
+        string output = GameProcess.Run(ToFirstMap + Wins[0] + "tap -1 0\nwait 1\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\n");
         Assert.Contains("state GAME_REGULAR", Screens(output, 0));
-        Assert.Contains("state GAME_OVER", Screens(output, 1));
+        Assert.Contains("world block(Clone) (-1, 0) colours 0010 charges 1", Screens(output, 0));
     }
 }

@@ -18,21 +18,6 @@ public class OnlineTests
         return DataWithSave(new[] { "FastTravels", "s", tickets });
     }
 
-    /// <summary>Runs the script with the beta server as the game's only internet.</summary>
-    static string RunOnline(string script, string data, params string[] flags)
-    {
-        var server = new BetaServer.Server();
-        server.Start(0);
-        try
-        {
-            return GameProcess.Run(script, data, "http://127.0.0.1:" + server.Port, flags);
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     [Fact]
     public void ShopListsProductsFromTheMapSettingsAndALevelAndTheStoreAnswersUnpaidByDefault()
     {
@@ -69,7 +54,7 @@ public class OnlineTests
         string data = GameProcess.NewDataFolder();
         string output = RunOnline(ToGalaxyMap + "click ShopIcon\nwait 1\nclick ftPanel\nwait 0.5\n"
             + "click 1Star_1Pack/bottom\nwait 0.5\nclick 1Star_5Pack/bottom\nwait 0.5\n"
-            + "click 2Star_3Pack/bottom\nwait 0.5\nclick 2Star_10Pack/bottom\nwait 0.5\nshow\nquit\n", data, "probe", "OnlineTests.PayingStoreProbe");
+            + "click 2Star_3Pack/bottom\nwait 0.5\nclick 2Star_10Pack/bottom\nwait 0.5\nshow\nquit\n", data, null, "probe", "OnlineTests.PayingStoreProbe");
         Assert.Contains("has completed succesfully", Screens(output, 0));
         Assert.Contains("\"ftOneStar\":6,\"ftTwoStar\":13", SavedPref(data, "FastTravels"));
     }
@@ -79,7 +64,7 @@ public class OnlineTests
     {
         string data = GameProcess.NewDataFolder();
         string output = RunOnline(ToGalaxyMap + "click ShopIcon\nwait 1\nclick ctPanel\nwait 0.5\nclick IOT/bottom\nwait 0.5\n"
-            + "show\nclick btnQuit\nclick btnQuit\nwait 1\nclick GameSettings\nwait 1\nshow\nquit\n", data, "probe", "OnlineTests.PayingStoreProbe");
+            + "show\nclick btnQuit\nclick btnQuit\nwait 1\nclick GameSettings\nwait 1\nshow\nquit\n", data, null, "probe", "OnlineTests.PayingStoreProbe");
         Assert.Contains("IOT_color_pack paid", output);
         Assert.Contains("Invalid receipt, not unlocking content", output);
         Assert.DoesNotContain("OWNED", Screens(output, 0));

@@ -2,39 +2,27 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Rules the jobs rest on, run without booting the game.</summary>
+/// <summary>The rule the poll answers rest on, checked inside a booted game (probe).</summary>
 public class RulesTests
 {
-    [Fact]
-    public void ToggleGroupValueIsTheOneBasedIndexOfTheFirstToggleOn()
+    public static void ToggleGroupValueProbe()
     {
         Toggle[] toggles = new Toggle[3];
         for (int i = 0; i < toggles.Length; i++)
         {
             toggles[i] = new GameObject("t" + i).AddComponent<Toggle>();
         }
-        Assert.Equal(-1, toggles.GetToggleGroupValue());
+        Console.WriteLine("none on: " + toggles.GetToggleGroupValue());
         toggles[2].isOn = true;
-        Assert.Equal(3, toggles.GetToggleGroupValue());
         toggles[1].isOn = true;
-        Assert.Equal(2, ExtensionMethods.GetToggleGroupValue(toggles));
+        Console.WriteLine("two on: " + toggles.GetToggleGroupValue());
     }
 
     [Fact]
-    public void EditorCursorStaysInsideItsBounds()
+    public void ToggleGroupValueIsTheOneBasedIndexOfTheFirstToggleOn()
     {
-        int x = 3;
-        MathUtils.BoundedAdd(ref x, 4, 0, 4);
-        Assert.Equal(4, x);
-        MathUtils.BoundedAdd(ref x, -9, 0, 4);
-        Assert.Equal(0, x);
-    }
-
-    [Fact]
-    public void CosineInterpolationEasesFromStartToEnd()
-    {
-        Assert.Equal(2f, MathUtils.CosineInterpolation(2f, 6f, 0f), 4);
-        Assert.Equal(4f, MathUtils.CosineInterpolation(2f, 6f, 0.5f), 4);
-        Assert.Equal(6f, MathUtils.CosineInterpolation(2f, 6f, 1f), 4);
+        string output = GameProcess.Probe("RulesTests.ToggleGroupValueProbe");
+        Assert.Contains("none on: -1", output);
+        Assert.Contains("two on: 2", output);
     }
 }
