@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Color32: an RGBA byte colour, converting implicitly to and from Color.
+// Stand-in for Unity's UnityEngine.Color32: an RGBA byte colour, converting implicitly to Color.
 using System;
 
 namespace UnityEngine
@@ -19,24 +19,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        private static byte ToByte(float f)
-        {
-            return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }

@@ -1,58 +1,21 @@
-// Stand-in for Unity's UnityEngine.Mathf: float maths helpers as Unity defines them (clamped Lerp, banker's RoundToInt).
+// Stand-in for Unity's UnityEngine.Mathf: the float helpers the scripts call (clamped Lerp, banker's RoundToInt).
 using System;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
-
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-
-        // Unity rounds halves to the even number (Math.Round).
-        public static float Round(float f) { return (float)Math.Round(f); }
+        // Halves go to the even number (Math.Round's default), as in Unity.
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 
         public static float Clamp(float value, float min, float max)
         {
-            if (value < min)
-            {
-                value = min;
-            }
-            else if (value > max)
-            {
-                value = max;
-            }
-            return value;
+            return value < min ? min : value > max ? max : value;
         }
 
         public static int Clamp(int value, int min, int max)
         {
-            if (value < min)
-            {
-                value = min;
-            }
-            else if (value > max)
-            {
-                value = max;
-            }
-            return value;
+            return value < min ? min : value > max ? max : value;
         }
 
         public static float Clamp01(float value)
@@ -65,27 +28,17 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
+        // Where value lies between a and b, as 0..1; 0 when a and b are the same.
         public static float InverseLerp(float a, float b, float value)
         {
-            if (a != b)
-            {
-                return Clamp01((value - a) / (b - a));
-            }
-            return 0f;
+            return a == b ? 0f : Clamp01((value - a) / (b - a));
         }
 
+        // Steps from current toward target by at most maxDelta, landing on the target when it is that close.
         public static float MoveTowards(float current, float target, float maxDelta)
         {
-            if (Math.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Math.Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(0.000001f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+            float gap = target - current;
+            return Math.Abs(gap) <= maxDelta ? target : current + Math.Sign(gap) * maxDelta;
         }
     }
 }

@@ -1,14 +1,11 @@
 // Stand-in for Unity's UnityEngine.Quaternion: rotations with Unity's Euler order (Z, then X, then Y), eulerAngles in 0..360, AngleAxis, Angle, Inverse, products.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
-        public const float kEpsilon = 0.000001f;
-
         public float x;
         public float y;
         public float z;
@@ -24,120 +21,85 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public static Quaternion Euler(float x, float y, float z)
+        // Turns about z first, then about x, then about y, all about the fixed world axes.
+        public static Quaternion Euler(Vector3 degrees)
         {
-            // Unity applies z, then x, then y (extrinsic), i.e. q = qy * qx * qz.
-            double hx = x * Mathf.Deg2Rad * 0.5, hy = y * Mathf.Deg2Rad * 0.5, hz = z * Mathf.Deg2Rad * 0.5;
-            Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
-            Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
-            Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
-            return qy * qx * qz;
+            return AngleAxis(degrees.y, new Vector3(0f, 1f, 0f)) * AngleAxis(degrees.x, new Vector3(1f, 0f, 0f))
+                * AngleAxis(degrees.z, new Vector3(0f, 0f, 1f));
         }
 
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return Euler(euler.x, euler.y, euler.z);
-        }
-
+        // The angles Euler would take to give this rotation, each in 0..360.
         public Vector3 eulerAngles
         {
             get
             {
-                Quaternion q = Normalized(this);
-                // Rows of the rotation matrix R = Ry * Rx * Rz that the angles are read from.
-                double m00 = 1 - 2 * (q.y * q.y + q.z * q.z);
-                double m02 = 2 * (q.x * q.z + q.w * q.y);
-                double m10 = 2 * (q.x * q.y + q.w * q.z);
-                double m11 = 1 - 2 * (q.x * q.x + q.z * q.z);
-                double m12 = 2 * (q.y * q.z - q.w * q.x);
-                double m20 = 2 * (q.x * q.z - q.w * q.y);
-                double m22 = 1 - 2 * (q.x * q.x + q.y * q.y);
-                double sx = Math.Max(-1.0, Math.Min(1.0, -m12));
-                double ex, ey, ez;
-                ex = Math.Asin(sx);
-                if (Math.Abs(sx) < 0.9999999)
+                double length = Math.Sqrt(x * x + y * y + z * z + w * w);
+                if (length == 0)
                 {
-                    ey = Math.Atan2(m02, m22);
-                    ez = Math.Atan2(m10, m11);
+                    return new Vector3(0f, 0f, 0f);
+                }
+                double qx = x / length, qy = y / length, qz = z / length, qw = w / length;
+                // Where the rotation takes the unit axes: the columns of its matrix, of which these entries are used.
+                double xAxisY = 2 * (qx * qy + qw * qz), yAxisY = 1 - 2 * (qx * qx + qz * qz);
+                double zAxisX = 2 * (qx * qz + qw * qy), zAxisY = 2 * (qy * qz - qw * qx), zAxisZ = 1 - 2 * (qx * qx + qy * qy);
+                double xAxisX = 1 - 2 * (qy * qy + qz * qz), xAxisZ = 2 * (qx * qz - qw * qy);
+                double pitch = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -zAxisY)));
+                double yaw, roll;
+                if (Math.Abs(zAxisY) < 0.9999999)
+                {
+                    yaw = Math.Atan2(zAxisX, zAxisZ);
+                    roll = Math.Atan2(xAxisY, yAxisY);
                 }
                 else
                 {
-                    // Gimbal lock: only y -/+ z is defined; put it all in y.
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0;
+                    // Looking straight up or down, y and z turn about the same axis: give it all to y.
+                    yaw = Math.Atan2(-xAxisZ, xAxisX);
+                    roll = 0;
                 }
-                return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
-            }
-            set
-            {
-                this = Euler(value);
+                return new Vector3(Degrees0To360(pitch), Degrees0To360(yaw), Degrees0To360(roll));
             }
         }
 
-        private static float Wrap360(double radians)
+        private static float Degrees0To360(double radians)
         {
-            double deg = radians * (180.0 / Math.PI);
-            deg %= 360.0;
-            if (deg < 0)
-            {
-                deg += 360.0;
-            }
-            float f = (float)deg;
-            return f >= 360f ? 0f : f;
+            double degrees = radians * 180.0 / Math.PI;
+            degrees -= 360.0 * Math.Floor(degrees / 360.0);
+            float result = (float)degrees;
+            return result >= 360f ? 0f : result;
         }
 
+        // A turn of the given degrees about the axis (any length); no turn for a zero axis.
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
-            Vector3 n = axis.normalized;
-            if (n.sqrMagnitude == 0f)
+            double length = Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
+            if (length == 0)
             {
                 return identity;
             }
-            double half = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+            double half = angle * Math.PI / 360.0;
+            double s = Math.Sin(half) / length;
+            return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
         }
 
-        public static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
+        // The degrees (0..180) of the turn that takes rotation a to rotation b.
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float dot = Dot(a, b);
-            if (dot > 1f - kEpsilon)
-            {
-                return 0f;
-            }
-            return (float)Math.Acos(Math.Min(Math.Abs(dot), 1f)) * 2f * Mathf.Rad2Deg;
+            Quaternion turn = new Quaternion(-a.x, -a.y, -a.z, a.w) * b;
+            double sine = Math.Sqrt(turn.x * turn.x + turn.y * turn.y + turn.z * turn.z);
+            return (float)(2.0 * Math.Atan2(sine, Math.Abs(turn.w)) * 180.0 / Math.PI);
         }
 
         public static Quaternion Inverse(Quaternion q)
         {
-            float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-            if (n == 0f)
+            float squared = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+            if (squared == 0f)
             {
                 return identity;
             }
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+            return new Quaternion(-q.x / squared, -q.y / squared, -q.z / squared, q.w / squared);
         }
 
-        public static Quaternion Normalize(Quaternion q)
-        {
-            return Normalized(q);
-        }
-
-        private static Quaternion Normalized(Quaternion q)
-        {
-            float m = (float)Math.Sqrt(Dot(q, q));
-            if (m < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-
+        // Rotation b, then rotation a.
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -147,29 +109,12 @@ namespace UnityEngine
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
 
+        // The point v turned by rotation q: v + w t + u x t, with u the axis part of q and t = 2 (u x v).
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
-            float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
-            float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
-            float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
-            return new Vector3(
-                (1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
-                (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
-                (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
-        }
-
-        // Unity: rotations compare equal when their dot product is (nearly) 1.
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-        public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
-        public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+            Vector3 u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = Vector3.Cross(u, v) * 2f;
+            return v + t * q.w + Vector3.Cross(u, t);
         }
     }
 }

@@ -1,30 +1,15 @@
-// Stand-in for Unity's UnityEngine.Random: Range (float inclusive, int max-exclusive), value.
-using System;
-
+// Stand-in for Unity's UnityEngine.Random: Range(min, max) for floats, both ends included.
 namespace UnityEngine
 {
     public static class Random
     {
         private static readonly System.Random generator = new System.Random();
 
-        // A float in [0, 1], both ends included as in Unity.
-        public static float value
-        {
-            get { return (float)(generator.Next(0, 16777217) / 16777216.0); }
-        }
-
+        // One of 2^24 + 1 evenly spaced values from min to max, ends included.
         public static float Range(float min, float max)
         {
-            return min + (max - min) * value;
-        }
-
-        public static int Range(int min, int max)
-        {
-            if (max <= min)
-            {
-                return min;
-            }
-            return generator.Next(min, max);
+            const int steps = 1 << 24;
+            return min + (max - min) * (float)(generator.Next(0, steps + 1) / (double)steps);
         }
     }
 }
