@@ -32,7 +32,6 @@ namespace UnityEngine
                 }
                 return m_Controller;
             }
-            set { m_Controller = value; }
         }
 
         // Stand-in only, for the scene text: the controller's clips as "name:seconds" (a name and a length, no curves).
@@ -64,22 +63,16 @@ namespace UnityEngine
             return m_Bools != null && m_Bools.TryGetValue(name, out value) && value;
         }
 
-        // No transition ever consumes a trigger here, so it stays set until ResetTrigger.
+        // No transition ever consumes a trigger here, so it stays set.
         public void SetTrigger(string name)
         {
             SetBool(name, true);
         }
 
-        public void ResetTrigger(string name)
-        {
-            SetBool(name, false);
-        }
-
-        // The controller has no layers beyond the base one: any other name gives -1, as Unity
-        // gives for a layer it does not have.
+        // The controller has no named layers: every name is unknown (-1).
         public int GetLayerIndex(string layerName)
         {
-            return layerName == "Base Layer" ? 0 : -1;
+            return -1;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -88,7 +81,7 @@ namespace UnityEngine
         }
 
         // With no state data the cross-fade ends at once; nothing to hold.
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
         {
         }
     }

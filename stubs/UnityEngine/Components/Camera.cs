@@ -1,18 +1,19 @@
-// Stand-in for Unity's UnityEngine.Camera: holds its viewport rect, depth, culling mask, clear flags,
-// background colour and orthographic size, and maps world points to viewport and screen points as an
-// orthographic camera looking along +z from its transform's position (rotation is not applied).
-// Nothing is drawn.
+// Stand-in for Unity's UnityEngine.Camera: holds its viewport rect, depth, culling mask, clear flags and
+// background colour, and maps world points to viewport and screen points as an orthographic camera
+// looking along +z from its transform's position (rotation is not applied) and showing 10 world units
+// from the bottom to the top of its viewport. Nothing is drawn.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
+        // Half the view's height in world units (the scene sets no camera size).
+        private const float HalfHeight = 5f;
+
         private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
         private float m_Depth;
-        private int m_CullingMask = -1;
+        private int m_CullingMask;
         private CameraClearFlags m_ClearFlags;
-        // Unity's default background colour (49, 77, 121, 5).
-        private Color m_BackgroundColor = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
-        private float m_OrthographicSize = 5f;
+        private Color m_BackgroundColor;
 
         // Normalized viewport rect on the screen (0..1).
         public Rect rect
@@ -45,34 +46,15 @@ namespace UnityEngine
             set { m_BackgroundColor = value; }
         }
 
-        // Half the view's height in world units.
-        public float orthographicSize
-        {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
-        }
-
-        // Width over height of the camera's part of the screen.
-        public float aspect
-        {
-            get
-            {
-                float width = Screen.width * m_Rect.width;
-                float height = Screen.height * m_Rect.height;
-                return height > 0f ? width / height : 1f;
-            }
-        }
-
         // (0,0) is the bottom left of the camera's view, (1,1) the top right; z is the distance in
         // front of the camera in world units.
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 eye = transform.position;
-            float halfHeight = m_OrthographicSize;
-            float halfWidth = m_OrthographicSize * aspect;
+            float pixelsHigh = Screen.height * m_Rect.height;
+            float halfWidth = pixelsHigh > 0f ? HalfHeight * Screen.width * m_Rect.width / pixelsHigh : HalfHeight;
             float x = halfWidth != 0f ? 0.5f + (position.x - eye.x) / (2f * halfWidth) : 0.5f;
-            float y = halfHeight != 0f ? 0.5f + (position.y - eye.y) / (2f * halfHeight) : 0.5f;
-            return new Vector3(x, y, position.z - eye.z);
+            return new Vector3(x, 0.5f + (position.y - eye.y) / (2f * HalfHeight), position.z - eye.z);
         }
 
         // Pixels from the bottom left of the screen; z as for the viewport point.

@@ -1,24 +1,10 @@
-// Stand-in for Unity's UnityEngine.ParticleSystem: holds its playing state (no particles, no
-// duration data, so it plays until stopped).
+// Stand-in for Unity's UnityEngine.ParticleSystem: there are no particles, so Play has nothing to do.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        private bool m_IsPlaying;
-
-        public bool isPlaying
+        public void Play()
         {
-            get { return m_IsPlaying; }
-        }
-
-        public void Play(bool withChildren = true)
-        {
-            m_IsPlaying = true;
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            m_IsPlaying = false;
         }
     }
 }

@@ -1,22 +1,15 @@
-// Stand-in for Unity's UnityEngine.Renderer: holds its material, enabled flag, sorting layer and
-// order, and per-renderer property values; draws nothing. isVisible is true while the renderer is
-// enabled and its object is active in the hierarchy (there is no real culling).
+// Stand-in for Unity's UnityEngine.Renderer: holds its material, sorting layer and order, and
+// per-renderer property values; draws nothing. isVisible is true while its object is active in the
+// hierarchy (there is no real culling).
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        private bool m_Enabled = true;
         private Material m_Material;
         private MaterialPropertyBlock m_PropertyBlock;
         private int m_SortingLayerID;
         private string m_SortingLayerName = "Default";
         private int m_SortingOrder;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         // Unity gives each renderer its own material instance on first read; here that instance is
         // a blank Material made on first read.
@@ -35,7 +28,7 @@ namespace UnityEngine
 
         public bool isVisible
         {
-            get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; }
+            get { return gameObject != null && gameObject.activeInHierarchy; }
         }
 
         public int sortingLayerID

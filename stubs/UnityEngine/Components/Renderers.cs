@@ -1,5 +1,5 @@
 // Stand-in for Unity's SpriteRenderer, MeshRenderer, TrailRenderer and LineRenderer: renderers that
-// hold their sprite, colour, line points and widths and draw nothing.
+// hold their sprite and colour and draw nothing.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
@@ -28,71 +28,27 @@ namespace UnityEngine
     {
     }
 
-    // Unity 5.x API (SetVertexCount / SetWidth). A new line has two points, (0,0,0) and (0,0,1),
-    // and width 1 at both ends, as in Unity.
+    // The Unity 5 calls the scripts make (SetVertexCount, SetPosition, SetWidth); the line keeps only how
+    // many points it has (two when new), to refuse a point beyond them.
     public class LineRenderer : Renderer
     {
-        private Vector3[] m_Positions = new Vector3[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f) };
-        private float m_StartWidth = 1f;
-        private float m_EndWidth = 1f;
+        private int m_PointCount = 2;
 
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { SetVertexCount(value); }
-        }
-
-        public float startWidth
-        {
-            get { return m_StartWidth; }
-            set { m_StartWidth = value; }
-        }
-
-        public float endWidth
-        {
-            get { return m_EndWidth; }
-            set { m_EndWidth = value; }
-        }
-
-        // Keeps the existing points; new ones start at (0,0,0).
         public void SetVertexCount(int count)
         {
-            if (count < 0)
-            {
-                count = 0;
-            }
-            Vector3[] positions = new Vector3[count];
-            for (int i = 0; i < count && i < m_Positions.Length; i++)
-            {
-                positions[i] = m_Positions[i];
-            }
-            m_Positions = positions;
+            m_PointCount = count < 0 ? 0 : count;
         }
 
         public void SetPosition(int index, Vector3 position)
         {
-            if (index < 0 || index >= m_Positions.Length)
+            if (index < 0 || index >= m_PointCount)
             {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
-                return;
+                Debug.LogError("LineRenderer.SetPosition: no point " + index + " on a line of " + m_PointCount + " points");
             }
-            m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            if (index < 0 || index >= m_Positions.Length)
-            {
-                Debug.LogError("LineRenderer.GetPosition index out of bounds!");
-                return new Vector3(0f, 0f, 0f);
-            }
-            return m_Positions[index];
         }
 
         public void SetWidth(float start, float end)
         {
-            m_StartWidth = start;
-            m_EndWidth = end;
         }
     }
 }
