@@ -3,46 +3,24 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public Texture()
-        {
-        }
     }
 
     public class Sprite : Object
     {
-        public Sprite()
-        {
-        }
     }
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
     }
 
-    // A placeholder clip holds no samples, so its length is 0 seconds.
     public class AudioClip : Object
     {
-        public AudioClip()
-        {
-        }
-
-        public float length
-        {
-            get { return 0f; }
-        }
     }
 
     // A placeholder clip has no curves; its length in seconds is 0 unless the scene text gives one (Animator.clips).
     public class AnimationClip : Object
     {
         internal float m_Length;
-
-        public AnimationClip()
-        {
-        }
 
         public float length
         {
@@ -54,10 +32,6 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         internal AnimationClip[] m_Clips = new AnimationClip[0];
-
-        public RuntimeAnimatorController()
-        {
-        }
 
         public AnimationClip[] animationClips
         {

@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public Shader()
-        {
-        }
-
         public static Shader Find(string name)
         {
             Shader shader = new Shader();
