@@ -15,26 +15,19 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        private const int MaxDepth = 10;
+        // Objects nested deeper than this are written as {}, so that a class holding a field of its own type ends.
+        private const int MaxNesting = 10;
         private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
+        // "" for null.
         public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
             {
                 return "";
             }
-            if (obj is Object && !(obj is MonoBehaviour))
-            {
-                throw new ArgumentException("JsonUtility.ToJson does not support engine types.");
-            }
             StringBuilder sb = new StringBuilder();
-            WriteObject(sb, obj, prettyPrint, 0);
+            WriteObject(sb, obj, 0);
             return sb.ToString();
         }
 
@@ -44,19 +37,12 @@ namespace UnityEngine
             return result == null ? default(T) : (T)result;
         }
 
+        // null for null or "" (a blank line read back); an ArgumentException for text that is not one JSON object.
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json))
             {
                 return null;
-            }
-            if (type == null)
-            {
-                throw new ArgumentNullException("type");
-            }
-            if (type.IsAbstract || type.IsInterface || typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             }
             JsonElement root;
             try
@@ -68,20 +54,20 @@ namespace UnityEngine
             }
             catch (JsonException e)
             {
-                throw new ArgumentException("JSON parse error: " + e.Message);
+                throw new ArgumentException("JsonUtility stand-in: not JSON text (" + e.Message + ")");
             }
             if (root.ValueKind != JsonValueKind.Object)
             {
-                throw new ArgumentException("JSON must represent an object type.");
+                throw new ArgumentException("JsonUtility stand-in: the text is a JSON " + root.ValueKind + ", not an object");
             }
             return Fill(Create(type), root);
         }
 
-        // The serialized fields of a type, base class fields first (Unity's order).
+        // The serialized fields of a type: those of its base classes first, each class's in declaration order.
         private static List<FieldInfo> Fields(Type type)
         {
             List<FieldInfo> fields = new List<FieldInfo>();
-            for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType) && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 int at = 0;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -131,35 +117,22 @@ namespace UnityEngine
             return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type);
         }
 
-        private static void NewLine(StringBuilder sb, bool pretty, int depth)
-        {
-            if (pretty)
-            {
-                sb.Append('\n').Append(' ', 4 * depth);
-            }
-        }
-
-        private static void WriteObject(StringBuilder sb, object obj, bool pretty, int depth)
+        private static void WriteObject(StringBuilder sb, object obj, int depth)
         {
             sb.Append('{');
-            bool first = true;
-            foreach (FieldInfo f in depth > MaxDepth ? new List<FieldInfo>() : Fields(obj.GetType()))
+            string separator = "";
+            foreach (FieldInfo f in depth > MaxNesting ? new List<FieldInfo>() : Fields(obj.GetType()))
             {
-                sb.Append(first ? "" : ",");
-                NewLine(sb, pretty, depth + 1);
+                sb.Append(separator);
                 WriteString(sb, f.Name);
-                sb.Append(pretty ? ": " : ":");
-                WriteValue(sb, f.GetValue(obj), f.FieldType, pretty, depth + 1);
-                first = false;
-            }
-            if (!first)
-            {
-                NewLine(sb, pretty, depth);
+                sb.Append(':');
+                WriteValue(sb, f.GetValue(obj), f.FieldType, depth + 1);
+                separator = ",";
             }
             sb.Append('}');
         }
 
-        private static void WriteValue(StringBuilder sb, object value, Type type, bool pretty, int depth)
+        private static void WriteValue(StringBuilder sb, object value, Type type, int depth)
         {
             if (type == typeof(string))
             {
@@ -189,19 +162,14 @@ namespace UnityEngine
                 for (int i = 0; i < items.Count; i++)
                 {
                     sb.Append(i == 0 ? "" : ",");
-                    NewLine(sb, pretty, depth + 1);
-                    WriteValue(sb, items[i], ElementType(type), pretty, depth + 1);
-                }
-                if (items.Count > 0)
-                {
-                    NewLine(sb, pretty, depth);
+                    WriteValue(sb, items[i], ElementType(type), depth + 1);
                 }
                 sb.Append(']');
             }
             else
             {
-                // Unity's serializer has no null for a serializable class: it writes one with default values.
-                WriteObject(sb, value ?? Create(type), pretty, depth);
+                // A null object field is written as a new object of its type, as if never set.
+                WriteObject(sb, value ?? Create(type), depth);
             }
         }
 

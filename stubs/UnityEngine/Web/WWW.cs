@@ -11,15 +11,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
-        public const string OriginSetting = "STANDIN_HTTP_ORIGIN";
+        private const string OriginSetting = "STANDIN_HTTP_ORIGIN";
 
         private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false })
         {
             Timeout = TimeSpan.FromSeconds(30)
         };
 
+        private readonly string url;
         private volatile bool done;
         private Task pending;
         private string errorText;
@@ -41,8 +42,6 @@ namespace UnityEngine
                 Finish(null, e.Message);
             }
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -82,10 +81,6 @@ namespace UnityEngine
                 }
                 return !done;
             }
-        }
-
-        public void Dispose()
-        {
         }
 
         private void Finish(byte[] body, string failure)

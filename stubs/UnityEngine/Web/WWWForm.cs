@@ -12,12 +12,12 @@ namespace UnityEngine
     {
         private readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-        // As in Unity, a null value throws (Unity encodes it with Encoding.GetBytes).
+        // A field needs a value: null throws.
         public void AddField(string fieldName, string value)
         {
             if (value == null)
             {
-                throw new ArgumentNullException("value", "WWWForm.AddField(\"" + fieldName + "\"): value is null");
+                throw new ArgumentNullException("value", "WWWForm stand-in: no value for the field " + fieldName);
             }
             fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
@@ -27,7 +27,7 @@ namespace UnityEngine
             AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
         }
 
-        // As in Unity: a new dictionary on every call, holding the form's content type.
+        // The form's content type, in a new dictionary on every call: a change to it changes nothing.
         public Dictionary<string, string> headers
         {
             get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
