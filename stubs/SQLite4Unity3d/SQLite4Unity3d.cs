@@ -17,16 +17,13 @@ namespace SQLite4Unity3d
     {
     }
 
+    // The values are SQLite's own, as sqlite-net's flags are.
     [Flags]
     public enum SQLiteOpenFlags
     {
         ReadOnly = 1,
         ReadWrite = 2,
-        Create = 4,
-        NoMutex = 0x8000,
-        FullMutex = 0x10000,
-        SharedCache = 0x20000,
-        PrivateCache = 0x40000
+        Create = 4
     }
 
     // A sqlite-net connection that maps a property marked [PrimaryKey] (and [AutoIncrement]) of this

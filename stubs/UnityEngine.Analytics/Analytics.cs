@@ -1,5 +1,5 @@
-// Stand-in for Unity Analytics (UnityEngine.Analytics): sends nothing; each custom event is recorded in
-// Analytics.Events and logged with Debug.Log.
+// Stand-in for Unity Analytics (UnityEngine.Analytics): sends nothing; each custom event is logged with
+// Debug.Log, with the result it gets.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,20 +8,8 @@ namespace UnityEngine.Analytics
     public enum AnalyticsResult
     {
         Ok,
-        NotInitialized,
-        AnalyticsDisabled,
         TooManyItems,
-        SizeLimitReached,
-        TooManyRequests,
-        InvalidData,
-        UnsupportedPlatform
-    }
-
-    public class RecordedEvent
-    {
-        public string name;
-        public Dictionary<string, object> data;
-        public AnalyticsResult result;
+        InvalidData
     }
 
     public static class Analytics
@@ -29,14 +17,12 @@ namespace UnityEngine.Analytics
         // Unity Analytics takes at most 10 parameters in one custom event.
         private const int MaxParameters = 10;
 
-        public static readonly List<RecordedEvent> Events = new List<RecordedEvent>();
-
+        // InvalidData for an event without a name, TooManyItems for more than MaxParameters parameters.
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            Dictionary<string, object> data = eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData);
+            IDictionary<string, object> data = eventData ?? new Dictionary<string, object>();
             AnalyticsResult result = string.IsNullOrEmpty(customEventName) ? AnalyticsResult.InvalidData
                 : data.Count > MaxParameters ? AnalyticsResult.TooManyItems : AnalyticsResult.Ok;
-            Events.Add(new RecordedEvent { name = customEventName, data = data, result = result });
             Debug.Log("[Analytics] " + customEventName + " {" + string.Join(", ", data.Select(kv => kv.Key + ": " + kv.Value)) + "} " + result);
             return result;
         }
