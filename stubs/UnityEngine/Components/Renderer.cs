@@ -8,7 +8,7 @@ namespace UnityEngine
         private Material m_Material;
         private MaterialPropertyBlock m_PropertyBlock;
         private int m_SortingLayerID;
-        private string m_SortingLayerName = "Default";
+        private string m_SortingLayerName;
         private int m_SortingOrder;
 
         // Unity gives each renderer its own material instance on first read; here that instance is
