@@ -1,97 +1,54 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates, UnityEventBase, UnityEvent and
-// UnityEvent<T0>. Only runtime listeners exist (no persistent, inspector-set calls). Invoke calls the
-// listeners present when it starts, in the order they were added; an exception in a listener goes
-// to the caller, as in Unity 5.x.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0>: the listeners the game adds in
+// code (the scene adds none). Invoke calls the listeners held when it starts, first added first; an
+// exception in a listener goes on to the caller of Invoke.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    public abstract class UnityEventBase
+    // What both events hold. A copied UI object gets fresh, empty events (see Cloner.cs).
+    public abstract class ListenerList<TListener> where TListener : Delegate
     {
-        // Created on first use, so a copied event that never got a listener shares nothing.
-        private List<Delegate> m_Calls;
+        private readonly List<TListener> m_Listeners = new List<TListener>();
 
-        internal void AddCall(Delegate call)
+        public void AddListener(TListener call)
         {
-            if (call == null)
+            if (call != null)
             {
-                return;
+                m_Listeners.Add(call);
             }
-
-            if (m_Calls == null)
-            {
-                m_Calls = new List<Delegate>();
-            }
-
-            m_Calls.Add(call);
-        }
-
-        // Removes every listener with the same target and method, as Unity does.
-        internal void RemoveCall(Delegate call)
-        {
-            if (m_Calls != null && call != null)
-            {
-                m_Calls.RemoveAll(c => c.Equals(call));
-            }
-        }
-
-        internal Delegate[] PrepareInvoke()
-        {
-            return m_Calls == null ? Array.Empty<Delegate>() : m_Calls.ToArray();
         }
 
         public void RemoveAllListeners()
         {
-            if (m_Calls != null)
-            {
-                m_Calls.Clear();
-            }
+            m_Listeners.Clear();
+        }
+
+        // A snapshot: a listener may add or remove listeners while the event runs.
+        protected TListener[] Listeners()
+        {
+            return m_Listeners.ToArray();
         }
     }
 
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent : ListenerList<Action>
     {
-        public void AddListener(UnityAction call)
-        {
-            AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         public void Invoke()
         {
-            foreach (Delegate call in PrepareInvoke())
+            foreach (Action call in Listeners())
             {
-                ((UnityAction)call)();
+                call();
             }
         }
     }
 
-    public abstract class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0> : ListenerList<Action<T0>>
     {
-        public void AddListener(UnityAction<T0> call)
-        {
-            AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
-
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate call in PrepareInvoke())
+            foreach (Action<T0> call in Listeners())
             {
-                ((UnityAction<T0>)call)(arg0);
+                call(arg0);
             }
         }
     }

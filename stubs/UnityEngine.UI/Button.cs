@@ -1,21 +1,16 @@
-// Stand-in for Unity's UnityEngine.UI.Button: a Selectable with an onClick event. A user's click is
-// onClick.Invoke() on an active, enabled, interactable button (IsActive() && IsInteractable()).
+// Stand-in for Unity's UnityEngine.UI.Button: a control with a click event. The player clicks a button
+// by calling onClick.Invoke() when the button is active and interactable.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
     public class Button : Selectable
     {
+        // The game swaps in a new one to drop a button's listeners.
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 }

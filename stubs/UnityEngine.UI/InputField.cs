@@ -1,13 +1,16 @@
-// Stand-in for Unity's UnityEngine.UI.InputField: holds its text (what the user typed) and shows it in
-// its textComponent, hiding the placeholder while there is text, as Unity does.
+// Stand-in for Unity's UnityEngine.UI.InputField: holds the text the user typed and shows it in its
+// textComponent, hiding the placeholder while there is text.
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
         private string m_Text = "";
-        private Text m_TextComponent;
-        private Graphic m_Placeholder;
 
+        // Both set by the prefabs.
+        public Text textComponent;
+        public Graphic placeholder;
+
+        // Setting the text it already holds leaves the label alone (the game may have written to it).
         public string text
         {
             get { return m_Text; }
@@ -19,39 +22,14 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_Text = newText;
-                UpdateLabel();
-            }
-        }
-
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set
-            {
-                m_TextComponent = value;
-                UpdateLabel();
-            }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set
-            {
-                m_Placeholder = value;
-                UpdateLabel();
-            }
-        }
-
-        private void UpdateLabel()
-        {
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = m_Text;
-            }
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = m_Text.Length == 0;
+                if (textComponent != null)
+                {
+                    textComponent.text = m_Text;
+                }
+                if (placeholder != null)
+                {
+                    placeholder.enabled = m_Text.Length == 0;
+                }
             }
         }
     }

@@ -1,76 +1,29 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable and ColorBlock: the interactable flag and the tint
-// colours of a control (held, not drawn). IsInteractable tells whether a user could operate it.
+// Stand-in for Unity's UnityEngine.UI.Selectable and ColorBlock: a control's interactable flag and the
+// tint colours the game reads or sets (held, not drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    // The game gives an offline shop link's label the disabled colour (the normal one when online) and
+    // sets the normal and highlighted colours of a toggle it shows as a button.
     public struct ColorBlock
     {
-        private Color m_NormalColor;
-        private Color m_HighlightedColor;
-        private Color m_PressedColor;
-        private Color m_DisabledColor;
-
-        public Color normalColor
-        {
-            get { return m_NormalColor; }
-            set { m_NormalColor = value; }
-        }
-
-        public Color highlightedColor
-        {
-            get { return m_HighlightedColor; }
-            set { m_HighlightedColor = value; }
-        }
-
-        public Color pressedColor
-        {
-            get { return m_PressedColor; }
-            set { m_PressedColor = value; }
-        }
-
-        public Color disabledColor
-        {
-            get { return m_DisabledColor; }
-            set { m_DisabledColor = value; }
-        }
-
-        // Unity's defaults: white, (245,245,245), (200,200,200), (200,200,200,128).
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                ColorBlock block = new ColorBlock();
-                block.m_NormalColor = new Color(1f, 1f, 1f, 1f);
-                block.m_HighlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f);
-                block.m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f);
-                block.m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f);
-                return block;
-            }
-        }
+        public Color normalColor;
+        public Color highlightedColor;
+        public Color disabledColor;
     }
 
     public class Selectable : UIBehaviour
     {
-        private bool m_Interactable = true;
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+        public bool interactable = true;
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        // A label in the normal colour reads plainly; in the disabled colour it is greyed out.
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white, disabledColor = Color.grey };
 
-        public ColorBlock colors
+        // Whether a user could operate the control: nothing but its own flag can block it here.
+        public bool IsInteractable()
         {
-            get { return m_Colors; }
-            set { m_Colors = value; }
-        }
-
-        // No CanvasGroup can block interaction here, so this is the interactable flag.
-        public virtual bool IsInteractable()
-        {
-            return m_Interactable;
+            return interactable;
         }
     }
 }

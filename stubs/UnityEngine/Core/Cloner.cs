@@ -169,7 +169,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null; t = t.BaseType)
             {
-                if (t.FullName == "UnityEngine.Events.UnityEventBase")
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Events.ListenerList<>))
                 {
                     return true;
                 }
