@@ -1,5 +1,5 @@
 // Stand-in for Unity's Instantiate (Object.Instantiate): a deep copy of a GameObject tree with new
-// components whose serialized fields are copied as Unity's serializer would. Project types: public or
+// components whose serialized fields are copied, as the game's scripts expect of a copy. Project types: public or
 // [SerializeField] instance fields that are not [NonSerialized] or readonly; stand-in engine/UI types (this
 // assembly): all their instance fields but [NonSerialized] and readonly ones. References to objects inside
 // the copied tree point to the copies (also inside copied List<T> and arrays); UnityEvent fields keep the
@@ -16,7 +16,6 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        private const int MaxDepth = 7;   // Unity's serialization depth limit for nested plain classes
         private static readonly object Keep = new object();
         private static readonly Dictionary<Type, List<KeyValuePair<FieldInfo, bool>>> s_Plans =
             new Dictionary<Type, List<KeyValuePair<FieldInfo, bool>>>();
@@ -52,7 +51,7 @@ namespace UnityEngine
                 {
                     if (pair.Key is Component && !(pair.Key is Transform))
                     {
-                        CopyFields(pair.Key, pair.Value, map, 0);
+                        CopyFields(pair.Key, pair.Value, map);
                     }
                 }
             }
@@ -136,11 +135,12 @@ namespace UnityEngine
             return plan;
         }
 
-        private static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
+        // No serialized field of the game's plain classes leads back to its own class, so this ends.
+        private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
             foreach (KeyValuePair<FieldInfo, bool> entry in Plan(source.GetType()))
             {
-                object value = CopyValue(entry.Key.GetValue(source), entry.Key.FieldType, map, entry.Value, depth);
+                object value = CopyValue(entry.Key.GetValue(source), entry.Key.FieldType, map, entry.Value);
                 if (value != Keep)
                 {
                     entry.Key.SetValue(target, value);
@@ -148,15 +148,16 @@ namespace UnityEngine
             }
         }
 
-        // Unity's serializer gives a project script's null string, list, array or plain serializable
-        // object field an empty one; the scene reader does the same for the scripts it creates.
+        // A serialized string, list, array or plain serializable object field of a project script is never
+        // null in Unity (the game's scripts rely on it): a null one gets an empty one, here for the scripts
+        // the scene reader creates as for copies.
         internal static void FillSerializedDefaults(Component component)
         {
             foreach (KeyValuePair<FieldInfo, bool> entry in Plan(component.GetType()))
             {
                 if (entry.Value && entry.Key.GetValue(component) == null)
                 {
-                    object value = CopyValue(null, entry.Key.FieldType, null, true, 0);
+                    object value = CopyValue(null, entry.Key.FieldType, null, true);
                     if (value != Keep && value != null)
                     {
                         entry.Key.SetValue(component, value);
@@ -198,7 +199,7 @@ namespace UnityEngine
         }
 
         // The copy of one field value, or Keep when the copy keeps its own constructor's value.
-        private static object CopyValue(object value, Type type, Dictionary<Object, Object> map, bool project, int depth)
+        private static object CopyValue(object value, Type type, Dictionary<Object, Object> map, bool project)
         {
             if (IsUnityEvent(type))
             {
@@ -233,7 +234,7 @@ namespace UnityEngine
                 IList copy = type.IsArray ? Array.CreateInstance(element, source.Count) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < source.Count; i++)
                 {
-                    object item = CopyValue(source[i], element, map, project, depth + 1);
+                    object item = CopyValue(source[i], element, map, project);
                     if (type.IsArray)
                     {
                         copy[i] = item;
@@ -245,7 +246,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (IsPlainSerializable(type) && depth < MaxDepth)
+            if (IsPlainSerializable(type))
             {
                 if (value == null && !project)
                 {
@@ -262,7 +263,7 @@ namespace UnityEngine
                 }
                 if (value != null)
                 {
-                    CopyFields(value, copy, map, depth + 1);
+                    CopyFields(value, copy, map);
                 }
                 return copy;
             }

@@ -1,37 +1,15 @@
-// Stand-in for Unity's coroutines: YieldInstruction, Coroutine, WaitForSeconds, CustomYieldInstruction,
-// and the runner that steps them. As in Unity a coroutine runs at once up to its first yield, then
-// resumes after Update: `null` (or any other value) waits one frame, WaitForSeconds until Time.time
-// reaches the end, a CustomYieldInstruction (WWW) while keepWaiting, a nested IEnumerator or Coroutine
-// until it ends. Deactivating or destroying the owner's object stops its coroutines.
+// Stand-in for Unity's coroutines as the game uses them: WaitForSeconds, CustomYieldInstruction (WWW) and
+// the runner. A routine started by StartCoroutine (or an IEnumerator Start) runs at once up to its first
+// yield, then goes on after Update in a later frame: `null` or any other value waits one frame,
+// WaitForSeconds until Time.time reaches its end, a CustomYieldInstruction while it keeps waiting. A
+// routine ends with its script's object leaving the active scene or the script being destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
-        internal bool m_Done;
-        internal int m_WaitFrame;               // resumes in a later frame than this
-        internal float m_WaitUntil = float.NegativeInfinity;
-        internal Coroutine m_WaitFor;           // a nested coroutine that resumes this one when it ends
-        internal Coroutine m_Waiter;
-        internal CustomYieldInstruction m_WaitCustom;
-
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            m_Owner = owner;
-            m_Routine = routine;
-        }
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -41,154 +19,117 @@ namespace UnityEngine
         }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
     }
 
     internal static class CoroutineRunner
     {
-        private static readonly List<Coroutine> s_All = new List<Coroutine>();
-
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        private sealed class Routine
         {
-            Coroutine co = new Coroutine(owner, routine);
-            s_All.Add(co);
-            Step(co);
-            return co;
+            internal MonoBehaviour Owner;
+            internal IEnumerator Steps;
+            internal bool Done;
+            internal int LastStepFrame;
+            internal float ResumeTime;
+            internal CustomYieldInstruction WaitingFor;
         }
 
-        private static void Step(Coroutine co)
+        private static readonly List<Routine> s_Routines = new List<Routine>();
+
+        internal static void Start(MonoBehaviour owner, IEnumerator steps)
         {
-            co.m_WaitFor = null;
-            co.m_WaitCustom = null;
-            co.m_WaitUntil = float.NegativeInfinity;
-            object current;
+            Routine routine = new Routine { Owner = owner, Steps = steps };
+            s_Routines.Add(routine);
+            Step(routine);
+        }
+
+        // Runs the routine up to its next yield and notes what that yield waits for.
+        private static void Step(Routine routine)
+        {
+            routine.LastStepFrame = Engine.s_FrameIndex;
+            routine.ResumeTime = float.NegativeInfinity;
+            routine.WaitingFor = null;
             try
             {
-                if (!co.m_Routine.MoveNext())
+                if (!routine.Steps.MoveNext())
                 {
-                    Finish(co);
+                    routine.Done = true;
                     return;
                 }
-                current = co.m_Routine.Current;
             }
             catch (Exception e)
             {
                 Debug.LogException(e);
-                Finish(co);
+                routine.Done = true;
                 return;
             }
-            co.m_WaitFrame = Engine.s_FrameIndex;
-            if (current is WaitForSeconds)
+            object yielded = routine.Steps.Current;
+            if (yielded is WaitForSeconds)
             {
-                co.m_WaitUntil = Time.time + ((WaitForSeconds)current).m_Seconds;
+                routine.ResumeTime = Time.time + ((WaitForSeconds)yielded).m_Seconds;
             }
-            else if (current is CustomYieldInstruction)
-            {
-                co.m_WaitCustom = (CustomYieldInstruction)current;
-            }
-            else if (current is Coroutine)
-            {
-                WaitFor(co, (Coroutine)current);
-            }
-            else if (current is IEnumerator)
-            {
-                WaitFor(co, Start(co.m_Owner, (IEnumerator)current));
-            }
+            routine.WaitingFor = yielded as CustomYieldInstruction;
         }
 
-        private static void WaitFor(Coroutine co, Coroutine nested)
+        private static bool OwnerActive(Routine routine)
         {
-            if (!nested.m_Done)
-            {
-                co.m_WaitFor = nested;
-                nested.m_Waiter = co;
-            }
-        }
-
-        // A coroutine that ends resumes the one waiting for it at once, as in Unity.
-        private static void Finish(Coroutine co)
-        {
-            co.m_Done = true;
-            Coroutine waiter = co.m_Waiter;
-            co.m_Waiter = null;
-            if (waiter != null && !waiter.m_Done && waiter.m_WaitFor == co && Running(waiter))
-            {
-                Step(waiter);
-            }
-        }
-
-        private static bool Running(Coroutine co)
-        {
-            MonoBehaviour owner = co.m_Owner;
+            MonoBehaviour owner = routine.Owner;
             return !owner.m_Destroyed && !owner.m_Dying && owner.m_GameObject.m_InScene
                 && owner.m_GameObject.activeInHierarchy;
         }
 
-        // Called each frame after Update.
-        internal static void Tick()
+        private static bool StillWaiting(Routine routine)
         {
-            foreach (Coroutine co in s_All.ToArray())
+            // A little slack, so that float sums of the frame step reach the end time.
+            if (Time.time + 0.0001f < routine.ResumeTime)
             {
-                if (co.m_Done || co.m_WaitFor != null || Engine.s_FrameIndex <= co.m_WaitFrame)
-                {
-                    continue;
-                }
-                if (!Running(co))
-                {
-                    co.m_Done = true;
-                    continue;
-                }
-                if (Time.time + 0.0001f < co.m_WaitUntil)
-                {
-                    continue;
-                }
-                if (co.m_WaitCustom != null)
-                {
-                    bool keepWaiting;
-                    try
-                    {
-                        keepWaiting = co.m_WaitCustom.keepWaiting;
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                        keepWaiting = false;
-                    }
-                    if (keepWaiting)
-                    {
-                        continue;
-                    }
-                }
-                Step(co);
+                return true;
             }
-            s_All.RemoveAll(c => c.m_Done);
+            if (routine.WaitingFor == null)
+            {
+                return false;
+            }
+            try
+            {
+                return routine.WaitingFor.keepWaiting;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return false;
+            }
         }
 
-        // Stops one coroutine (by handle or routine) of owner, or all of them when both are null.
-        internal static void Stop(MonoBehaviour owner, Coroutine handle, IEnumerator routine)
+        // Called each frame after Update; routines started meanwhile wait for the next frame.
+        internal static void Tick()
         {
-            foreach (Coroutine co in s_All)
+            foreach (Routine routine in s_Routines.ToArray())
             {
-                if (ReferenceEquals(co.m_Owner, owner) && (handle == null || ReferenceEquals(co, handle))
-                    && (routine == null || co.m_Routine == routine))
+                if (routine.Done || routine.LastStepFrame >= Engine.s_FrameIndex)
                 {
-                    co.m_Done = true;
+                    continue;
+                }
+                if (!OwnerActive(routine))
+                {
+                    routine.Done = true;
+                }
+                else if (!StillWaiting(routine))
+                {
+                    Step(routine);
+                }
+            }
+            s_Routines.RemoveAll(routine => routine.Done);
+        }
+
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (Routine routine in s_Routines)
+            {
+                if (ReferenceEquals(routine.Owner, owner))
+                {
+                    routine.Done = true;
                 }
             }
         }

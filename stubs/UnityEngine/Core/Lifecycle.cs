@@ -1,8 +1,8 @@
 // Stand-in for Unity's script lifecycle: messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy,
-// OnMouseUpAsButton, OnApplicationQuit/Focus/Pause, ...) are found by name on MonoBehaviour subclasses,
-// private ones included, and cached per type. An exception thrown by a message is logged and the frame
-// goes on. Awake comes when an object is first active in the scene, OnEnable / OnDisable when a script
-// becomes enabled on an active object or stops being so, OnDestroy when a woken script is destroyed.
+// OnMouseUpAsButton, OnApplicationQuit) are found by name on MonoBehaviour subclasses, private ones
+// included, and cached per type. An exception thrown by a message is logged and the frame goes on. Awake
+// comes when an object is first active in the scene, OnEnable / OnDisable when a script becomes enabled on
+// an active object or stops being so, OnDestroy when a woken script is destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,7 +90,7 @@ namespace UnityEngine
             }
             if (!objectActive)
             {
-                CoroutineRunner.Stop(script, null, null);
+                CoroutineRunner.StopAll(script);
             }
         }
 

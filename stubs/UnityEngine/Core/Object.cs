@@ -1,22 +1,14 @@
-// Stand-in for Unity's UnityEngine.Object: a name, Unity's null comparison (a destroyed object equals null
-// and converts to false), Destroy that takes effect at the end of the frame, and Instantiate (a deep copy,
-// see Cloner.cs).
+// Stand-in for Unity's UnityEngine.Object: a name; once destroyed, an object counts as null (the game's
+// `obj == null` and `if (obj)` checks see it gone); Destroy, which takes effect at the end of the frame,
+// and Instantiate (a deep copy, see Cloner.cs).
 using System;
 
 namespace UnityEngine
 {
     public class Object
     {
-        private static int s_NextInstanceID;
-
-        private int m_InstanceID;
         private string m_Name = "";
         internal bool m_Destroyed;
-
-        public Object()
-        {
-            m_InstanceID = -System.Threading.Interlocked.Increment(ref s_NextInstanceID);
-        }
 
         public virtual string name
         {
@@ -43,58 +35,44 @@ namespace UnityEngine
         internal Object CloneAsset()
         {
             Object copy = (Object)MemberwiseClone();
-            copy.m_InstanceID = -System.Threading.Interlocked.Increment(ref s_NextInstanceID);
             copy.m_Destroyed = false;
             return copy;
         }
 
-        private static bool CompareBaseObjects(Object lhs, Object rhs)
+        private static bool IsNullOrDestroyed(Object obj)
         {
-            bool lhsNull = ReferenceEquals(lhs, null);
-            bool rhsNull = ReferenceEquals(rhs, null);
-            if (lhsNull && rhsNull)
-            {
-                return true;
-            }
-            if (rhsNull)
-            {
-                return lhs.m_Destroyed;
-            }
-            if (lhsNull)
-            {
-                return rhs.m_Destroyed;
-            }
-            return ReferenceEquals(lhs, rhs);
+            return ReferenceEquals(obj, null) || obj.m_Destroyed;
         }
 
+        // Compared with null, a destroyed object is null; two objects are equal only if they are one.
         public static bool operator ==(Object x, Object y)
         {
-            return CompareBaseObjects(x, y);
+            if (ReferenceEquals(x, null) || ReferenceEquals(y, null))
+            {
+                return IsNullOrDestroyed(x) && IsNullOrDestroyed(y);
+            }
+            return ReferenceEquals(x, y);
         }
 
         public static bool operator !=(Object x, Object y)
         {
-            return !CompareBaseObjects(x, y);
+            return !(x == y);
         }
 
-        public static implicit operator bool(Object exists)
+        public static implicit operator bool(Object obj)
         {
-            return !CompareBaseObjects(exists, null);
+            return !IsNullOrDestroyed(obj);
         }
 
+        // Equal to itself only, and to null once destroyed.
         public override bool Equals(object other)
         {
-            Object rhs = other as Object;
-            if (rhs == null && other != null && !(other is Object))
-            {
-                return false;
-            }
-            return CompareBaseObjects(this, rhs);
+            return ReferenceEquals(this, other) || (other == null && m_Destroyed);
         }
 
         public override int GetHashCode()
         {
-            return m_InstanceID;
+            return base.GetHashCode();
         }
 
         public override string ToString()
