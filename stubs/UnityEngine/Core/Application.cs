@@ -6,18 +6,12 @@ using System.IO;
 
 namespace UnityEngine
 {
+    // The platforms the game tells apart (its billing code); the build's target is Android.
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17,
-        tvOS = 31
+        Android,
+        IPhonePlayer,
+        OSXPlayer
     }
 
     public static class Application
@@ -28,11 +22,6 @@ namespace UnityEngine
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.Android; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
         }
 
         public static string version

@@ -20,10 +20,8 @@ namespace UnityEngine
         private static bool s_InFrame;
         private static bool s_QuitPending;
         private static string s_PendingScene;
-        private static Assembly[] s_LoadedByName;
 
-        // The assembly holding the game's scripts (scene files name their types); found by itself when
-        // it is loaded or named Game / Assembly-CSharp.
+        // The assembly holding the game's scripts, whose types the scene files name (the player sets it).
         public static Assembly GameAssembly { get; set; }
 
         // Set once OnApplicationQuit has been sent (Engine.Quit or the game's Application.Quit); the host
@@ -113,23 +111,12 @@ namespace UnityEngine
             Input.s_PendingMouseDown = true;
         }
 
-        // Queues one frame of touches; each call queues the frame after the previous one.
-        public static void FeedTouches(params Touch[] touches)
+        // A drag of one finger over the next three frames: it touches down at from, moves to to, and lifts there.
+        public static void Swipe(Vector2 from, Vector2 to)
         {
-            Input.s_PendingTouches.Enqueue((Touch[])touches.Clone());
-        }
-
-        // A one-finger drag over three frames: Began at from, Moved to to, Ended at to.
-        public static void Swipe(Vector2 from, Vector2 to, int fingerId = 0)
-        {
-            Touch began = new Touch { fingerId = fingerId, position = from, phase = TouchPhase.Began };
-            Touch moved = new Touch { fingerId = fingerId, position = to, deltaPosition = to - from, phase = TouchPhase.Moved };
-            Touch ended = moved;
-            ended.deltaPosition = Vector2.zero;
-            ended.phase = TouchPhase.Ended;
-            FeedTouches(began);
-            FeedTouches(moved);
-            FeedTouches(ended);
+            Input.s_PendingTouches.Enqueue(new Touch { position = from, phase = TouchPhase.Began });
+            Input.s_PendingTouches.Enqueue(new Touch { position = to, phase = TouchPhase.Moved });
+            Input.s_PendingTouches.Enqueue(new Touch { position = to, phase = TouchPhase.Ended });
         }
 
         // Sends OnMouseUpAsButton to the scripts of an active object at once; false if it is not active.
@@ -181,16 +168,6 @@ namespace UnityEngine
             return best;
         }
 
-        public static void ApplicationFocus(bool hasFocus)
-        {
-            SendToActive("OnApplicationFocus", hasFocus);
-        }
-
-        public static void ApplicationPause(bool paused)
-        {
-            SendToActive("OnApplicationPause", paused);
-        }
-
         // OnApplicationQuit on every script, PlayerPrefs saved (as Unity does at quit), then QuitRequested.
         public static void Quit()
         {
@@ -217,7 +194,6 @@ namespace UnityEngine
             QuitRequested = true;
         }
 
-        // The scene's top-level objects, in hierarchy order.
         // Every scene object in hierarchy order (depth first, parents first); inactive ones only if asked.
         public static List<GameObject> AllObjects(bool includeInactive)
         {
@@ -253,17 +229,6 @@ namespace UnityEngine
             }
         }
 
-        private static void SendToActive(string message, object argument)
-        {
-            foreach (MonoBehaviour script in s_Behaviours.ToArray())
-            {
-                if (!script.m_Destroyed && script.m_GameObject.activeInHierarchy)
-                {
-                    Lifecycle.Send(script, message, argument);
-                }
-            }
-        }
-
         // Puts a new tree into the scene (a root unless it has a parent); no message is sent here.
         internal static void Attach(GameObject go)
         {
@@ -293,16 +258,7 @@ namespace UnityEngine
 
         internal static void QueueDestroy(Object obj)
         {
-            if (obj == null)
-            {
-                return;
-            }
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            if (!s_DestroyQueue.Contains(obj))
+            if (obj != null && !s_DestroyQueue.Contains(obj))
             {
                 s_DestroyQueue.Add(obj);
             }
@@ -386,7 +342,8 @@ namespace UnityEngine
             }
         }
 
-        // Where scene files look for the game's script types.
+        // Where scene files look for the game's script types: the game's assembly, then the other loaded
+        // ones but this one and the runtime's.
         internal static List<Assembly> GameAssemblies()
         {
             List<Assembly> result = new List<Assembly>();
@@ -394,22 +351,6 @@ namespace UnityEngine
             {
                 result.Add(GameAssembly);
             }
-            if (s_LoadedByName == null)
-            {
-                List<Assembly> loaded = new List<Assembly>();
-                foreach (string name in new[] { "Game", "Assembly-CSharp" })
-                {
-                    try
-                    {
-                        loaded.Add(Assembly.Load(name));
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
-                s_LoadedByName = loaded.ToArray();
-            }
-            result.AddRange(s_LoadedByName);
             foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 string name = asm.GetName().Name;

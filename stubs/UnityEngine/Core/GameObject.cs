@@ -19,10 +19,6 @@ namespace UnityEngine
         internal bool m_InScene;
         private string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -168,11 +164,6 @@ namespace UnityEngine
         // Awake and OnEnable run at once when the object is active in the scene.
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(Transform))
-            {
-                Debug.LogWarning("Can't add component 'Transform' to " + name + " because one already exists.");
-                return null;
-            }
             AddRequiredComponents(componentType);
             Component c = AddComponentInternal(componentType);
             MonoBehaviour script = c as MonoBehaviour;

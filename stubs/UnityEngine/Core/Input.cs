@@ -1,33 +1,31 @@
 // Stand-in for Unity's UnityEngine.Input, Touch and TouchPhase. The host feeds the input a frame ahead
-// (Engine.PressKey, MouseDown, FeedTouches); at the start of each frame it becomes the current input: a
-// key is down (GetKeyDown) and held (GetKey) only in the frame of the press, as is the mouse button.
+// (Engine.PressKey, MouseDown, Swipe); at the start of each frame it becomes the current input: a key is
+// down (GetKeyDown) and held (GetKey) only in the frame of the press, as is the mouse button; a swipe is
+// one finger's touch over three frames.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum TouchPhase
     {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Began,
+        Moved,
+        Ended
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
+        public int fingerId;
+        public Vector2 position;
+        public TouchPhase phase;
     }
 
     public static class Input
     {
-        // Fed by the host for the next frame.
+        // Fed by the host for the next frame; a touch a frame.
         internal static readonly HashSet<KeyCode> s_PendingPresses = new HashSet<KeyCode>();
         internal static bool s_PendingMouseDown;
-        internal static readonly Queue<Touch[]> s_PendingTouches = new Queue<Touch[]>();
+        internal static readonly Queue<Touch> s_PendingTouches = new Queue<Touch>();
 
         // This frame's input.
         private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
@@ -40,7 +38,7 @@ namespace UnityEngine
             s_PendingPresses.Clear();
             s_MouseDown = s_PendingMouseDown;
             s_PendingMouseDown = false;
-            s_Touches = s_PendingTouches.Count > 0 ? s_PendingTouches.Dequeue() : new Touch[0];
+            s_Touches = s_PendingTouches.Count > 0 ? new[] { s_PendingTouches.Dequeue() } : new Touch[0];
         }
 
         public static bool GetKey(KeyCode key)
@@ -69,11 +67,10 @@ namespace UnityEngine
             get { return (Touch[])s_Touches.Clone(); }
         }
 
-        public static Touch GetTouch(int index)
+        // No accelerometer here: the device never moves.
+        public static Vector3 acceleration
         {
-            return s_Touches[index];
+            get { return Vector3.zero; }
         }
-
-        public static Vector3 acceleration { get; private set; }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: string / int / float values kept in memory, read from
-// <persistentDataPath>/PlayerPrefs.json on first use and written there by Save() (and at quit, as Unity
-// does), so a second launch continues the same save.
+// Stand-in for Unity's UnityEngine.PlayerPrefs: string and int values kept in memory, read from
+// <persistentDataPath>/PlayerPrefs.json on first use and written there by Save() (the engine also saves
+// at quit), so a second launch continues the same save. A missing key reads as "" or 0.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,7 +18,7 @@ namespace UnityEngine
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
         }
 
-        // Each entry is stored as [key, type letter (s, i, f), value text].
+        // Each entry is stored as [key, type letter (s or i), value text].
         private static Dictionary<string, object> Values
         {
             get
@@ -30,8 +30,7 @@ namespace UnityEngine
                     {
                         foreach (string[] e in JsonSerializer.Deserialize<List<string[]>>(File.ReadAllText(FilePath)))
                         {
-                            s_Values[e[0]] = e[1] == "i" ? int.Parse(e[2], CultureInfo.InvariantCulture)
-                                : e[1] == "f" ? float.Parse(e[2], CultureInfo.InvariantCulture) : (object)e[2];
+                            s_Values[e[0]] = e[1] == "i" ? int.Parse(e[2], CultureInfo.InvariantCulture) : (object)e[2];
                         }
                     }
                 }
@@ -49,20 +48,10 @@ namespace UnityEngine
             Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-        }
-
         public static string GetString(string key)
         {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
             object v;
-            return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+            return Values.TryGetValue(key, out v) && v is string ? (string)v : "";
         }
 
         public static void SetString(string key, string value)
@@ -72,32 +61,11 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             object v;
-            return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+            return Values.TryGetValue(key, out v) && v is int ? (int)v : 0;
         }
 
         public static void SetInt(string key, int value)
-        {
-            Values[key] = value;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Values[key] = value;
         }
@@ -107,8 +75,7 @@ namespace UnityEngine
             List<string[]> entries = new List<string[]>();
             foreach (KeyValuePair<string, object> e in Values)
             {
-                string type = e.Value is int ? "i" : e.Value is float ? "f" : "s";
-                entries.Add(new[] { e.Key, type, Convert.ToString(e.Value, CultureInfo.InvariantCulture) });
+                entries.Add(new[] { e.Key, e.Value is int ? "i" : "s", Convert.ToString(e.Value, CultureInfo.InvariantCulture) });
             }
             string path = FilePath;
             File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(entries));

@@ -1,38 +1,20 @@
-// Stand-in for Unity's UnityEngine.RectTransform: a Transform with anchors, pivot and size. There is no
-// canvas layout here: anchoredPosition is the local position's x/y, the offsets follow Unity's formulas
-// from anchoredPosition, sizeDelta and pivot, and the world corners are the plain rectangle around the
-// position.
+// Stand-in for Unity's UnityEngine.RectTransform: a Transform with the anchors and rectangle the game
+// gives UI panels. There is no canvas layout: the anchors are only held, anchoredPosition is the local
+// position's x/y, the rectangle has its pivot at its centre, and the offsets are its lower-left and
+// upper-right corners relative to the anchored position's origin. The game sets both offsets of a panel,
+// which places and sizes it whatever its size was before; a new rectangle has no size.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_Size;
 
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { m_AnchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set { m_AnchorMax = value; }
-        }
-
-        public Vector2 sizeDelta
-        {
-            get { return m_SizeDelta; }
-            set { m_SizeDelta = value; }
-        }
+        public Vector2 anchorMin;
+        public Vector2 anchorMax;
 
         public Vector2 pivot
         {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
+            get { return new Vector2(0.5f, 0.5f); }
         }
 
         public Vector2 anchoredPosition
@@ -47,54 +29,45 @@ namespace UnityEngine
             set { m_LocalPosition = value; }
         }
 
+        // Moving one corner keeps the other where it is.
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                m_SizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-            }
+            get { return anchoredPosition - HalfSize(); }
+            set { SetCorners(value, offsetMax); }
         }
 
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                m_SizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, m_Pivot);
-            }
+            get { return anchoredPosition + HalfSize(); }
+            set { SetCorners(offsetMin, value); }
         }
 
-        public Rect rect
+        private Vector2 HalfSize()
         {
-            get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); }
+            return new Vector2(0.5f * m_Size.x, 0.5f * m_Size.y);
+        }
+
+        private void SetCorners(Vector2 lowerLeft, Vector2 upperRight)
+        {
+            m_Size = upperRight - lowerLeft;
+            anchoredPosition = lowerLeft + HalfSize();
         }
 
         // Bottom-left, top-left, top-right, bottom-right, in world space.
-        public void GetWorldCorners(Vector3[] fourCornersArray)
+        public void GetWorldCorners(Vector3[] corners)
         {
-            if (fourCornersArray == null || fourCornersArray.Length < 4)
-            {
-                Debug.LogError("Calling GetWorldCorners with an array that is null or has less than 4 elements.");
-                return;
-            }
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
+            Vector2 half = HalfSize();
+            corners[0] = TransformPoint(new Vector3(-half.x, -half.y, 0f));
+            corners[1] = TransformPoint(new Vector3(-half.x, half.y, 0f));
+            corners[2] = TransformPoint(new Vector3(half.x, half.y, 0f));
+            corners[3] = TransformPoint(new Vector3(half.x, -half.y, 0f));
         }
 
         internal void CopyRectFrom(RectTransform other)
         {
-            m_AnchorMin = other.m_AnchorMin;
-            m_AnchorMax = other.m_AnchorMax;
-            m_SizeDelta = other.m_SizeDelta;
-            m_Pivot = other.m_Pivot;
+            anchorMin = other.anchorMin;
+            anchorMax = other.anchorMax;
+            m_Size = other.m_Size;
         }
     }
 }

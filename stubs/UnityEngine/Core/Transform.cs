@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Transform: local position / rotation / scale with real TRS maths for the
-// world values, the parent and the ordered children (enumerable, as Unity's foreach over a transform).
+// Stand-in for Unity's UnityEngine.Transform: local position / rotation / scale, from which the world values
+// follow through the parents (scaled, rotated, then moved), the parent and the ordered children (a foreach
+// over a transform visits its children).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -26,7 +27,7 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+            set { m_LocalPosition = m_Parent == null ? value : m_Parent.LocalPointOf(value); }
         }
 
         public Quaternion localRotation
@@ -64,24 +65,14 @@ namespace UnityEngine
             set { rotation = LookRotation(value); }
         }
 
-        // Unity's parent setter keeps the world position, rotation and scale.
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
+            set { SetParent(value); }
         }
 
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
+        // The object keeps its world position, rotation and scale under its new parent.
         public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, m_Parent) || ReferenceEquals(parent, this))
             {
@@ -97,20 +88,17 @@ namespace UnityEngine
             Vector3 worldScale = lossyScale;
             bool wasActive = m_GameObject.activeInHierarchy;
             SetParentInternal(parent);
-            if (worldPositionStays)
+            position = worldPosition;
+            rotation = worldRotation;
+            if (parent != null)
             {
-                position = worldPosition;
-                rotation = worldRotation;
-                if (parent != null)
-                {
-                    Vector3 ps = parent.lossyScale;
-                    m_LocalScale = new Vector3(ps.x != 0f ? worldScale.x / ps.x : m_LocalScale.x,
-                        ps.y != 0f ? worldScale.y / ps.y : m_LocalScale.y, ps.z != 0f ? worldScale.z / ps.z : m_LocalScale.z);
-                }
-                else
-                {
-                    m_LocalScale = worldScale;
-                }
+                Vector3 ps = parent.lossyScale;
+                m_LocalScale = new Vector3(ps.x != 0f ? worldScale.x / ps.x : m_LocalScale.x,
+                    ps.y != 0f ? worldScale.y / ps.y : m_LocalScale.y, ps.z != 0f ? worldScale.z / ps.z : m_LocalScale.z);
+            }
+            else
+            {
+                m_LocalScale = worldScale;
             }
             if (m_GameObject.m_InScene && wasActive != m_GameObject.activeInHierarchy)
             {
@@ -181,32 +169,33 @@ namespace UnityEngine
             return current;
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent != null)
-            {
-                MoveInList(m_Parent.m_Children, this, index);
-            }
-            else if (Engine.s_Roots.Contains(m_GameObject))
-            {
-                MoveInList(Engine.s_Roots, m_GameObject, index);
-            }
-        }
-
         public void SetAsFirstSibling()
         {
-            SetSiblingIndex(0);
+            MoveAmongSiblings(true);
         }
 
         public void SetAsLastSibling()
         {
-            SetSiblingIndex(int.MaxValue);
+            MoveAmongSiblings(false);
         }
 
-        private static void MoveInList<T>(List<T> list, T item, int index)
+        // Among its parent's children, or among the scene roots for a root.
+        private void MoveAmongSiblings(bool first)
+        {
+            if (m_Parent != null)
+            {
+                MoveInList(m_Parent.m_Children, this, first);
+            }
+            else if (Engine.s_Roots.Contains(m_GameObject))
+            {
+                MoveInList(Engine.s_Roots, m_GameObject, first);
+            }
+        }
+
+        private static void MoveInList<T>(List<T> list, T item, bool first)
         {
             list.Remove(item);
-            list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), item);
+            list.Insert(first ? 0 : list.Count, item);
         }
 
         public Vector3 TransformPoint(Vector3 position)
@@ -215,21 +204,22 @@ namespace UnityEngine
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 position)
+        // The world point in this transform's own space (TransformPoint undone).
+        private Vector3 LocalPointOf(Vector3 position)
         {
-            Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
+            Vector3 p = m_Parent == null ? position : m_Parent.LocalPointOf(position);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
             return new Vector3(m_LocalScale.x != 0f ? v.x / m_LocalScale.x : 0f,
                 m_LocalScale.y != 0f ? v.y / m_LocalScale.y : 0f, m_LocalScale.z != 0f ? v.z / m_LocalScale.z : 0f);
         }
 
-        // Unity's default Space.Self: the move is along this transform's own axes.
+        // Along the transform's own axes.
         public void Translate(Vector3 translation)
         {
             position = position + rotation * translation;
         }
 
-        // Unity's enumerator walks the live child list by index.
+        // By index over the live child list, so children added or moved meanwhile are seen.
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < m_Children.Count; i++)
@@ -238,7 +228,8 @@ namespace UnityEngine
             }
         }
 
-        // Quaternion.LookRotation(forward, Vector3.up), built from the rotation matrix.
+        // The rotation that turns the z axis to forward, keeping the y axis as near up as it can: the rotation
+        // matrix of the axes right, up and forward, turned into a quaternion.
         private static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
