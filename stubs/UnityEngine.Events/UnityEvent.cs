@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0>: the listeners the game adds in
+// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T>: the listeners the game adds in
 // code (the scene adds none). Invoke calls the listeners held when it starts, first added first; an
 // exception in a listener goes on to the caller of Invoke.
 using System;
@@ -42,13 +42,13 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0> : ListenerList<Action<T0>>
+    public class UnityEvent<T> : ListenerList<Action<T>>
     {
-        public void Invoke(T0 arg0)
+        public void Invoke(T value)
         {
-            foreach (Action<T0> call in Listeners())
+            foreach (Action<T> call in Listeners())
             {
-                call(arg0);
+                call(value);
             }
         }
     }

@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             go.m_ActiveSelf = source.m_ActiveSelf;
-            go.tag = source.tag;
+            go.m_Tag = source.m_Tag;
             go.layer = source.layer;
             map[source] = go;
             Transform st = source.m_Transform;

@@ -10,7 +10,7 @@ namespace UnityEngine
 
         private static void Write(string prefix, object message)
         {
-            string text = message == null ? "Null" : message.ToString();
+            string text = message == null ? "null" : message.ToString();
             lock (s_Lock)
             {
                 Console.Out.WriteLine(prefix + text);

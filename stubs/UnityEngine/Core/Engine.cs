@@ -19,7 +19,6 @@ namespace UnityEngine
         internal static int s_FrameIndex;
         private static bool s_InFrame;
         private static bool s_QuitPending;
-        private static string s_PendingScene;
 
         // The assembly holding the game's scripts, whose types the scene files name (the player sets it).
         public static Assembly GameAssembly { get; set; }
@@ -33,11 +32,12 @@ namespace UnityEngine
             get { return s_FrameIndex; }
         }
 
-        // Loads <Application.dataPath>/Scenes/<sceneName>.scene: Awake and OnEnable run on its active objects.
-        public static void Boot(string sceneName = "Main")
+        // Loads <Application.dataPath>/Scenes/<sceneName>.scene, once a run: Awake and OnEnable run on its
+        // active objects.
+        public static void Boot(string sceneName)
         {
             System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; });
-            LoadSceneNow(sceneName);
+            LoadScene(sceneName);
         }
 
         public static void Frame()
@@ -67,12 +67,6 @@ namespace UnityEngine
                 CoroutineRunner.Tick();
                 SendToStarted("LateUpdate");
                 ProcessDestroys();
-                if (s_PendingScene != null)
-                {
-                    string scene = s_PendingScene;
-                    s_PendingScene = null;
-                    LoadSceneNow(scene);
-                }
                 Time.s_FinishedFrames++;
             }
             finally
@@ -297,40 +291,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void RequestSceneLoad(string sceneName)
-        {
-            if (s_InFrame)
-            {
-                s_PendingScene = sceneName;
-            }
-            else
-            {
-                LoadSceneNow(sceneName);
-            }
-        }
-
-        // Destroys the current scene's objects, then builds the scene file; Awake / OnEnable follow on the
-        // active objects in file order once all of them exist.
-        private static void LoadSceneNow(string sceneName)
+        // Builds the scene file; Awake / OnEnable follow on the active objects in file order once all of
+        // them exist.
+        private static void LoadScene(string sceneName)
         {
             string file = Path.Combine(Application.dataPath, "Scenes", sceneName + ".scene");
             if (!File.Exists(file))
             {
                 throw new FileNotFoundException("Scene '" + sceneName + "' not found: " + file, file);
             }
-            foreach (GameObject root in s_Roots.ToArray())
-            {
-                try
-                {
-                    Lifecycle.DestroyNow(root);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-            s_Roots.Clear();
-            s_Behaviours.RemoveAll(script => script.m_Destroyed);
             List<GameObject> roots = SceneFile.Read(file);
             foreach (GameObject root in roots)
             {

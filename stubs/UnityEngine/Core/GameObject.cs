@@ -17,7 +17,7 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
         internal bool m_InScene;
-        private string m_Tag = "Untagged";
+        internal string m_Tag;   // from the scene file's #Tag; none by default
 
         public GameObject(string name)
         {
@@ -49,12 +49,6 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
-
-        public string tag
-        {
-            get { return m_Tag; }
-            set { m_Tag = value; }
-        }
 
         public bool activeSelf
         {

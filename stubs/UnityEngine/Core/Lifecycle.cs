@@ -15,7 +15,8 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods =
             new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        internal static MethodInfo FindMessage(Type type, string message)
+        // The script's parameterless instance method of that name, its own or a base class's.
+        private static MethodInfo FindMessage(Type type, string message)
         {
             Dictionary<string, MethodInfo> byName;
             if (!s_Methods.TryGetValue(type, out byName))
@@ -33,7 +34,7 @@ namespace UnityEngine
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public
                     | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == message && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1)
+                    if (m.Name == message && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0)
                     {
                         found = m;
                         break;
@@ -45,7 +46,7 @@ namespace UnityEngine
         }
 
         // Sends a message to one script; a returned IEnumerator (e.g. IEnumerator Start) runs as a coroutine.
-        internal static void Send(MonoBehaviour script, string message, object argument = null)
+        internal static void Send(MonoBehaviour script, string message)
         {
             MethodInfo m = FindMessage(script.GetType(), message);
             if (m == null)
@@ -54,7 +55,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = m.Invoke(script, m.GetParameters().Length == 1 ? new[] { argument } : null);
+                object result = m.Invoke(script, null);
                 IEnumerator routine = result as IEnumerator;
                 if (routine != null)
                 {

@@ -23,21 +23,21 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        private static Object Load(string path, Type type)
         {
             GameObject prefab = LoadPrefab(path);
             if (prefab != null)
             {
-                if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+                if (type.IsAssignableFrom(typeof(GameObject)))
                 {
                     return prefab;
                 }
-                if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+                if (typeof(Component).IsAssignableFrom(type))
                 {
-                    return prefab.GetComponent(systemTypeInstance);
+                    return prefab.GetComponent(type);
                 }
             }
-            return Placeholder(systemTypeInstance, path);
+            return Placeholder(type, path);
         }
 
         private static GameObject LoadPrefab(string path)

@@ -77,7 +77,7 @@ namespace UnityEngine
                         }
                         else if (token.StartsWith("#"))
                         {
-                            go.tag = Unquote(token.Substring(1));
+                            go.m_Tag = Unquote(token.Substring(1));
                         }
                         else if (token.StartsWith("("))
                         {

@@ -1,13 +1,8 @@
-// Stand-in for Unity's UnityEngine.SceneManagement.SceneManager: LoadScene(name) destroys the current scene
-// and builds <dataPath>/Scenes/<name>.scene (see SceneFile.cs). Called during a frame, it happens at the
-// end of that frame, as Unity loads a scene in the next frame.
+// Stand-in for Unity's UnityEngine.SceneManagement namespace, which two of the game's scripts import; the
+// game loads no scene itself (the player boots the one scene, Main).
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName)
-        {
-            Engine.RequestSceneLoad(sceneName);
-        }
     }
 }
