@@ -17,11 +17,7 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
         internal bool m_InScene;
-        private string m_Tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
+        internal string m_Tag;   // from the scene file's #Tag; none by default
 
         public GameObject(string name)
         {
@@ -53,12 +49,6 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
-
-        public string tag
-        {
-            get { return m_Tag; }
-            set { m_Tag = value; }
-        }
 
         public bool activeSelf
         {
@@ -168,11 +158,6 @@ namespace UnityEngine
         // Awake and OnEnable run at once when the object is active in the scene.
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(Transform))
-            {
-                Debug.LogWarning("Can't add component 'Transform' to " + name + " because one already exists.");
-                return null;
-            }
             AddRequiredComponents(componentType);
             Component c = AddComponentInternal(componentType);
             MonoBehaviour script = c as MonoBehaviour;
