@@ -63,7 +63,7 @@ public class BootTests
     }
 
     [Fact]
-    public void AnalyticsHitsAreRecordedAndLogged()
+    public void AnalyticsHitsAreLogged()
     {
         string output = GameProcess.Run(ToMenu + "click NewAdventureButton\nwait 1\n");
         Assert.Contains("[GoogleAnalytics] event game_started_event/", output);

@@ -18,7 +18,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
 
         // A label in the normal colour reads plainly; in the disabled colour it is greyed out.
-        public ColorBlock colors = new ColorBlock { normalColor = Color.white, disabledColor = Color.grey };
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.5f, 0.5f, 0.5f) };
 
         // Whether a user could operate the control: nothing but its own flag can block it here.
         public bool IsInteractable()

@@ -174,12 +174,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (!req.required.IsAbstract && GetComponent(req.required) == null)
                 {
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(req.required);
                 }
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Rect: an x/y/width/height rectangle (camera viewport rects, a RectTransform's rect).
+// Stand-in for Unity's UnityEngine.Rect: an x/y/width/height rectangle (camera viewport rects).
 using System;
 
 namespace UnityEngine
@@ -18,10 +18,5 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
     }
 }

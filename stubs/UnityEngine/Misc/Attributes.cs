@@ -17,18 +17,15 @@ namespace UnityEngine
     {
     }
 
-    // GameObject adds the component named here when the marked component is added without it. The
-    // scripts name one type; GameObject reads all three fields.
+    // GameObject adds the component named here when the marked component is added without it.
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
+        internal readonly Type required;
 
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
+            required = requiredComponent;
         }
     }
 
