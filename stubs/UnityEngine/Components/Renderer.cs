@@ -1,12 +1,10 @@
-// Stand-in for Unity's UnityEngine.Renderer: holds its material, sorting layer and order, and
-// per-renderer property values; draws nothing. isVisible is true while its object is active in the
-// hierarchy (there is no real culling).
+// Stand-in for Unity's UnityEngine.Renderer: holds its material, sorting layer and order; draws nothing.
+// isVisible is true while its object is active in the hierarchy (there is no real culling).
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         private Material m_Material;
-        private MaterialPropertyBlock m_PropertyBlock;
         private int m_SortingLayerID;
         private string m_SortingLayerName;
         private int m_SortingOrder;
@@ -49,31 +47,13 @@ namespace UnityEngine
             set { m_SortingOrder = value; }
         }
 
-        // As in Unity, the renderer keeps its own copy of the values: Get fills the given block with
-        // them (an empty block when none were set), Set copies the given block's values in.
+        // Property blocks only tint what is drawn, and nothing is drawn: nothing is kept or filled in.
         public void GetPropertyBlock(MaterialPropertyBlock properties)
         {
-            if (m_PropertyBlock != null)
-            {
-                m_PropertyBlock.CopyTo(properties);
-            }
-            else
-            {
-                new MaterialPropertyBlock().CopyTo(properties);
-            }
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
-            if (properties == null)
-            {
-                m_PropertyBlock = null;
-                return;
-            }
-            // A new block each time, so a copied renderer never shares its values with another.
-            MaterialPropertyBlock copy = new MaterialPropertyBlock();
-            properties.CopyTo(copy);
-            m_PropertyBlock = copy;
         }
     }
 }

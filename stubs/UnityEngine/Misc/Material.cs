@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine.Material and MaterialPropertyBlock: a material holds its shader and
-// colour and takes shader properties without keeping them; a block holds its float properties. Nothing
-// is drawn.
-using System.Collections.Generic;
+// colour and takes shader properties without keeping them, as a property block does. Nothing is drawn.
 
 namespace UnityEngine
 {
@@ -27,23 +25,11 @@ namespace UnityEngine
         }
     }
 
+    // The game fills blocks for renderers to draw with; nothing reads them back here.
     public sealed class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, float> properties = new Dictionary<string, float>();
-
         public void SetFloat(string name, float value)
         {
-            properties[name] = value;
-        }
-
-        // Copies this block's values into another (used by renderers to keep their own copy).
-        public void CopyTo(MaterialPropertyBlock other)
-        {
-            other.properties.Clear();
-            foreach (KeyValuePair<string, float> pair in properties)
-            {
-                other.properties[pair.Key] = pair.Value;
-            }
         }
     }
 }
