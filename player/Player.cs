@@ -93,15 +93,7 @@ public static class Player
                 Control<Dropdown>(arg).value = int.Parse(words[2]);
                 break;
             case "slide":
-                GameObject target = Find(arg);
-                if (target.GetComponent<Slider>() != null)
-                {
-                    target.GetComponent<Slider>().value = Number(words[2]);
-                }
-                else
-                {
-                    Control<Scrollbar>(arg).value = Number(words[2]);
-                }
+                Control<ZeroToOneControl>(arg).value = Number(words[2]);
                 break;
             case "show":
                 Show();
