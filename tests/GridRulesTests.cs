@@ -79,6 +79,33 @@ public class GridRulesTests
         }
     }
 
+    public static void WeakTileProbe()
+    {
+        TetraManager grid = WorldScript.instance.tetraManager;
+        grid.Deserialize(GameProcess.Grid((0, 0, "weak", 2, "0,1,0,0"), (2, 2, "weak", 0, "0,0,0,0")));
+        grid.RecalculateGrid();
+        Tetra weak = grid.TetraAt(new XY(0, 0));
+        GameEvents.SignalChargeLeftTetra(weak);   // one charge left, one stays
+        Console.WriteLine("still weak: " + weak.ContainsEffectOfType(typeof(Weak)));
+        weak.charges.Clear();
+        GameEvents.SignalChargeLeftTetra(weak);   // the last one left
+        Console.WriteLine("removed when empty: " + (grid.TetraAt(new XY(0, 0)) == null));
+
+        Tetra replaced = grid.TetraAt(new XY(2, 2));
+        replaced.AssignEffect(typeof(Sink));
+        GameEvents.SignalChargeLeftTetra(replaced);
+        Console.WriteLine("a sink after the weak effect: " + (grid.TetraAt(new XY(2, 2)) == replaced && replaced.ContainsEffectOfType(typeof(Sink))));
+    }
+
+    [Fact]
+    public void AWeakTileGoesWhenItsLastChargeLeavesAndNotOnceItsEffectIsReplaced()
+    {
+        string output = GameProcess.Probe("GridRulesTests.WeakTileProbe");
+        Assert.Contains("still weak: True", output);
+        Assert.Contains("removed when empty: True", output);
+        Assert.Contains("a sink after the weak effect: True", output);
+    }
+
     [Fact]
     public void AChargedSinkActivatesAllActiveSinksWinAndAnActiveMineLoses()
     {

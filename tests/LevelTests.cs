@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 using static GameProcess;
 
@@ -24,7 +25,7 @@ public class LevelTests
     public void ALevelLoadsATileClickTurnsItASwipeMovesTheChargeAndTheButtonsWork()
     {
         string output = GameProcess.Run(ToFirstMap + "show\nclick RestartButton\nwait 1\nswipe 100 500 400 500\nwait 2\nshow\nwait 4\n"
-            + "key D\nwait 2\nshow\ntap -1 0\nwait 1\nkey D\nwait 2\nshow\nwait 4\nclick ExitGameButton\nwait 2\nshow\n");
+            + "key D\nwait 2\nshow\ntap -1 0\nshow\nwait 1\nkey D\nwait 2\nshow\nwait 4\nclick ExitGameButton\nwait 2\nshow\n");
         Assert.Contains("state GAME_REGULAR", Screens(output, 0));
         Assert.Contains("world block(Clone) (-2, 2)", Screens(output, 0));
         Assert.Contains("world goal(Clone) (-1, 2)", Screens(output, 0));
@@ -34,8 +35,9 @@ public class LevelTests
         Assert.Contains("moveCounter/counter \"1\"", Screens(output, 1));
         Assert.Contains("state GAME_REGULAR", Screens(output, 2));
         Assert.Contains("player: tapped block(Clone)", output);
-        Assert.Contains("state GAME_OVER", Screens(output, 3));
-        Assert.Contains("state READER_SCREEN", Screens(output, 4));
+        Assert.Contains("world block(Clone) (-1, 0) colours 1000", Screens(output, 3));   // turning: its colours turn when the turn ends
+        Assert.Contains("state GAME_OVER", Screens(output, 4));
+        Assert.Contains("state READER_SCREEN", Screens(output, 5));
         Assert.DoesNotContain("EXCEPTION", output);
     }
 
@@ -91,6 +93,29 @@ public class LevelTests
         Assert.Contains("state GAME_TUTORIAL_SCREEN", Screens(output, 0));
         Assert.Contains("state GAME_REGULAR", Screens(output, 1));
         Assert.Contains("Load game with Star: 1000 Map: 0", output);
+    }
+
+    /// <summary>On the galaxy map: a swipe whose touch ends while the game is paused, then another swipe.</summary>
+    public static void SwipeProbe()
+    {
+        int swipes = 0;
+        GameEvents.SwipePerformed += direction => swipes++;
+        Player.Commands(new StringReader("click NewAdventureButton\nwait 2\ntap\nwait 1\n"));
+        Engine.Swipe(new Vector2(100, 500), new Vector2(400, 500));
+        Engine.Frames(2);
+        GameEvents.SignalGamePaused(true);
+        Engine.Frames(2);
+        GameEvents.SignalGamePaused(false);
+        Engine.Frames(1);
+        Engine.Swipe(new Vector2(100, 500), new Vector2(400, 500));
+        Engine.Frames(3);
+        Console.WriteLine("swipes: " + swipes);
+    }
+
+    [Fact]
+    public void AFingerLiftedWhilePausedSwipesAgainOnItsNextTouch()
+    {
+        Assert.Contains("swipes: 2", GameProcess.Probe("LevelTests.SwipeProbe"));
     }
 
     [Fact]

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Each instance subscribes to global events in its constructor and never unsubscribes, so it keeps
-/// receiving them for as long as the events live.
+/// Each instance subscribes to global events in its constructor and unsubscribes when its tetra
+/// clears it, so a cleared or replaced effect no longer acts for that tetra.
 /// </summary>
 public abstract class Effect
 {
@@ -132,6 +132,16 @@ public abstract class Effect
 		GameEvents.ChargeLeftTetra += HandleChargeLeftTetra;
 		GameEvents.ChargeFlowPerformed += HandleChargeFlowPerformed;
 		GameEvents.NewGridState += HandleNewGridState;
+	}
+
+	/// <summary>
+	///  Stops receiving the events subscribed to in the constructor.
+	/// </summary>
+	public void Unsubscribe()
+	{
+		GameEvents.ChargeLeftTetra -= HandleChargeLeftTetra;
+		GameEvents.ChargeFlowPerformed -= HandleChargeFlowPerformed;
+		GameEvents.NewGridState -= HandleNewGridState;
 	}
 
 	/// <summary>

@@ -102,7 +102,8 @@ class Weak : Effect
 		: base(tetra)
 	{
 		this.id = "weak";
-		this.persistence = EffectPersistence.ONE_SHOT;
+		// Kept after each pass, so the tetra goes once the last charge has left it.
+		this.persistence = EffectPersistence.PERSISTENT;
 		this.activationRequiresGridRecalc = true;
 
 		this.activationMethod = ActivationMethod.PASS_THROUGH;

@@ -60,6 +60,8 @@ public class SwipeSensor {
     }
 
     void ResetDictionaries() {
+        // With the fingers forgotten, none of them counts as having swiped either.
+        emittedFingerIds.Clear();
         touchTotalDeltas.Clear();
         touchTotalDeltas = new Dictionary<int, Vector2>();
         touchLastPositions.Clear();

@@ -473,6 +473,7 @@ public class Tetra {
 	}
 
 	public void ClearEffect() {
+		if (this.effect != null) this.effect.Unsubscribe();
 		this.effect = null;
 	}
 
@@ -534,12 +535,14 @@ public class Tetra {
   }
 
   public void RemoveTetraOperations() {
-    foreach (Charge charge in this.charges) charge.Destroy();
+    foreach (Charge charge in this.AllCharges) charge.Destroy();
     GameEvents.GridWasRecalculated -= HandleGridWasRecalculated;
     GameEvents.TetraRotationStarted -= HandleTetraRotationStarted;
     GameEvents.ChargeLeftTetra -= HandleChargeLeftTetra;
     GameEvents.ChargeStartedFromTetra -= HandleChargeStartedFromTetra;
     GameEvents.ChargeStoppedAtTetra -= HandleChargeStoppedAtTetra;
+    GameEvents.ChangeConnectorColor -= HandleChangeConnectorColor;
+    this.ClearEffect();
     UnityEngine.Object.Destroy (this.gameObject);
   }
 
@@ -702,7 +705,7 @@ public class Tetra {
 		} else if (!this.rotating) {
 			this.StartRotation();
 		} 
-		if (this.rotating && !this.RotationAnimationOngoing) {
+		else if (this.rotating && !this.RotationAnimationOngoing) {
 			this.rotating = false;
 			this.rotation++;
 			this.pendingRotations--;
@@ -725,7 +728,7 @@ public class Tetra {
     if (tetra == this) return;
     int relativeDir = DirectionOfNeighbour(tetra);
     if (relativeDir == -1) return; // not a neighbour
-    SetVisualConnection(relativeDir, false);
+    SetVisualConnection(GetLocalDirectionIndex(relativeDir), false);
     // A rotating neighbour breaks the link from this side at once, not only after the grid is
     // recalculated.
     this.connected[relativeDir] = false;

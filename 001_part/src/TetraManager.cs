@@ -397,15 +397,14 @@ public class TetraManager
 
             if (!gameEnded)
             {
-                // A pending recalculation runs before the swipe; a swipe overrides to FLOW,
-                // skipping RECALCULATE for this frame.
+                // A pending recalculation runs before the swipe: RECALCULATE goes on to FLOW in
+                // this frame, with the swipe still set.
                 if (this.recalculationRequested)
                 {
                     this.recalculationRequested = false;
                     this.gridState = GridState.RECALCULATE;
                 }
-
-                if (this.swipeDirection != null)
+                else if (this.swipeDirection != null)
                     this.gridState = GridState.FLOW;
             }
         }
