@@ -94,6 +94,57 @@ public class AdventureTests
         Assert.Contains("PlayButton/Text \"Play\"", Screens(output, 3));
         Assert.Contains("Load game with Star: 2 Map: 0", output);
         Assert.Contains("state GAME_REGULAR", Screens(output, 4));
+
+        // Two of star 1's maps solved: they can be replayed and the third played, the rest wait.
+        string partly = "{\"adventureStarted\":true,\"currentStarIndex\":1,\"galaxiesOwned\":[0],\"solvedMaps\":[{\"starIndex\":1,\"solvedMaps\":2}],\"seenTutorials\":[1000,1001,1002]}";
+        string markers = Screens(GameProcess.Run(ToMenu + "click ContinueAdventureButton\nwait 2\nclick star_1\nwait 2\nshow\n",
+            DataWithSave(new[] { "playerdata", "s", partly })), 0);
+        Assert.Contains("StarStageMarkers/marker1 [button]", markers);
+        Assert.Contains("StarStageMarkers/marker2 [button]", markers);
+        Assert.Contains("StarStageMarkers/marker3 [button, locked]", markers);
+    }
+
+    /// <summary>Star 1, 2 and 7 solved: all of galaxy 0's stars are out, more than the star camera sees at once.</summary>
+    public static void GalaxyScrollProbe()
+    {
+        Transform stars = GameObject.Find("GalaxyCamera_Stars_1").transform, background = GameObject.Find("GalaxyCamera_1").transform;
+        Player.Commands(new StringReader("click ContinueAdventureButton\nwait 3\n"));
+        float starsY = stars.position.y, backgroundY = background.position.y;
+        Player.Commands(new StringReader("swipe 500 1000 500 700\nwait 1\n"));
+        Console.WriteLine("stars " + Math.Sign(stars.position.y - starsY) + " background " + Math.Sign(background.position.y - backgroundY));
+        Player.Commands(new StringReader("swipe 500 700 500 1900\nswipe 500 700 500 1900\nwait 1\n"));
+        Console.WriteLine("bottom " + stars.position.y + " " + background.position.y);
+    }
+
+    [Fact]
+    public void TheGalaxyMapScrollsWithASwipeAndTheBackgroundFollows()
+    {
+        string output = GameProcess.Run("", SaveWithSolvedStars(1, 2, 7), null, "probe", "AdventureTests.GalaxyScrollProbe");
+        Assert.Contains("stars 1 background 1", output);   // a swipe down moves both cameras up
+        Assert.Contains("bottom -5 -10", output);           // the lowest star's margin, the background's bottom marker
+    }
+
+    /// <summary>A second star picked while the ship still travels to the first (here the ship is never on screen, so it arrives at once).</summary>
+    public static void ShipProbe()
+    {
+        int arrivals = 0;
+        GameEvents.PortalReceived += galaxyPortal => arrivals++;
+        GameEvents.SignalStarClickHandled(1000, 1, false);
+        Engine.Frames(10);
+        GameEvents.SignalStarClickHandled(1, 1000, false);
+        Engine.RunSeconds(0.5f);
+        Vector3 ship = WorldScript.instance.shipContainer.transform.position, star = StarUtils.StarByIndex(1000).transform.position;
+        Console.WriteLine("ship at star 1000: " + (ship == star + (Vector3)GameConstants.SHIP_STAR_OFFSET));
+        Engine.RunSeconds(4);
+        Console.WriteLine("arrivals: " + arrivals);
+    }
+
+    [Fact]
+    public void TheShipGoesToTheLastStarPickedAndArrivesOnceATeleport()
+    {
+        string output = GameProcess.Probe("AdventureTests.ShipProbe");
+        Assert.Contains("ship at star 1000: True", output);
+        Assert.Contains("arrivals: 2", output);
     }
 
     /// <summary>The game's database class on a small database of a few rows, in a new data folder.</summary>
@@ -112,6 +163,7 @@ public class AdventureTests
             db.Execute(grid, "first", 5, 1, 2);
             db.Execute(grid, "other", 6, 1, 1);
             db.Execute("INSERT INTO StoryText (star, scan_result, text_star_1, text_star_2, text_star_3) VALUES (?, ?, ?, ?, ?)", 5, "scan", "one", "", "three");
+            db.Execute("INSERT INTO StoryText (star, scan_result) VALUES (?, ?)", 9, "{image_star: 2}\nunder the image\n\n \nplain\n ");
             db.Execute("INSERT INTO GalaxyIntroText (galaxy, text_1, text_2, text_3) VALUES (?, ?, ?, ?)", 1, "a", "b", "c");
         }
         // Only inside a probe's own process: the game's data folders move to this one.
@@ -141,6 +193,14 @@ public class AdventureTests
         Assert.Equal("Could not load text", db.LoadText(6, 1, false));
         Assert.Equal(new List<string> { "a", "b", "c" }, db.LoadGalaxyIntroText(1));
         Assert.Null(db.LoadGalaxyIntroText(2));
+
+        // The reader's paragraphs: a star image directive makes a paragraph an image, whatever
+        // lines follow it; blank lines around a text paragraph are dropped.
+        WorldScript.instance.gameDatabase = db;
+        StoryManager story = WorldScript.instance.storyManager;
+        story.SetStar(9);
+        story.SetBeforeAfter(true);
+        Assert.Equal(new[] { "\n\n", "plain\n" }, story.GetParagraphContents().Select(p => p.text));
         Console.WriteLine("database rules hold");
     }
 
@@ -195,6 +255,25 @@ public class AdventureTests
         Settle();
         Assert.Equal(GameState.GALAXY_MAP, GameStateManager.currentState);
         Assert.True(GameStateManager.InAdventureMode);
+
+        // A return or a request made while a transition runs is dropped and leaves the stack as it
+        // is; the discard asked with a dropped request applies to the request made again.
+        GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
+        GameStateManager.ExitStatus();
+        Settle();
+        GameStateManager.ExitStatus();
+        Settle();
+        Assert.Equal(GameState.GALAXY_MAP, GameStateManager.currentState);
+        GameStateManager.EnterNewState(GameState.READER_SCREEN);
+        GameStateManager.DiscardingThisState();
+        GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
+        Settle();
+        GameStateManager.DiscardingThisState();
+        GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
+        Settle();
+        GameStateManager.ExitStatus();
+        Settle();
+        Assert.Equal(GameState.GALAXY_MAP, GameStateManager.currentState);
 
         GameStateManager.EnterNewState(GameState.READER_SCREEN);
         Settle();

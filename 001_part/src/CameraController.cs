@@ -269,18 +269,18 @@ public class CameraController {
 		GameObject bgBottomMarker = galaxyBg.FindDescendantObject("bgcamera_bottom_marker");
 		GameObject bgTopMarker = galaxyBg.FindDescendantObject("bgcamera_top_marker");
 		GameObject starBottomMarker = galaxyBg.FindDescendantObject("starcamera_bottom_marker");
-		GameObject topOrBottomMostStar = StarUtils.ExtremumStar(false, false);
+		GameObject topOrBottomMostStar = StarUtils.ExtremumStar(true, true);
 		GameObject bottomOrTopMostStar = StarUtils.ExtremumStar(false, true);
 		GameObject topOrBottomMostStar_pot = StarUtils.ExtremumStar(true, false); // The possible bottom most and top most stars used for calculation only - we need
-		GameObject bottomOrTopMostStar_pot = StarUtils.ExtremumStar(true, true);  // to know where we will place the camera even if we are not scrolling
-		// A 3-unit margin around the extreme stars. If the upper bound from the top star lies
-		// above the lower bound from the bottom star, the stars fit on screen and scrolling is
-		// off.
+		GameObject bottomOrTopMostStar_pot = StarUtils.ExtremumStar(false, false);  // to know where we will place the camera even if we are not scrolling
+		// A 3-unit margin around the extreme active stars. If the lower bound from the bottom star
+		// lies above the upper bound from the top star, the stars fit on screen and scrolling is
+		// off. The potential bounds do the same for all stars of the galaxy.
 		float yMimimumBorder = 3.0f;
 		float yBorderFromTopStar = bottomOrTopMostStar.Y() + yMimimumBorder;
 		float yBorderFromBottomStar = topOrBottomMostStar.Y() - yMimimumBorder;
-		float yBorderFromTopStar_pot = topOrBottomMostStar_pot.Y() + yMimimumBorder;
-		float yBorderFromBottomStar_pot = bottomOrTopMostStar_pot.Y() - yMimimumBorder;
+		float yBorderFromTopStar_pot = bottomOrTopMostStar_pot.Y() + yMimimumBorder;
+		float yBorderFromBottomStar_pot = topOrBottomMostStar_pot.Y() - yMimimumBorder;
 		
 		bool maySNOTScroll = yBorderFromTopStar > yBorderFromBottomStar;
 		

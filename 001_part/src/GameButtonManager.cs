@@ -410,6 +410,8 @@ class GameButtonManager : ButtonManager
         // Restart clears the moves and reports zero, then reloads the optimum for the current map.
         playerSwipeCount = 0;
         chargeMoved = swipePerformed = false;
+        // A map entered with no tutorial screen is a starting tutorial only on the tutorial stars.
+        IsStartingTutorials = pd.currentStarIndex == 1000 || pd.currentStarIndex == 1001;
         GameEvents.SignalMapSwipeCount(0);
         optimumSwipeCount = WorldScript.instance.gameDatabase.LoadOptimumSwipeForMap(pd.currentStarIndex, pd.currentMapInStar);
         swipeCounterText.text = "moves used\n" + playerSwipeCount;

@@ -313,12 +313,11 @@ public static class GameStateManager
     /// <param name="newState">New state.</param>
     public static void EnterNewState(GameState newState)
     {
-        // Pending conditionals are applied even if the request is then ignored because a
-        // transition is running.
-        HandleConditionals();
-
-        // While a transition runs, a second request is dropped and is not queued.
+        // While a transition runs, a second request is dropped and is not queued; pending
+        // conditionals wait for the next request that is taken.
         if (transitioning == true) return;
+
+        HandleConditionals();
 
         // The confirmation screen is popped before the push so that leaving the new state does not
         // return to it.
@@ -349,6 +348,9 @@ public static class GameStateManager
     /// </summary>
     public static void ExitStatus()
     {
+        // Dropped while a transition runs, as ExitIntoStatus is, so the stack keeps its entries.
+        if (transitioning == true) return;
+
         // pop the current state from stack
         GameStateManager.gameStateStack.Pop();
 

@@ -9,7 +9,6 @@ public class ShipController
 	GameObject shipObject;
 	ShipContainerScript shipContainerScript;
 	SpriteRenderer shipSpriteRenderer;
-	public bool _startedReceiving = false;
 
 	public ShipController()
 	{
@@ -74,11 +73,14 @@ public class ShipController
 		BackgroundProcess bgProc = BackgroundProcessManager.GetNewProcess();
 
 		bgProc.duration = animationDuration;
+		// Each teleport keeps its own flag, so a teleport started while another runs does not
+		// make the older one receive the ship again.
+		bool startedReceiving = false;
 		bgProc.frameCall = t_param =>
 		{
 			float time = (t_param * animationDuration);
 
-			if (time > timeToStartReceivingAnimation && !_startedReceiving)
+			if (time > timeToStartReceivingAnimation && !startedReceiving)
 			{
 				if (!isGalaxyPortal)
 				{
@@ -86,17 +88,15 @@ public class ShipController
 				}
 				GameEvents.SignalPortalReceived(isGalaxyPortal);
 				shipContainerScript.EndTeleport();
-				_startedReceiving = true;
+				startedReceiving = true;
 			}
 		};
 		bgProc.finalCall = () =>
 		{
 			GameEvents.SignalTeleportEnded();
-			_startedReceiving = false;
 		};
 
 		bgProc.Start();
-		_startedReceiving = false;
 	}
 
 	private void HandleStarClickHandled(int oldStarIndex, int newStarIndex, bool isGalaxyPortal)

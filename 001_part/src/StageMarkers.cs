@@ -41,6 +41,8 @@ public class StageMarkers : MonoBehaviour {
             Button b = go.GetComponent<Button>();
 
             if (i < maps) {
+                // A marker hidden for a star with fewer maps is shown again.
+                go.SetActive(true);
                 // Tutorial stars hide the star display and collected stars are not drawn for them.
                 if (TutorialPlanets.Contains(star)) {
                     go.FindDescendantObject("starFromLevel").SetActive(false);					
@@ -50,9 +52,9 @@ public class StageMarkers : MonoBehaviour {
                     // Maps before the first unsolved one count as completed; for example, if that
                     // index is 3, maps 0 to 2 get the completed sprite.
                     img.sprite = i < pd.FirstUnsolvedMapAtStar(star) ? completedStageMarker : uncompleteStageMarker;
-                    // Completed markers are made non-interactable, so only the first unsolved map
-                    // and the ones after it can be clicked.
-                    b.interactable = i >= pd.FirstUnsolvedMapAtStar(star);
+                    // Completed maps can be replayed and the first unsolved map played; the maps
+                    // after it cannot be clicked.
+                    b.interactable = i <= pd.FirstUnsolvedMapAtStar(star);
 
                     for (int j = 0; j < pd.GetStarsCollectedFromMap(star, i); j++) {
                         go.FindDescendantObject("star" + j).GetComponent<Image>().sprite = completedStar;

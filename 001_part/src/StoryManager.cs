@@ -189,8 +189,9 @@ public class StoryManager {
                 IsStarParagraph = true;
                 paragarphContent.starIdentifier = starIdentifier;
             }
-            else
+            else if (!paragarphContent.hasStarImage)
             {
+                // Lines after a star image directive keep the paragraph a star paragraph.
                 paragarphContent.hasStarImage = false;
                 IsStarParagraph = false;
             }
@@ -212,12 +213,13 @@ public class StoryManager {
 
             // remove leading and trailing empty strings
             int lineToStartParagraph = strings.FindIndex(s => s != String.Empty);
-            int lastNonEmptyString = strings.FindLastIndex(s => s != String.Empty);
 
             if (lineToStartParagraph > 0)
             {
                 strings.RemoveRange(0, lineToStartParagraph);
             }
+            // Found after the leading lines are gone, so it indexes the shortened list.
+            int lastNonEmptyString = strings.FindLastIndex(s => s != String.Empty);
             if ((lastNonEmptyString != -1) && (lastNonEmptyString < strings.Count - 1))
             {
                 // the next line to remove is the one after the last non-empty line
