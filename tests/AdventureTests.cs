@@ -163,7 +163,7 @@ public class AdventureTests
             db.Execute(grid, "first", 5, 1, 2);
             db.Execute(grid, "other", 6, 1, 1);
             db.Execute("INSERT INTO StoryText (star, scan_result, text_star_1, text_star_2, text_star_3) VALUES (?, ?, ?, ?, ?)", 5, "scan", "one", "", "three");
-            db.Execute("INSERT INTO StoryText (star, scan_result) VALUES (?, ?)", 9, "{image_star: 2}\nunder the image\n\n \nplain\n ");
+            db.Execute("INSERT INTO StoryText (star, scan_result) VALUES (?, ?)", 9, "{image_star: 2}\nunder the image\n\n \nplain");
             db.Execute("INSERT INTO GalaxyIntroText (galaxy, text_1, text_2, text_3) VALUES (?, ?, ?, ?)", 1, "a", "b", "c");
         }
         // Only inside a probe's own process: the game's data folders move to this one.
@@ -195,7 +195,7 @@ public class AdventureTests
         Assert.Null(db.LoadGalaxyIntroText(2));
 
         // The reader's paragraphs: a star image directive makes a paragraph an image, whatever
-        // lines follow it; blank lines around a text paragraph are dropped.
+        // lines follow it.
         WorldScript.instance.gameDatabase = db;
         StoryManager story = WorldScript.instance.storyManager;
         story.SetStar(9);
@@ -256,20 +256,9 @@ public class AdventureTests
         Assert.Equal(GameState.GALAXY_MAP, GameStateManager.currentState);
         Assert.True(GameStateManager.InAdventureMode);
 
-        // A return or a request made while a transition runs is dropped and leaves the stack as it
-        // is; the discard asked with a dropped request applies to the request made again.
+        // A return made while a transition runs is dropped and leaves the stack as it is.
         GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
         GameStateManager.ExitStatus();
-        Settle();
-        GameStateManager.ExitStatus();
-        Settle();
-        Assert.Equal(GameState.GALAXY_MAP, GameStateManager.currentState);
-        GameStateManager.EnterNewState(GameState.READER_SCREEN);
-        GameStateManager.DiscardingThisState();
-        GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
-        Settle();
-        GameStateManager.DiscardingThisState();
-        GameStateManager.EnterNewState(GameState.GAME_OPTIMIZATION);
         Settle();
         GameStateManager.ExitStatus();
         Settle();

@@ -113,6 +113,7 @@ public class EditorTests
             Assert.Equal("__not_in_editor__", Ask("GET", "GET received", "click ExitButton\nwait 1\n"));
             Type("wait 2\nclick SingleGameButton\nwait 2\nshow\n");
             WaitFor("state GAME_EDITOR ===");
+            lock (output) { Assert.DoesNotContain("SocketException", output.ToString()); }   // the listener stopped quietly
             Assert.Equal("", Ask("LOAD" + Level, "LOAD received", "wait 1\n"));
             string grid = Ask("GET", "GET received", "wait 1\n");
             Assert.Contains("\"x\":1,\"y\":0,\"effect\":\"sink\"", grid);

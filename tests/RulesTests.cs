@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rule the poll answers rest on, checked inside a booted game (probe).</summary>
+/// <summary>Rules checked inside a booted game (probe): the poll answers' toggle groups, the achievements, background process groups.</summary>
 public class RulesTests
 {
     public static void ToggleGroupValueProbe()
@@ -24,5 +24,43 @@ public class RulesTests
         string output = GameProcess.Probe("RulesTests.ToggleGroupValueProbe");
         Assert.Contains("none on: -1", output);
         Assert.Contains("two on: 2", output);
+    }
+
+    public static void AchievementsProbe()
+    {
+        new AchievementManager();
+        Achieve achieve = Achieve.Instance;
+        achieve.defineProperty("moves", 2, Achieve.ACTIVE_IF_GREATER_THAN, 4, null);
+        achieve.defineAchievement("mover", new List<string> { "moves" });
+        achieve.defineAchievement("explorer", new List<string> { "moves", "never defined" });
+        achieve.setValue("moves", 5, false);
+        achieve.checkAchievements(null);
+        Console.WriteLine("moves " + achieve.getValue("moves") + ", mover " + achieve.mAchievements["mover"].getUnlocked()
+            + ", explorer " + achieve.mAchievements["explorer"].getUnlocked());
+    }
+
+    [Fact]
+    public void AchievementsUnlockWhenAllTheirDefinedPropertiesAreActive()
+    {
+        Assert.Contains("moves 5, mover True, explorer False", GameProcess.Probe("RulesTests.AchievementsProbe"));
+    }
+
+    public static void ProcessGroupProbe()
+    {
+        float finishedAt = -1;
+        BackgroundProcessManager.RegisterGroupFinalCall(BackgroundProcessGroupID.BUTTON_HIDING, () => finishedAt = Time.time);
+        BackgroundProcess process = BackgroundProcessManager.GetNewProcess();
+        process.groupID = BackgroundProcessGroupID.BUTTON_HIDING;
+        process.duration = 0.5f;
+        process.Start();
+        float started = Time.time;
+        Engine.RunSeconds(1);
+        Console.WriteLine("group done after its process: " + (finishedAt - started > 0.5f));
+    }
+
+    [Fact]
+    public void AProcessGroupIsDoneOnlyAfterItsProcessesEnd()
+    {
+        Assert.Contains("group done after its process: True", GameProcess.Probe("RulesTests.ProcessGroupProbe"));
     }
 }

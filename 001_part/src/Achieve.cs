@@ -60,11 +60,11 @@ public class Achieve{
 	}
 
 	/// <summary>
-	/// This adds theValue to each property's current value rather than assigning it.
+	/// Sets each property to theValue, as setValue does for one.
 	/// </summary>
 	public void setValue(List<string> theProp, int theValue, bool theIgnoreActivationContraint){
 		for(int i = 0; i < theProp.Count; i++){
-			doSetValue(theProp[i], getValue(theProp[i]) + theValue, theIgnoreActivationContraint);
+			doSetValue(theProp[i], theValue, theIgnoreActivationContraint);
 		}
 	}
 
@@ -146,9 +146,9 @@ public class Achieve{
 					Property aProp;
 					mProps.TryGetValue(aAchievement.getProps()[j], out aProp);
 
-					// Null tags count every prop. Otherwise an untagged prop is never counted, so
-					// its achievement cannot unlock in that call.
-					if (theTags == null || hasTag(aProp, theTags)){
+					// An undefined prop is never counted. Null tags count every other prop; otherwise
+					// an untagged prop is never counted, so its achievement cannot unlock in that call.
+					if (aProp != null && (theTags == null || hasTag(aProp, theTags))){
 						if (aProp.isActive()){
 							aPropsActiveCounter++;
 						}

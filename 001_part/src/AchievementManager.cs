@@ -11,6 +11,8 @@ class AchievementManager : ButtonManager
 
     public AchievementManager()
     {
+        property = new Property(null, 0, null, 0, null);
+        achievement = new Achievement(null, null);
         property.InstantiateProperty();
         achievement.InstantiateAchievement();
         // Constructing Achieve also makes it the static Achieve.Instance.

@@ -29,9 +29,9 @@ public static class BackgroundProcessManager {
 
         foreach (var id in groupFinalCalls.Keys) {
             var bpId = id;
-            // A group registered before any of its processes are in processList counts as finished
-            // right away, because new processes join only after this check.
-            if (!processList.Exists(bp => bp.groupID == bpId)) {
+            // Processes still waiting to join processList count too, so a group registered in the
+            // frame its processes are created is not finished before they run.
+            if (!processList.Exists(bp => bp.groupID == bpId) && !newProcessesList.Exists(bp => bp.groupID == bpId)) {
                 idsToRemove.Add(bpId);
                 if (groupFinalCalls[bpId] != null)
                     groupFinalCalls[bpId]();

@@ -8,9 +8,9 @@ public class BetaHttpCommands : MonoBehaviour
     private Queue<BetaMessage> storedMessages;
     /// <summary>
     /// Paths are looked up by the message's runtime type, so only these three types can be saved or
-    /// loaded.
+    /// loaded. Built on each use: the persistent path cannot be read while the component is constructed.
     /// </summary>
-    Dictionary<System.Type, string> file_paths = new Dictionary<System.Type, string>()
+    Dictionary<System.Type, string> file_paths => new Dictionary<System.Type, string>()
     {
         { typeof(LevelFeedbackMessage), Application.persistentDataPath+"/LevelFeedbackMsgs.txt" },
         { typeof(SignupMessage), Application.persistentDataPath+"/SignupMsgs.txt" },

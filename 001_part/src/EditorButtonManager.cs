@@ -113,6 +113,7 @@ class EditorButtonManager : ButtonManager
       UnityEngine.Debug.Log ("File exists: " + filepath);
       process.StartInfo.FileName = filepath;
       process.Start();
+      process.Dispose();
     });
 
     // Select all button.

@@ -29,8 +29,8 @@ public static class FrameStatistics {
                     _FPS = 0;
                     return _FPS.Value;
                 }
-                // For example, 31 timestamps spanning 0.5 seconds give 62.
-                _FPS = (int)((float)timeList.Count()/(last-first));
+                // Counts the intervals between timestamps: 31 timestamps spanning 0.5 seconds give 60.
+                _FPS = (int)((float)(timeList.Count()-1)/(last-first));
             }
             return _FPS.Value;
         }
@@ -60,6 +60,7 @@ public static class FrameStatistics {
     public static void Reset(float secondInterval) {
         FrameStatistics.secondInterval = secondInterval;
         timeList = new List<float>();
+        _FPS = null;
     }
     public static void Update(float currentTime) {
         timeList.Add(currentTime);

@@ -995,12 +995,12 @@ static internal class GameConstants
     {
         // We define the point for the swipe magnitude as 0.2 of the DPI.
         float screenWidth = Math.Max(Screen.width, Screen.height);
-        float DPI = SCREEN_DPI;
+        float DPI = Screen.dpi;
         float PROPORTION = .2f;
         float swipeMagnitude = DPI * PROPORTION;
 
         // screenWidth is only used in this log line. It does not affect the value returned.
-        Debug.Log("Screen width: " + screenWidth + ", dpi: " + SCREEN_DPI + ", dots: " + swipeMagnitude);
+        Debug.Log("Screen width: " + screenWidth + ", dpi: " + DPI + ", dots: " + swipeMagnitude);
 
         // Keeps the threshold between 20 and 40 units. For example, 160 DPI × 0.2 = 32 stays as
         // is, 0 becomes 20, and 326 DPI gives 65.2, which becomes 40.
@@ -1013,8 +1013,8 @@ static internal class GameConstants
 
     #region Device ID
     /// <summary>
-    /// Stays 0 unless something assigns it. It is read while SWIPE_MINIMUM_MAGNITUDE is being set
-    /// up.
+    /// Stays 0 unless something assigns it. SWIPE_MINIMUM_MAGNITUDE is set up before it, so it
+    /// reads the screen's DPI itself.
     /// </summary>
     public static float SCREEN_DPI;
 

@@ -70,7 +70,6 @@ public class NetworkCommandManager
     private int port;
     private System.Net.IPAddress localIPAddress;
     private System.Net.Sockets.TcpListener server;
-    private System.Net.Sockets.NetworkStream networkStream;
     private System.Threading.Thread serverThread;
     private bool endServerThread;
     
@@ -111,7 +110,16 @@ public class NetworkCommandManager
         while (!this.endServerThread)
         {
             Debug.Log("Listening to TCP client...");
-            System.Net.Sockets.TcpClient client = this.server.AcceptTcpClient();
+            System.Net.Sockets.TcpClient client;
+            try
+            {
+                client = this.server.AcceptTcpClient();
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                // StopServer ends a waiting accept this way, and with it this thread.
+                return;
+            }
             System.Threading.Thread thread = new System.Threading.Thread( () => SingleConnectionThread(client));
             thread.Start();
         }
@@ -120,11 +128,12 @@ public class NetworkCommandManager
     private void SingleConnectionThread(System.Net.Sockets.TcpClient client)
     {
         Debug.Log("SingleConnectionThread start");
-        this.networkStream = client.GetStream();
+        // Each connection has its own stream, closed (with the client's socket) however the thread ends.
+        using System.Net.Sockets.NetworkStream networkStream = client.GetStream();
 
         byte[] receivedBytes = new byte[16384];
         // Only the bytes read are kept, for the log and the decoded text.
-        Array.Resize(ref receivedBytes, this.networkStream.Read(receivedBytes, 0, receivedBytes.Length));
+        Array.Resize(ref receivedBytes, networkStream.Read(receivedBytes, 0, receivedBytes.Length));
         lock (this.receivedMessages)
         {
             receivedMessages.Add(receivedBytes);
@@ -145,14 +154,14 @@ public class NetworkCommandManager
             while (this.outputJson == string.Empty) { }
 
             byte[] bytesToSend = System.Text.Encoding.ASCII.GetBytes(outputJson);
-            this.networkStream.Write(bytesToSend, 0, bytesToSend.Length);
+            networkStream.Write(bytesToSend, 0, bytesToSend.Length);
             this.outputJson = string.Empty;
         }
         Debug.Log("Sent response.");
 
         // close stream & client
         Debug.Log("Closing client");
-        this.networkStream.Close();
+        networkStream.Close();
         client.Close();
 
         Debug.Log("SingleConnectionThread end");
@@ -181,13 +190,13 @@ public class NetworkCommandManager
 
     public void Update()
     {
-        foreach(byte[] strBytes in this.receivedMessages)
+        lock (this.receivedMessages)
         {
-            Debug.Log("Received bytes: " + System.Text.Encoding.ASCII.GetString(strBytes));
-        }
-        if(this.receivedMessages.Count > 0)
-        {
-            this.receivedMessages = new List<byte[]>();
+            foreach(byte[] strBytes in this.receivedMessages)
+            {
+                Debug.Log("Received bytes: " + System.Text.Encoding.ASCII.GetString(strBytes));
+            }
+            this.receivedMessages.Clear();
         }
 
         if(this.receivedJson != string.Empty)

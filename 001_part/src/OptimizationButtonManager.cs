@@ -149,10 +149,12 @@ internal class OptimizationButtonManager : ButtonManager
         SliderFor("MusicVolumeSlider").value = pd.musicVolume;
         SliderFor("EffectsVolumeSlider").value = WorldScript.instance.soundManager.effectSource.volume;
         vibrationEnabled.isOn = GameConstants.IS_VIBRATION_ENABLED;
-        // The enum value is used straight as the dropdown index. This matches only while the
-        // option order lines up with ConnectorThemes, and when the theme row is hidden the
-        // dropdown may hold no options.
-        connectorThemeSelector.value = (int)pd.currentConnectorTheme;
+        // The dropdown shows the entry whose theme id maps to the current theme (the first entry
+        // when it is not offered). Before the theme row is first built there are no entries.
+        if (storeValueID != null)
+        {
+            connectorThemeSelector.value = System.Math.Max(0, storeValueID.FindIndex(id => GameConstants.connectorThemes.ContainsKey(id) && GameConstants.connectorThemes[id] == pd.currentConnectorTheme));
+        }
     }
 
     public void ValuesToMapConf()

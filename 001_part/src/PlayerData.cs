@@ -394,7 +394,7 @@ public class PlayerData
 
             GameEvents.SignalPortalOpen(false);
         }
-        else
+        else if (this.solvedMaps.Find(maps => maps.starIndex == this.currentStarIndex) == null)
         {
             // If star is not in solved list, add it. Player maightnot have saved the star first time visiting or isn't a dead end starship
             this.solvedMaps.Add(new StarSolvedMaps { starIndex = this.currentStarIndex });

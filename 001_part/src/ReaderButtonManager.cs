@@ -352,7 +352,7 @@ public class ReaderButtonManager : ButtonManager
         else
         {
             scanTextChosen = true;
-            SetButtonText(synopsisButton, "Scan Result");
+            SetButtonText(synopsisButton, "Journal");
             CreateReaderButtons(true);
             GameEvents.SignalPortalOpen(true);
         }

@@ -252,7 +252,7 @@ public class SoundManager
         {
             PlayEffect(AudioEvent.CONNECT);
         }
-
+        else
         if(disconnectSoundRequested)
         {
             PlayEffect(AudioEvent.DISCONNECT);
