@@ -705,7 +705,7 @@ public class Tetra {
 		} else if (!this.rotating) {
 			this.StartRotation();
 		} 
-		else if (this.rotating && !this.RotationAnimationOngoing) {
+		else if (!this.RotationAnimationOngoing) {
 			this.rotating = false;
 			this.rotation++;
 			this.pendingRotations--;
