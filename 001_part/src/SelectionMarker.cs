@@ -38,6 +38,7 @@ public class SelectionMarker
 		}
 		else if (!status && this.markerObject != null)
 		{
+			UnityEngine.Object.Destroy(this.markerObject.GetComponent<MeshRenderer>().material);
 			UnityEngine.Object.Destroy(this.markerObject);
 			this.markerObject = null;
 		}
