@@ -135,7 +135,7 @@ public static class GameProcess
         {
             start.ArgumentList.Add(flag);
         }
-        start.Environment["STANDIN_DATA_PATH"] = Path.Combine(RepoRoot, "001_part");
+        start.Environment["STANDIN_DATA_PATH"] = Path.Combine(RepoRoot, "Assets");
         start.Environment["STANDIN_PERSISTENT_DATA_PATH"] = dataFolder ?? NewDataFolder();
         start.Environment.Remove("STANDIN_HTTP_ORIGIN");
         if (httpOrigin != null)
@@ -148,7 +148,7 @@ public static class GameProcess
     static string FindRepoRoot()
     {
         string folder = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(folder, "001_part")))
+        while (!Directory.Exists(Path.Combine(folder, "Assets")))
         {
             folder = Path.GetDirectoryName(folder);
         }
