@@ -28,8 +28,8 @@ public class Achieve{
 	/// <summary>
 	/// A duplicate name throws from Dictionary.Add.
 	/// </summary>
-	public void defineProperty(string theName, int theInitialValue, string theaActivationMode, int theValue, List<string> theTags){
-		mProps.Add(theName, new Property(theName, theInitialValue, theaActivationMode, theValue, theTags));
+	public void defineProperty(string theName, int theInitialValue, string theActivationMode, int theActivationValue, List<string> theTags){
+		mProps.Add(theName, new Property(theName, theInitialValue, theActivationMode, theActivationValue, theTags));
 	}
 
 	public void defineAchievement(string theName, List<string> theRelatedProps){
@@ -55,25 +55,25 @@ public class Achieve{
 		}
 	}
 
-	public void setValue(string theProp, int theValue, bool theIgnoreActivationContraint){
-		doSetValue(theProp, theValue, theIgnoreActivationContraint);
+	public void setValue(string theProp, int theValue, bool theIgnoreActivationConstraint){
+		doSetValue(theProp, theValue, theIgnoreActivationConstraint);
 	}
 
 	/// <summary>
 	/// Sets each property to theValue, as setValue does for one.
 	/// </summary>
-	public void setValue(List<string> theProp, int theValue, bool theIgnoreActivationContraint){
+	public void setValue(List<string> theProp, int theValue, bool theIgnoreActivationConstraint){
 		for(int i = 0; i < theProp.Count; i++){
-			doSetValue(theProp[i], theValue, theIgnoreActivationContraint);
+			doSetValue(theProp[i], theValue, theIgnoreActivationConstraint);
 		}
 	}
 
-	private void doSetValue(string theProp, int theValue, bool theIgnoreActivationContraint = false){
+	private void doSetValue(string theProp, int theValue, bool theIgnoreActivationConstraint = false){
 		checkPropertyExists(theProp);
 
 		// Values may only move one way. '>' keeps the larger value and '<' the smaller, so under
 		// '>' a value of 5 set to 3 stays 5.
-		if (!theIgnoreActivationContraint){
+		if (!theIgnoreActivationConstraint){
 			if (mProps[theProp].getActivation() == ACTIVE_IF_GREATER_THAN){
 				theValue = theValue > mProps[theProp].getValue() ? theValue : mProps[theProp].getValue();
 			} else if (mProps[theProp].getActivation() == ACTIVE_IF_LESS_THAN){

@@ -461,16 +461,16 @@ public class AdvisorManager
         // check.
         advisorTexts = new List<AdvisorText>();
         currentTime = currentGameTime;
-        foreach (var advisorTextIns in AdvisorTextCollection)
+        foreach (var characterTexts in AdvisorTextCollection)
         {
             // Only the AYUMI and ANY lists are scanned here, so FERNAO and AYUMI_FERNAO entries
             // are never picked by this method.
-            if (advisorTextIns.Key.Equals(Character.AYUMI) ||
-                advisorTextIns.Key.Equals(Character.ANY))
+            if (characterTexts.Key.Equals(Character.AYUMI) ||
+                characterTexts.Key.Equals(Character.ANY))
             {
-                foreach (var advisorText in advisorTextIns.Value)
+                foreach (var advisorText in characterTexts.Value)
                 {
-                    if (ConditionApplys(advisorText))
+                    if (ConditionApplies(advisorText))
                     {
                         advisorTexts.Add(advisorText);
                     }
@@ -574,7 +574,7 @@ public class AdvisorManager
     /// </summary>
     /// <param name="advisorText">The text to check whether to show in Galaxy/Star </param>
     /// <returns>true if the conditions are fulfilled, false otherwise</returns>
-    public bool ConditionApplys(AdvisorText advisorText)
+    public bool ConditionApplies(AdvisorText advisorText)
     {
         return CheckTextConditionType(advisorText.conditionList);
     }

@@ -42,7 +42,7 @@ class AnalyticsManager
 
         // Keys such as "star " carry a trailing space and are sent exactly as written; renaming
         // them splits the data already collected under the old key.
-        var returnDict = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             {"star ", starInd },
             {"map_in_star", starLvlInd },
@@ -51,8 +51,6 @@ class AnalyticsManager
             {"is_replay", isReplay },
             {"is_skipped", isSkipped }
         };
-
-        return returnDict;
     }
 
     private Dictionary<string, object> CreateCurrentStatusDictionary()
@@ -61,15 +59,13 @@ class AnalyticsManager
         var currentGalaxy = WorldScript.instance.playerData.currentGalaxy;
         var stars = WorldScript.instance.playerData.GetTotalStarsCollected();
 
-        var returnDict = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             {"star ", starInd },
             {"galaxy ", currentGalaxy },
             {"stars_collected ", stars  },
             {"Time stamp ", DateTime.Now }
         };
-
-        return returnDict;
     }
 
     private Dictionary<string, object> CreateColorthemeChangedDictionary()
@@ -78,15 +74,13 @@ class AnalyticsManager
         var currentGalaxy = WorldScript.instance.playerData.currentGalaxy;
         var connectorTheme = WorldScript.instance.playerData.currentConnectorTheme;
 
-        var returnDict = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             {"star ", lastIndexPlayed },
             {"galaxy ", currentGalaxy },
             {"connector theme ", connectorTheme },
             {"Time stamp ", DateTime.Now }
         };
-
-        return returnDict;
     }
 
     /// <summary>
@@ -131,7 +125,7 @@ class AnalyticsManager
 
     private Dictionary<string, object> CreateProductBoughtDictionary(Product product)
     {
-        Dictionary<string, object> productDict = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             {"product_id", product.definition.id},
             {"product_type", product.definition.type},
@@ -139,19 +133,16 @@ class AnalyticsManager
             {"product_price", product.metadata.localizedPriceString},
             {"product_currency", product.metadata.isoCurrencyCode}
         };
-
-        return productDict;
     }
 
     Dictionary<string, object> CreateSystemDataDictionary()
     {
-        Dictionary<string, object> data = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             { "deviceID", GameConstants.playerDeviceID },
             { "deviceType", SystemInfo.deviceModel },
             { "buildVersion", GameConstants.VERSION }
         };
-        return data;
     }
 
 
@@ -249,17 +240,17 @@ class AnalyticsManager
             var purchaseCompleted = CreateProductBoughtDictionary(product);
             // Stays an empty FastTravels unless the product is a fast-travel star pack; in that
             // case the current fast-travel count is sent in the Google item's code field.
-            FastTravels currentFastTraveles = new FastTravels();
+            FastTravels currentFastTravels = new FastTravels();
             bool isFastTravel = false;
             if(WorldScript.instance.purchaseManager.ftStarPackIDs.Contains(product.definition.id))
             {
-                currentFastTraveles = WorldScript.instance.playerData.fastTravels;
+                currentFastTravels = WorldScript.instance.playerData.fastTravels;
                 isFastTravel = true;
             }
             
             // as per documentation, setting quantity to constant 1
             GoogleAnalytics.Client.SendItemHit(product.transactionID, product.metadata.localizedTitle, 
-                                               isFastTravel ? currentFastTraveles.ToString() : "1", 
+                                               isFastTravel ? currentFastTravels.ToString() : "1", 
                                                (float)product.metadata.localizedPrice, 1, 
                                                product.definition.type.ToString(), product.metadata.isoCurrencyCode);
 

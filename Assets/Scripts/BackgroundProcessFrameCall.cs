@@ -1,4 +1,4 @@
 /// <summary>
-/// Called on each frame of a background process with a time value.
+/// Called on each frame of a background process with the value interpolated for that frame.
 /// </summary>
-public delegate void BackgroundProcessFrameCall(float time);
+public delegate void BackgroundProcessFrameCall(float value);

@@ -56,7 +56,7 @@ public class CameraController {
 	private CameraScrollingParameters csParameters;
 	private float worldUnitsPerScreenPixel;
 	private bool showGalaxyBehindTutorial = false;
-	private bool showReadeBehindTutorial = false;
+	private bool showReaderBehindTutorial = false;
 	public CameraController(GameObject cameraContainer) {
 		this.cameraContainer = cameraContainer;
 		this.UICamera			   = GetCameraComponentFrom("UICamera");
@@ -67,7 +67,7 @@ public class CameraController {
 		this.advisorCamera		   = GetCameraComponentFrom("AdvisorCamera");
 		foreach (Camera cam in this.cameraContainer.GetComponentsInChildren<Camera>())
 		{
-			SetHDAspectration(cam);
+			SetHDAspectRatio(cam);
 		}
 
 		this.metricObject1 = this.cameraContainer.FindDescendantObject("metric_object_1");
@@ -95,7 +95,7 @@ public class CameraController {
 	/// Letterboxes or pillarboxes each camera to 16:9. Example: on a 2560x1080 screen (aspect
 	/// 2.37), wbar = 1 - 1.78/2.37 ≈ 0.25, giving a viewport from x 0.125 with width 0.75.
 	/// </summary>
-	private void SetHDAspectration(Camera camera) 
+	private void SetHDAspectRatio(Camera camera) 
 	{
 		// the desired aspect ratio is hard-coded for 16:9
         float targetaspect = 16.0f / 9.0f;
@@ -187,11 +187,11 @@ public class CameraController {
 		if (newState == GameState.GAME_TUTORIAL_SCREEN)
 			return;
 			
-		bool onGameScreen = GameStateManager.gameScreenStates.Contains(newState) && !(showGalaxyBehindTutorial || showReadeBehindTutorial);
+		bool onGameScreen = GameStateManager.gameScreenStates.Contains(newState) && !(showGalaxyBehindTutorial || showReaderBehindTutorial);
 		this.gridCamera.enabled = onGameScreen;
 		this.bgCamera1.enabled  = onGameScreen;
 		advisorCamera.enabled = GameStateManager.ShowAdvisor;
-		if (newState == GameState.READER_SCREEN || showReadeBehindTutorial) {
+		if (newState == GameState.READER_SCREEN || showReaderBehindTutorial) {
 			// the reader screen is a conglomerate - the cameras stay the same, they just turn off some renderers (planet or star)
 			galaxyCamera1.enabled = true;
 			galaxyCameraStars1.enabled = true;
@@ -205,7 +205,7 @@ public class CameraController {
 		bool showMeshes = showGalaxyBehindTutorial || (newState != GameState.READER_SCREEN && !GameStateManager.InGameScreen);
 		WorldScript.instance.galaxyBackgroundContainer.GetComponent<GalaxyBackgroundContainerScript>().SetMeshesActive(showMeshes);
 		showGalaxyBehindTutorial = false;
-		showReadeBehindTutorial = false;
+		showReaderBehindTutorial = false;
 	}
 
 	private void HandleGalaxyVisualsConstructed(int galaxyIndex)
@@ -241,10 +241,10 @@ public class CameraController {
 		teleportProcess.Start();
 	}
 	
-	private void HandleTutorialRecap(int value)
+	private void HandleTutorialRecap(int tutorial)
 	{
-		showGalaxyBehindTutorial = value == 1002;
-		showReadeBehindTutorial = value == 1001 || value == 1000;
+		showGalaxyBehindTutorial = tutorial == 1002;
+		showReaderBehindTutorial = tutorial == 1001 || tutorial == 1000;
 	}
 	
 	/// <summary>
@@ -259,8 +259,7 @@ public class CameraController {
 		if (GameConstants.ASPECT_RATIO < GameConstants.MAX_Z_OFFSET_ASPECT_RATIO)
 			return maximumOffset;
 			
-		float offset = MathUtils.MatchOnAnotherScale(GameConstants.ASPECT_RATIO, GameConstants.NO_Z_OFFSET_ASPECT_RATIO, GameConstants.MAX_Z_OFFSET_ASPECT_RATIO, 0.0f, maximumOffset, false);
-		return offset;
+		return MathUtils.MatchOnAnotherScale(GameConstants.ASPECT_RATIO, GameConstants.NO_Z_OFFSET_ASPECT_RATIO, GameConstants.MAX_Z_OFFSET_ASPECT_RATIO, 0.0f, maximumOffset, false);
 	}
 	
 	private CameraScrollingParameters GetCameraScrollingParameters()
@@ -269,27 +268,27 @@ public class CameraController {
 		GameObject bgBottomMarker = galaxyBg.FindDescendantObject("bgcamera_bottom_marker");
 		GameObject bgTopMarker = galaxyBg.FindDescendantObject("bgcamera_top_marker");
 		GameObject starBottomMarker = galaxyBg.FindDescendantObject("starcamera_bottom_marker");
-		GameObject topOrBottomMostStar = StarUtils.ExtremumStar(true, true);
-		GameObject bottomOrTopMostStar = StarUtils.ExtremumStar(false, true);
-		GameObject topOrBottomMostStar_pot = StarUtils.ExtremumStar(true, false); // The possible bottom most and top most stars used for calculation only - we need
-		GameObject bottomOrTopMostStar_pot = StarUtils.ExtremumStar(false, false);  // to know where we will place the camera even if we are not scrolling
+		GameObject topMostStar = StarUtils.ExtremumStar(true, true);
+		GameObject bottomMostStar = StarUtils.ExtremumStar(false, true);
+		GameObject topMostStar_pot = StarUtils.ExtremumStar(true, false); // The possible bottom most and top most stars used for calculation only - we need
+		GameObject bottomMostStar_pot = StarUtils.ExtremumStar(false, false);  // to know where we will place the camera even if we are not scrolling
 		// A 3-unit margin around the extreme active stars. If the lower bound from the bottom star
 		// lies above the upper bound from the top star, the stars fit on screen and scrolling is
 		// off. The potential bounds do the same for all stars of the galaxy.
-		float yMimimumBorder = 3.0f;
-		float yBorderFromTopStar = bottomOrTopMostStar.Y() + yMimimumBorder;
-		float yBorderFromBottomStar = topOrBottomMostStar.Y() - yMimimumBorder;
-		float yBorderFromTopStar_pot = bottomOrTopMostStar_pot.Y() + yMimimumBorder;
-		float yBorderFromBottomStar_pot = topOrBottomMostStar_pot.Y() - yMimimumBorder;
+		float yMinimumBorder = 3.0f;
+		float yBorderFromBottomStar = bottomMostStar.Y() + yMinimumBorder;
+		float yBorderFromTopStar = topMostStar.Y() - yMinimumBorder;
+		float yBorderFromBottomStar_pot = bottomMostStar_pot.Y() + yMinimumBorder;
+		float yBorderFromTopStar_pot = topMostStar_pot.Y() - yMinimumBorder;
 		
-		bool maySNOTScroll = yBorderFromTopStar > yBorderFromBottomStar;
+		bool mayNotScroll = yBorderFromBottomStar > yBorderFromTopStar;
 		
-		float centerOfMass = (bottomOrTopMostStar.Y() + topOrBottomMostStar.Y()) / 2.0f; // Center of mass - used for all stars when the camera is unscrollable 
+		float centerOfMass = (bottomMostStar.Y() + topMostStar.Y()) / 2.0f; // Center of mass - used for all stars when the camera is unscrollable 
 		CameraScrollingParameters returnedParams = new CameraScrollingParameters() {
-						starCameraBottomY = yBorderFromTopStar,
-						starCameraTopY = yBorderFromBottomStar,
-						starCameraBottomY_Potential = yBorderFromTopStar_pot,
-						starCameraTopY_Potential = yBorderFromBottomStar_pot,
+						starCameraBottomY = yBorderFromBottomStar,
+						starCameraTopY = yBorderFromTopStar,
+						starCameraBottomY_Potential = yBorderFromBottomStar_pot,
+						starCameraTopY_Potential = yBorderFromTopStar_pot,
 						bgCameraBottomMarker = bgBottomMarker,
 						bgCameraTopMarker = bgTopMarker,
 						starCameraZ = starBottomMarker.Z() + CameraZOffset(GameConstants.STARCAMERA_MAXIMUM_Z_OFFSET),
@@ -303,19 +302,18 @@ public class CameraController {
 			float y;
 			// When scrollable, each star's y is mapped from the star range onto the camera bounds,
 			// so the end stars give the end positions; otherwise all stars share the midpoint.
-			if (!maySNOTScroll)
-				y = MathUtils.MatchOnAnotherScale(star.Y(), bottomOrTopMostStar.Y(), topOrBottomMostStar.Y(), yBorderFromTopStar, yBorderFromBottomStar, false);
+			if (!mayNotScroll)
+				y = MathUtils.MatchOnAnotherScale(star.Y(), bottomMostStar.Y(), topMostStar.Y(), yBorderFromBottomStar, yBorderFromTopStar, false);
 			else
 				y = centerOfMass;
 			cameraPositionPerStars[StarUtils.StarIndex(star)] = new CameraPositionPerStar() {starCameraPosition = new Vector3(starBottomMarker.X(), y, returnedParams.starCameraZ)};
 		}
 		returnedParams.cameraPositionPerStars = cameraPositionPerStars;
 
-		if (maySNOTScroll)
+		if (mayNotScroll)
 		{
-			float yComOfMass = centerOfMass;
 			returnedParams.mayScroll = false;
-			returnedParams.starCameraStartPos = new Vector3(starBottomMarker.X(), yComOfMass, returnedParams.starCameraZ);
+			returnedParams.starCameraStartPos = new Vector3(starBottomMarker.X(), centerOfMass, returnedParams.starCameraZ);
 		}
 		else
 		{

@@ -302,7 +302,7 @@ public class Charge
 		Vector3 targetPos = this.parentTetra.GetJunctionVector((Direction)movingDirection);
 		// Hook up the animation background process.
 		BackgroundProcess bp = BackgroundProcessManager.GetNewProcess();
-		bp.duration = PartialMovementSpeed();
+		bp.duration = PartialMovementDuration();
 		bp.interpolator = new Interpolator(MathUtils.LinearInterpolation);
 		bp.frameCall = delegate (float t)
 			{
@@ -332,10 +332,10 @@ public class Charge
 	/// <summary>
 	///  Determine duration of partial movement based on performance.
 	/// </summary>
-	private float PartialMovementSpeed()
+	private float PartialMovementDuration()
 	{
 		// Duration is mapped from measured FPS onto the min/max duration range; the final flag
-		// presumably clamps outside the FPS range.
+		// clamps outside the FPS range.
 		return MathUtils.MatchOnAnotherScale(FrameStatistics.FPS,
 			GameConstants.CHARGE_PARTIAL_MOVEMENT_DURATION_MIN_FPS,
 			GameConstants.CHARGE_PARTIAL_MOVEMENT_DURATION_MAX_FPS,

@@ -188,7 +188,7 @@ class EditorButtonManager : ButtonManager
   /// <summary>
   /// Holds every slot object spawned so RedrawMemorySlots can destroy them before rebuilding.
   /// </summary>
-  private List<GameObject> memorySlotPrefabs = new List<GameObject> ();
+  private List<GameObject> memorySlots = new List<GameObject> ();
 
   /// <summary>
   /// Builds one slot row; index picks both its vertical band and the slot number its buttons act
@@ -202,7 +202,7 @@ class EditorButtonManager : ButtonManager
       Resources.Load("Prefabs/" + GameConstants.MEMORY_SLOT_PREFAB_NAME));
     memorySlot.transform.SetParent(canvasGroup.FindDescendantObject("SubPanel_MemorySlots").transform);
 
-    memorySlotPrefabs.Add(memorySlot);
+    memorySlots.Add(memorySlot);
 
     var memorySlotRT = memorySlot.GetComponent<RectTransform>();
 
@@ -264,11 +264,11 @@ class EditorButtonManager : ButtonManager
   /// </summary>
   public void RedrawMemorySlots ()
   {
-    foreach (GameObject existingMemorySlot in memorySlotPrefabs)
+    foreach (GameObject existingMemorySlot in memorySlots)
     {
       GameObject.Destroy(existingMemorySlot);
     }
-    memorySlotPrefabs = new List<GameObject> ();
+    memorySlots = new List<GameObject> ();
 
     // A null grid editor counts as zero used slots, leaving just the one empty row.
     var numberOfSavedLevels = WorldScript.instance.gridEditor != null ? 

@@ -86,18 +86,18 @@ internal static class ExtensionMethods
     #region Animator extensions
 
     /// <summary>
-    /// Writes the clip's end time (current Time.time plus its length) into totalLength, e.g. 10.0 +
-    /// 2.5 = 12.5. If several clips share the name, the last one wins; if none match, totalLength
+    /// Writes the clip's end time (current Time.time plus its length) into endTime, e.g. 10.0 +
+    /// 2.5 = 12.5. If several clips share the name, the last one wins; if none match, endTime
     /// is unchanged.
     /// </summary>
-    public static void StartAnimationTracking(this Animator currAnimAnimator, string clipName, ref float totalLength)
+    public static void StartAnimationTracking(this Animator animator, string clipName, ref float endTime)
     {
-        RuntimeAnimatorController rac = currAnimAnimator.runtimeAnimatorController;
+        RuntimeAnimatorController rac = animator.runtimeAnimatorController;
         for (int i = 0; i < rac.animationClips.Length; i++)
         {
 
             if (rac.animationClips[i].name == clipName)
-                totalLength = Time.time + rac.animationClips[i].length;
+                endTime = Time.time + rac.animationClips[i].length;
         }
     }
 
@@ -130,10 +130,10 @@ internal static class ExtensionMethods
     /// <summary>
     /// Unlike PrintArray, a null element here throws NullReferenceException.
     /// </summary>
-    public static string Print<T>(this List<T> array)
+    public static string Print<T>(this List<T> list)
     {
         string returnString = string.Empty;
-        foreach (T o in array)
+        foreach (T o in list)
         {
             returnString += o.ToString() + " ";
         }
@@ -358,15 +358,15 @@ internal static class ExtensionMethods
     {
         // Keys are collected first and removed afterwards; keys missing from the dictionary are
         // ignored.
-        List<K> existingKeyValues = new List<K>();
+        List<K> existingKeys = new List<K>();
         foreach (K key in sourceEnumerable)
         {
             if (dict.ContainsKey(key))
             {
-                existingKeyValues.Add(key);
+                existingKeys.Add(key);
             }
         }
-        foreach (K keyToRemove in existingKeyValues) {
+        foreach (K keyToRemove in existingKeys) {
             dict.Remove(keyToRemove);
         }
     }
@@ -406,8 +406,7 @@ internal static class ExtensionMethods
 
     public static string ReplaceFromString(string value, string replaceable, string replacement)
     {
-        string newValue = value.Replace(replaceable, replacement);
-        return newValue;
+        return value.Replace(replaceable, replacement);
     } 
 
     #endregion // T String extensions

@@ -74,13 +74,13 @@ public class FinalFeedbackButtonManager : ButtonManager {
 	/// </summary>
 	GameObject[] GetPages (GameObject parent)
 	{
-		GameObject[] g = new GameObject[numberOfPages];
+		GameObject[] pageObjects = new GameObject[numberOfPages];
 		
 		for (int i = 0; i < numberOfPages; i++) {
-			g[i] = parent.transform.GetChild(i).gameObject;
+			pageObjects[i] = parent.transform.GetChild(i).gameObject;
 		}
 		
-		return g;
+		return pageObjects;
 	}
 
 	/// <summary>
@@ -88,7 +88,7 @@ public class FinalFeedbackButtonManager : ButtonManager {
 	/// 11, and No goes to 10 and then to 11. Pages 9 and 10 are never both visited.
 	/// </summary>
 	private void NextPage() {
-		if ((currentPage == 6)) {
+		if (currentPage == 6) {
 			pages[currentPage].SetActive(false);
 			pages[14].SetActive(true);	
 			currentPage = 14;		
@@ -178,17 +178,17 @@ public class FinalFeedbackButtonManager : ButtonManager {
 	/// </summary>
 	private void SetPath () {
 		var toggles = pages[7].FindDescendantObject("ReadRadioButtons").GetComponentsInChildren <Toggle>();
-		var haveRead = -1;
+		var chosenIndex = -1;
 		
 		// If several toggles are on, the last one wins.
 		for (var i = 0; i < toggles.Length; i++) {
 			if (toggles[i].isOn) {
-				haveRead = i;
+				chosenIndex = i;
 			}
 		}
-		Debug.Log("Number of toggles: " + toggles.Length + ", I chose: " + haveRead);
+		Debug.Log("Number of toggles: " + toggles.Length + ", I chose: " + chosenIndex);
 		
-		wasStoryRead = (WasStoryRead) haveRead;
+		wasStoryRead = (WasStoryRead) chosenIndex;
 	}
 	
 	/// <summary>
@@ -299,7 +299,7 @@ public class FinalFeedbackButtonManager : ButtonManager {
 
 		oldGameState = oldState;
 		GameObject basePanel = Resources.Load(GameConstants.FEEDBACK_PREFAB_BASE_NAME + "FinalBackground") as GameObject;
-		this.finalBasePanel = (GameObject) Instantiate(basePanel);
+		this.finalBasePanel = Instantiate(basePanel);
 		RectTransform newTransform = finalBasePanel.GetComponent<RectTransform>();
 		newTransform.SetParent(canvasGroup.GetComponent<RectTransform>());
 		// Zero offsets with anchors from 0 to 1 stretch the panel to fill the canvas group

@@ -30,23 +30,23 @@ public static class FrameStatistics {
                     return _FPS.Value;
                 }
                 // Counts the intervals between timestamps: 31 timestamps spanning 0.5 seconds give 60.
-                _FPS = (int)((float)(timeList.Count()-1)/(last-first));
+                _FPS = (int)((timeList.Count()-1)/(last-first));
             }
             return _FPS.Value;
         }
     }
     private static float LastTimeOnList() {
-        int lastIndex = timeList.Count;
+        int count = timeList.Count;
 
-        if(lastIndex==0) {
+        if(count==0) {
             return 0f;
         }
-        return timeList[lastIndex-1];
+        return timeList[count-1];
     }
     private static float FirstTimeOnList() {
-        int firstIndex = timeList.Count;
+        int count = timeList.Count;
         
-        if(firstIndex==0) {
+        if(count==0) {
             return 0f;
         }
         return timeList[0];

@@ -42,8 +42,8 @@ public class GalaxyViewManager : ButtonManager {
 		GameEvents.SwipeDistanceLastFrame += new Vector2Handler (HandleSwipeDistanceLastFrame);
 		// Resolves the pointer on star map 0 only; it is shown and hidden from Update and the
 		// state handlers, never looked up again.
-		StarMapContainerScript starMapContainerScriptLocal = WorldScript.instance.starMapContainer.GetComponent<StarMapContainerScript>();
-		GameObject starMap = starMapContainerScriptLocal.starmaps[0];
+		StarMapContainerScript starMapContainerScript = WorldScript.instance.starMapContainer.GetComponent<StarMapContainerScript>();
+		GameObject starMap = starMapContainerScript.starmaps[0];
 		starPointerGameobject = starMap.FindDescendantObject("planetPointer");
 		startShowingPointer = false;
 	}
@@ -271,17 +271,17 @@ public class GalaxyViewManager : ButtonManager {
 
 		int mapCountInStar = StarUtils.MapCountInStar(starIndex);
 		int solvedMapCountAtStar = WorldScript.instance.playerData.SolvedMapCountAtStar(starIndex);
-		GameObject StarCollected = Resources.Load<GameObject>("Graphics/Prefabs/"+GameConstants.STAGE_STARS_COLLECT_PREFAB_NAME);
+		GameObject starCollectedPrefab = Resources.Load<GameObject>("Graphics/Prefabs/"+GameConstants.STAGE_STARS_COLLECT_PREFAB_NAME);
 
 		for (int i = 0; i < mapCountInStar; i++) {
-			GameObject starCollected = GameObject.Instantiate(StarCollected);
+			GameObject starCollected = GameObject.Instantiate(starCollectedPrefab);
 			starCollected.transform.parent = star.transform;			
 			if (i == 0) {
 				starCollected.transform.localPosition = GameConstants.STAR_COLLECT_ROOT_OFFSET;
 			} else {
 				// Markers step from the root offset by one spacing each, e.g. marker 2 sits at
 				// ROOT_OFFSET - 2 * SPACING.
-				starCollected.transform.localPosition = GameConstants.STAR_COLLECT_ROOT_OFFSET - ((float)i) * GameConstants.STAR_COLLECT_SPACING;
+				starCollected.transform.localPosition = GameConstants.STAR_COLLECT_ROOT_OFFSET - i * GameConstants.STAR_COLLECT_SPACING;
 			}
 			// TurnOnCollectedStarMarkers finds markers by this exact name, so both must change
 			// together.
@@ -310,9 +310,9 @@ public class GalaxyViewManager : ButtonManager {
 			// Assumes each marker prefab has children named star0, star1, ... at least as many as
 			// the stars collected from that map.
 			for (int u = 0; u < starsCollectedFromMap; u++) {
-				GameObject starLeft = starCollectedForMap.FindDescendantObject("star" + u);
-					GameObject g = starLeft.FindDescendantObject("star_collected");
-				g.SetActive(true);
+				GameObject starSlot = starCollectedForMap.FindDescendantObject("star" + u);
+					GameObject collectedMark = starSlot.FindDescendantObject("star_collected");
+				collectedMark.SetActive(true);
 			}			
 		}
 	}
@@ -322,9 +322,9 @@ public class GalaxyViewManager : ButtonManager {
 		if(portalIndexes.Contains(star.GetComponent<StarScript>().index))
 			return;
 	
-		GameObject StarNumber = Resources.Load<GameObject>(GameConstants.PLANET_NUMBER_PREFAB_NAME);
+		GameObject starNumberPrefab = Resources.Load<GameObject>(GameConstants.PLANET_NUMBER_PREFAB_NAME);
 
-		GameObject starNumber = GameObject.Instantiate (StarNumber);
+		GameObject starNumber = GameObject.Instantiate (starNumberPrefab);
 		starNumber.transform.parent = star.transform;	
 
 		// Tutorial labels are offset so the longer planet names fit beside the star.
@@ -529,7 +529,7 @@ public class GalaxyViewManager : ButtonManager {
 	private bool blinkShopIcon;
 	private GameObject nextGalaxyNotBought;
 	private Text galaxyNotAvailableText;
-	private float totalLenght;
+	private float totalLength;
 	private bool AllowedInstructionChecks = false;
 	private GameObject helpButton;
 	private GameObject noFurtherStory;

@@ -14,7 +14,7 @@ class IntroTextManager : ButtonManager
     bool fadeInAnimationStarted;
     bool startAfterLogo;
     bool startLogoAnim;
-    float totalLenght;
+    float animationEndTime;
 
     bool gameExit;
     bool traveledThroughPortal;
@@ -64,29 +64,29 @@ class IntroTextManager : ButtonManager
             }
 
             // Chain: the logo timer ends, the intro fades in, then fades out, then the main menu
-            // opens. Each step resets totalLenght through StartAnimationTracking.
+            // opens. Each step resets animationEndTime through StartAnimationTracking.
             if (intro.activeSelf)
             { 
             
-                if (startAfterLogo && Time.time > totalLenght)
+                if (startAfterLogo && Time.time > animationEndTime)
                 {
 
                     startAfterLogo = false;
                     logo.SetActive(false);
                     introAnimator.SetBool("start_fade_in", true);
-                    ExtensionMethods.StartAnimationTracking(introAnimator, "fade_in_and_out", ref totalLenght);
+                    ExtensionMethods.StartAnimationTracking(introAnimator, "fade_in_and_out", ref animationEndTime);
                     fadeInAnimationStarted = true;
                 }
 
-                if (fadeInAnimationStarted && Time.time > totalLenght)
+                if (fadeInAnimationStarted && Time.time > animationEndTime)
                 {
                     fadeInAnimationStarted = false;
                     introAnimator.SetBool("start_fade_out", true);
-                    ExtensionMethods.StartAnimationTracking(introAnimator, "fade_out", ref totalLenght);
+                    ExtensionMethods.StartAnimationTracking(introAnimator, "fade_out", ref animationEndTime);
                     gameExit = true;
                 }
 
-                if (gameExit && Time.time > totalLenght)
+                if (gameExit && Time.time > animationEndTime)
                 {
                     GameStateManager.EnterNewState(GameState.MENU_MAIN);
                 }
@@ -97,7 +97,7 @@ class IntroTextManager : ButtonManager
             {
                 // gameExit is also set by the intro path, so both panels rely on only one being
                 // active.
-                if (gameExit && Time.time > totalLenght)
+                if (gameExit && Time.time > animationEndTime)
                 {
                     ExitFromGalaxyIntro();
                 }
@@ -144,13 +144,13 @@ class IntroTextManager : ButtonManager
                 galaxyChange.SetActive(true);
                 SetText(this.newGalaxyIndex);
 
-                ExtensionMethods.StartAnimationTracking(galaxyChange.GetComponent<Animator>(), "galaxy_intro_fade_in_fade_out", ref totalLenght);
+                ExtensionMethods.StartAnimationTracking(galaxyChange.GetComponent<Animator>(), "galaxy_intro_fade_in_fade_out", ref animationEndTime);
                 gameExit = true;
             }
             else
             {
                 logoAnimator.SetBool("playMainLogo", true);
-                ExtensionMethods.StartAnimationTracking(logoAnimator, "torsaviaLogoFade", ref totalLenght);
+                ExtensionMethods.StartAnimationTracking(logoAnimator, "torsaviaLogoFade", ref animationEndTime);
                 startAfterLogo = true;
             }
         }
