@@ -85,7 +85,7 @@ public class GalaxyViewManager : ButtonManager {
 		introATT = introTutorialScreen.FindDescendantObject ("introText").GetComponent<AutoTypeText>();
 		helpButton = canvasGroup.FindDescendantObject ("helpButton");
 		helpButton.GetComponent<Button> ().onClick.AddListener (() => {
-			GameEvents.SignalTutorilaRecapRequest (1002);
+			GameEvents.SignalTutorialRecapRequest (1002);
 			GameStateManager.EnterNewState (GameState.GAME_TUTORIAL_SCREEN);
 		});
 		StarsCollectedParent = canvasGroup.FindDescendantObject("StarsCollectedTotal");
@@ -416,12 +416,12 @@ public class GalaxyViewManager : ButtonManager {
 
 				// Tutorial - after we solve first planet, we have to show tutorial menu
 				if (WorldScript.instance.playerData.IsStarSolved (1) && !WorldScript.instance.playerData.seenTutorials.Contains (1002)) {
-					GameEvents.SignalTutorilaRecapRequest (1002);
+					GameEvents.SignalTutorialRecapRequest (1002);
 					GameStateManager.EnterNewState (GameState.GAME_TUTORIAL_SCREEN);
 				}
 
 				if (WorldScript.instance.playerData.IsStarSolved (7) && !WorldScript.instance.playerData.seenTutorials.Contains (1004)) {
-					GameEvents.SignalTutorilaRecapRequest (1004);
+					GameEvents.SignalTutorialRecapRequest (1004);
 					GameStateManager.EnterNewState (GameState.GAME_TUTORIAL_SCREEN);
 				}
 			}

@@ -160,7 +160,7 @@ class GameButtonManager : ButtonManager
     private GameObject AddExtraPanels(string prefabPath, PanelTypes type)
     {
         GameObject panelPrefab = Resources.Load(prefabPath) as GameObject;
-        GameObject newLevelPanel = GameObject.Instantiate(panelPrefab) as GameObject;
+        GameObject newLevelPanel = GameObject.Instantiate(panelPrefab);
 
         RectTransform newPanelTransform = newLevelPanel.GetComponent<RectTransform>();
         // Parenting must happen before the Bind methods run, because they find the panel's buttons
@@ -268,11 +268,11 @@ class GameButtonManager : ButtonManager
 
         // A button is interactable only when its ticket count is not zero. Its outline follows the
         // same state.
-        btnOneStar.interactable = (pd.GetOneStarFT() == 0) ? false : true;
+        btnOneStar.interactable = pd.GetOneStarFT() != 0;
         btnOneStar.gameObject.GetComponent<Outline>().enabled = btnOneStar.interactable;
         oneStarText.text = "x" + pd.GetOneStarFT();
 
-        btnTwoStar.interactable = (pd.GetTwoStarFT() == 0) ? false : true;
+        btnTwoStar.interactable = pd.GetTwoStarFT() != 0;
         btnTwoStar.gameObject.GetComponent<Outline>().enabled = btnTwoStar.interactable;
         twoStarText.text = "x" + pd.GetTwoStarFT();
     }
@@ -302,7 +302,7 @@ class GameButtonManager : ButtonManager
                 lastTutorialScrollValue = value;
             });
 
-        GameObject tutorialScrollView = canvasGroup.FindDescendantObject(GameConstants.TUTORIAL_PANEL_PREFAB);
+        GameObject tutorialScrollView = canvasGroup.FindDescendantObject(GameConstants.TUTORIAL_SCROLL_VIEW_NAME);
         // The scroll view reopens where it was left. A value of 1 is the top, set on bind and on
         // each restart.
         tutorialScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = lastTutorialScrollValue;
@@ -312,7 +312,7 @@ class GameButtonManager : ButtonManager
         tutorialStateBMButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_BM);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_BM);
             });
 
         // Tutorial RT
@@ -320,7 +320,7 @@ class GameButtonManager : ButtonManager
         tutorialStateRTButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_RT);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_RT);
             });
 
         // Tutorial SMC
@@ -328,7 +328,7 @@ class GameButtonManager : ButtonManager
         tutorialStateSMCButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_SMC);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_SMC);
             });
 
         // Tutorial MCS
@@ -336,7 +336,7 @@ class GameButtonManager : ButtonManager
         tutorialStateMCSButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_MCS);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_MCS);
             });
 
         // Tutorial MCP
@@ -344,7 +344,7 @@ class GameButtonManager : ButtonManager
         tutorialStateMCPButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_MCP);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_MCP);
             });
 
         // Tutorial MT
@@ -352,7 +352,7 @@ class GameButtonManager : ButtonManager
         tutorialStateMTButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_MT);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_MT);
             });
 
         // Tutorial WT
@@ -360,7 +360,7 @@ class GameButtonManager : ButtonManager
         tutorialStateWTButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_WT);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_WT);
             });
 
         // Tutorial PT
@@ -368,7 +368,7 @@ class GameButtonManager : ButtonManager
         tutorialStatePTButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_PT);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_PT);
             });
 
         // Tutorial AT
@@ -376,7 +376,7 @@ class GameButtonManager : ButtonManager
         tutorialStateATButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 showTutorialRecap = true;
-                GameEvents.SignalTutorilaRecapRequest(GameConstants.TUTORIAL_AT);
+                GameEvents.SignalTutorialRecapRequest(GameConstants.TUTORIAL_AT);
             });
 
         // Tutorial buttons setup for 'locked' features.
@@ -642,7 +642,6 @@ class GameButtonManager : ButtonManager
 
             totalTimeUntilHelp = Time.time + timeUntilHelpAnimation;
             helpShown = false;
-            GameObject tutorialTapHand = canvasGroup.FindDescendantObject("tutorialHand");
 
             // The tap hand appears only on map 0 of star 1000.
             if (pd.currentStarIndex == 1000 && pd.currentMapInStar == 0)

@@ -641,7 +641,7 @@ static internal class GameConstants
     /// Overlaps DEADEND_PLANETS, but leaves out 13, 14 and 15. Edit the two lists on their own
     /// terms.
     /// </summary>
-    public static List<int> SUSPENCE_MUSIC_RESOURCE = new List<int>() { 9, 12, 108, 114, 115, 118, 119 };
+    public static List<int> SUSPENSE_MUSIC_RESOURCE = new List<int>() { 9, 12, 108, 114, 115, 118, 119 };
 
     /// <summary>
     /// Seconds.
@@ -912,15 +912,15 @@ static internal class GameConstants
     /// </summary>
     public static Dictionary<int, string> STAR_TUTORIAL_NAME = new Dictionary<int, string>
 {
-    { 1,    "basic movement" },
-    { 4,    "rotating tiles" },
-    { 7,    "simultaneously moving charges" },
-    { 8,    "stationary charges" },
-    { 9,    "tiles with multiple charges" },
-    { 10,   "mine tiles" },
-    { 11,   "weak tiles" },
-    { 12,   "step tiles" },
-    { 13,   "attractor tiles" },
+    { TUTORIAL_BM, "basic movement" },
+    { TUTORIAL_RT, "rotating tiles" },
+    { TUTORIAL_SMC, "simultaneously moving charges" },
+    { TUTORIAL_MCS, "stationary charges" },
+    { TUTORIAL_MCP, "tiles with multiple charges" },
+    { TUTORIAL_MT, "mine tiles" },
+    { TUTORIAL_WT, "weak tiles" },
+    { TUTORIAL_PT, "step tiles" },
+    { TUTORIAL_AT, "attractor tiles" },
     { LOCKED_TUTORIAL, "???" }
 };
 
@@ -945,7 +945,7 @@ static internal class GameConstants
     public static string GO_BACK_BUTTON_NAME = "btnBackToGame";
     public static string TUTORIAL_HAND_NAME = "tutorialHand";
     public static string TUTORIAL_SCROLLBAR_NAME = "TutorialScrollbar";
-    public static string TUTORIAL_PANEL_PREFAB = "TutorialScrollView";
+    public static string TUTORIAL_SCROLL_VIEW_NAME = "TutorialScrollView";
     public static string TUTORIAL_BM_OPENER = "TutorialBM";
     public static string TUTORIAL_RT_OPENER = "TutorialRT";
     public static string TUTORIAL_SMC_OPENER = "TutorialSMC";
@@ -986,12 +986,12 @@ static internal class GameConstants
     /// <summary>
     /// The minimum swipe magnitude that will be treated as swiping
     /// </summary>
-    public static float SWIPE_MINIMUM_MAGNITUDE = GetSwipeMagnitudeFromScreenWidth();
+    public static float SWIPE_MINIMUM_MAGNITUDE = GetSwipeMagnitudeFromScreenDpi();
 
     /// <summary>
     /// Get minimum swipe magnitude
     /// </summary>
-    private static float GetSwipeMagnitudeFromScreenWidth()
+    private static float GetSwipeMagnitudeFromScreenDpi()
     {
         // We define the point for the swipe magnitude as 0.2 of the DPI.
         float screenWidth = Math.Max(Screen.width, Screen.height);
@@ -1131,8 +1131,7 @@ static internal class GameConstants
             {
                 // Only the x and y of the local position are kept. The z value is dropped when it
                 // is converted to Vector2.
-                Vector2 dataVec = parentPosObject.FindDescendantObject(j.ToString()).transform.localPosition; 
-                configList.Add(dataVec);
+                configList.Add(parentPosObject.FindDescendantObject(j.ToString()).transform.localPosition);
             }
             constructedDictionary[i] = configList;
         }
@@ -1144,11 +1143,11 @@ static internal class GameConstants
         // Taking the shorter side as height and the longer as width makes ASPECT_RATIO at least 1
         // in both portrait and landscape. For example, 1080x1920 and 1920x1080 both give 1920 /
         // 1080 = 1.777…
-        float releventScreenHeight = Math.Min(Screen.height, Screen.width);
-        float releventScreenWidth = Math.Max(Screen.height, Screen.width);
+        float relevantScreenHeight = Math.Min(Screen.height, Screen.width);
+        float relevantScreenWidth = Math.Max(Screen.height, Screen.width);
 
         // ASPECT_RATIO stays 1 until this method runs. Code that reads it earlier sees 1, not the
         // screen's real ratio.
-        ASPECT_RATIO = releventScreenWidth / (float) releventScreenHeight;
+        ASPECT_RATIO = relevantScreenWidth / relevantScreenHeight;
     }
 }

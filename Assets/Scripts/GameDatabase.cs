@@ -27,9 +27,9 @@ public class GameDatabase
         // The bundled database is copied to persistent storage only when no copy is there, so
         // anything written to the database file (including custom grid slots) survives a new
         // GameDatabase.
-        string tempFolder = string.Format("{0}/{1}", Application.persistentDataPath, DatabaseName);
-        Debug.Log("Persistent datapath: " + tempFolder);
-        if (!File.Exists(tempFolder))
+        string path = string.Format("{0}/{1}", Application.persistentDataPath, DatabaseName);
+        Debug.Log("Persistent datapath: " + path);
+        if (!File.Exists(path))
         {
             string URL = "jar:file://" + Application.dataPath + "!/assets/" + DatabaseName;
             // The jar:file URL reads the bundled file from inside the Android package, where File APIs
@@ -39,12 +39,10 @@ public class GameDatabase
             // until the whole file is loaded.
             while (!loadDb.isDone) { }
             Debug.Log("[Unity Android] Copying to persistent datapath.");
-            File.WriteAllBytes(tempFolder, loadDb.bytes);
+            File.WriteAllBytes(path, loadDb.bytes);
 
             Debug.Log("Database written");
         }
-
-        string path = tempFolder;
 
         // The connection opens the copy, never the bundled asset, so writes go to the persistent
         // file.
@@ -90,9 +88,9 @@ public class GameDatabase
         }
     }
 
-    private string LoadGridByDelegate(Func<GridJSON, bool> f)
+    private string LoadGridByDelegate(Func<GridJSON, bool> predicate)
     {
-        var gridjson = _connection.Table<GridJSON>().FirstOrDefault(f);
+        var gridjson = _connection.Table<GridJSON>().FirstOrDefault(predicate);
 
         if (gridjson == null)
         {
@@ -104,7 +102,7 @@ public class GameDatabase
 
     public string LoadGridBySlot(int slot)
     {
-        return LoadGridByDelegate(json => json.slot == slot);
+        return LoadGridByDelegate(gj => gj.slot == slot);
     }
 
     /// <summary>
@@ -278,16 +276,16 @@ public class GameDatabase
     /// </summary>
     public string LoadText(int starIndex, int starsCollected, bool scanResult)
     {
-        var stJSON = _connection.Table<StoryText>().FirstOrDefault(st => st.star == starIndex);
+        var storyText = _connection.Table<StoryText>().FirstOrDefault(st => st.star == starIndex);
 
-        if (stJSON == null)
+        if (storyText == null)
         {
             return "Could not load text";
         }
 
         if (scanResult)
         {
-            return stJSON.scan_result;
+            return storyText.scan_result;
         }
 
         string texts_1 = string.Empty;
@@ -302,20 +300,20 @@ public class GameDatabase
                     {
                         // The check is against the empty string only, so a null text is passed
                         // through as is.
-                        texts_1 = stJSON.text_star_1 != string.Empty ? stJSON.text_star_1 : "To be continued...";
+                        texts_1 = storyText.text_star_1 != string.Empty ? storyText.text_star_1 : "To be continued...";
                         return "{image_star:1}\n\n" + texts_1;
                     }
                 case 2:
                     {
-                        texts_1 = stJSON.text_star_1 != string.Empty ? stJSON.text_star_1 : "To be continued...";
-                        texts_2 = stJSON.text_star_2 != string.Empty ? stJSON.text_star_2 : "To be continued...";
+                        texts_1 = storyText.text_star_1 != string.Empty ? storyText.text_star_1 : "To be continued...";
+                        texts_2 = storyText.text_star_2 != string.Empty ? storyText.text_star_2 : "To be continued...";
                         return "{image_star:1}\n\n" + texts_1 + "\n\n{image_star:2}\n\n" + texts_2;
                     }
                 case 3:
                     {
-                        texts_1 = stJSON.text_star_1 != string.Empty ? stJSON.text_star_1 : "To be continued...";
-                        texts_2 = stJSON.text_star_2 != string.Empty ? stJSON.text_star_2 : "To be continued...";
-                        texts_3 = stJSON.text_star_3 != string.Empty ? stJSON.text_star_3 : "To be continued...";
+                        texts_1 = storyText.text_star_1 != string.Empty ? storyText.text_star_1 : "To be continued...";
+                        texts_2 = storyText.text_star_2 != string.Empty ? storyText.text_star_2 : "To be continued...";
+                        texts_3 = storyText.text_star_3 != string.Empty ? storyText.text_star_3 : "To be continued...";
                         return "{image_star:1}\n\n" + texts_1 + "\n\n{image_star:2}\n\n" + texts_2 + "\n\n{image_star:3}\n\n" + texts_3;
                     }
                 default:
@@ -356,6 +354,6 @@ public class GameDatabase
     {
         // GetInt returns 0 for a missing key, so any value other than 1, including no key at all,
         // counts as a first startup.
-        return (PlayerPrefs.GetInt("firstStartup") == 1 ? false : true);
+        return PlayerPrefs.GetInt("firstStartup") != 1;
     }
 }

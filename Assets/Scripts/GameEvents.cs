@@ -248,7 +248,7 @@ public class GameEvents
 
     /// <summary>
     /// The first flag is forwarded as displayBeginning and the last as isGalaxyPortal; the order
-    /// must match BooleanIntBooleanHandler's (b1, i, b2).
+    /// must match BooleanIntBooleanHandler's (status, integer, param).
     /// </summary>
     public static void SignalTeleportStarted(bool displayBeginning, int targetStarIndex, bool isGalaxyPortal)
     {
@@ -335,7 +335,7 @@ public class GameEvents
     }
 
     /// <summary>
-    /// The second argument reaches GameEnded subscribers as the delegate's pSkipped parameter.
+    /// The second argument reaches GameEnded subscribers as the delegate's isLevelSkipped parameter.
     /// </summary>
     public static void SignalGameEnded(GameOverStatus gameOverStatus, bool isLevelSkipped)
     {
@@ -608,7 +608,7 @@ public class GameEvents
     }
 
     /// <summary>
-    /// The flag is forwarded unchanged to handlers as isFastTravel.
+    /// The flag is forwarded unchanged to handlers as fastTravel.
     /// </summary>
     public static void SignalConsumableProductPuchased(UnityEngine.Purchasing.Product purchasedProduct, bool IsFastTravel)
     {
@@ -618,19 +618,19 @@ public class GameEvents
         }
     }
 
-    public static void SignalPurchaseFailed(UnityEngine.Purchasing.Product p, UnityEngine.Purchasing.PurchaseFailureReason pfr)
+    public static void SignalPurchaseFailed(UnityEngine.Purchasing.Product product, UnityEngine.Purchasing.PurchaseFailureReason reason)
     {
         if (PurchaseFailed != null)
         {
-            PurchaseFailed(p, pfr);
+            PurchaseFailed(product, reason);
         }
     }
 
-    public static void SignalPurchaseCompleted(UnityEngine.Purchasing.Product p)
+    public static void SignalPurchaseCompleted(UnityEngine.Purchasing.Product product)
     {
         if (PurchaseCompleted != null)
         {
-            PurchaseCompleted(p);
+            PurchaseCompleted(product);
         }
     }
 
@@ -729,9 +729,9 @@ public class GameEvents
     }
 
     /// <summary>
-    /// Raises RequestTutorialRecap, even though the method name differs from the event name.
+    /// Raises RequestTutorialRecap.
     /// </summary>
-    public static void SignalTutorilaRecapRequest(int tutorialToShow)
+    public static void SignalTutorialRecapRequest(int tutorialToShow)
     {
         if(RequestTutorialRecap != null)
         {

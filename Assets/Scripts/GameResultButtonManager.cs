@@ -24,8 +24,8 @@ public class GameResultButtonManager : ButtonManager
     private bool exitingAllowed; //Är nivån klar och man kan avsluta genom att trycka någonstans?
 
     private int resultPhase;
-    private float animationLenght;
-    private float totalLenght;
+    private float animationLength;
+    private float phaseEndTime;
     public int starsFromLevel = 0;
 
     private float totalMapMoves;
@@ -38,7 +38,7 @@ public class GameResultButtonManager : ButtonManager
     /// Count-up step divisor. 6 is the starting value and applies while the shown count is 20 or
     /// less; ResetToDefault restores it.
     /// </summary>
-    private float remainder = 6;
+    private float countStepDivisor = 6;
 
     private bool IsTutorialLevel;
 
@@ -55,8 +55,8 @@ public class GameResultButtonManager : ButtonManager
         levelSkipRequested = false;
         // These subscriptions live as long as the static events and are never removed, so every
         // instance keeps receiving portal and skip signals.
-        GameEvents.PortalOpen += new BooleanHandler(HandelPortalOpen);
-        GameEvents.LevelSkipped += new IntHandler(HandelLevelSkipRequest);
+        GameEvents.PortalOpen += new BooleanHandler(HandlePortalOpen);
+        GameEvents.LevelSkipped += new IntHandler(HandleLevelSkipRequest);
     }
 
     protected override string CanvasGroupName
@@ -74,7 +74,7 @@ public class GameResultButtonManager : ButtonManager
         {
             // Tutorial stars (1000 and 1001) on their first two maps skip the phased animation.
             // Once the timer passes they jump to the full result and close on any tap.
-            if (IsTutorialLevel && playerData.currentMapInStar < 2 && Time.time > totalLenght)
+            if (IsTutorialLevel && playerData.currentMapInStar < 2 && Time.time > phaseEndTime)
             {
                 if(resultPhase < 4)
                 {
@@ -90,7 +90,7 @@ public class GameResultButtonManager : ButtonManager
             {
 
                 // Phases 1 to 3 advance by timer inside ShowGameResult; phase 4 only waits for
-                // totalLenght before closing.
+                // phaseEndTime before closing.
                 if (resultPhase > 0 && resultPhase < 4)
                 {
                     ShowGameResult();
@@ -109,7 +109,7 @@ public class GameResultButtonManager : ButtonManager
                     }
                 }
 
-                if (resultPhase.Equals(4) && Time.time > totalLenght)
+                if (resultPhase.Equals(4) && Time.time > phaseEndTime)
                 {
                     CloseAndExit();
                 }
@@ -118,24 +118,24 @@ public class GameResultButtonManager : ButtonManager
     }
 
     /// <summary>
-    /// Runs every frame while the phase is 1 to 3. Each step waits for totalLenght, which the step
+    /// Runs every frame while the phase is 1 to 3. Each step waits for phaseEndTime, which the step
     /// before it pushed forward.
     /// </summary>
     private void ShowGameResult() //Skärmen för Game result, som träder in i olika steg?
     {
         if (gameWon == true) //Om banan blev löst
         {
-            if (resultPhase.Equals(1) && Time.time > totalLenght)
+            if (resultPhase.Equals(1) && Time.time > phaseEndTime)
             {
                 GameEvents.SignalVictoryScreenWinStarted();
                 exitingAllowed = true;
                 ExtensionMethods.FindDescendantObject(resultViewObject, "portalText").SetActive(CheckPortalStatus());
                 resultViewAnimator.SetBool("gameWon", true);
-                GetAnimationDuration(resultViewAnimator, "ShowVictoryView", 0.25f);
+                SetEndTimeFromAnimation(resultViewAnimator, "ShowVictoryView", 0.25f);
                 resultPhase = 2;
             }
 
-            if (resultPhase.Equals(2) && Time.time > totalLenght)
+            if (resultPhase.Equals(2) && Time.time > phaseEndTime)
             {
                 
                 resultViewAnimator.SetBool("showStars", true);
@@ -144,35 +144,35 @@ public class GameResultButtonManager : ButtonManager
                 if (levelSkipRequested)
                 {
                     movesCounterText.text = "<i>Fast Traveled</i>";
-                    totalLenght = Time.time + 2;
+                    phaseEndTime = Time.time + 2;
                     resultPhase = 4;
                 }
                 else if (movesCounter < playerData.GetSwipeCount())
                 {
                     if (movesCounter > 300)
                     {
-                        remainder = 0.25f;
+                        countStepDivisor = 0.25f;
                     }
                     else if (movesCounter > 200)
                     {
-                        remainder = 0.5f;
+                        countStepDivisor = 0.5f;
                     }
                     else if (movesCounter > 100)
                     {
-                        remainder = 1;
+                        countStepDivisor = 1;
                     }
                     else if (movesCounter > 60)
                     {
-                        remainder = 2;
+                        countStepDivisor = 2;
                     }
                     else if (movesCounter > 20)
                     {
-                        remainder = 4;
+                        countStepDivisor = 4;
                     }
                                       
-                    // timeCountMoves is a whole-number float, so (t/2)%remainder is exactly 0 on a
-                    // regular beat. With remainder 0.25 or 0.5 every frame matches.
-                    if ((timeCountMoves / 2) % remainder == 0)
+                    // timeCountMoves is a whole-number float, so (t/2)%countStepDivisor is exactly 0
+                    // on a regular beat. With a divisor of 0.25 or 0.5 every frame matches.
+                    if ((timeCountMoves / 2) % countStepDivisor == 0)
                     {
                         movesCounterText.text = movesCounter.ToString();
                         movesCounter += 1;
@@ -182,7 +182,7 @@ public class GameResultButtonManager : ButtonManager
                 else
                 {
                     movesCounterText.text = movesCounter.ToString();
-                    totalLenght = Time.time + 2;
+                    phaseEndTime = Time.time + 2;
                     resultPhase = 4;
                 }
             }
@@ -192,7 +192,7 @@ public class GameResultButtonManager : ButtonManager
             // A loss sets phase 4 on the first call, and the loss animation length plus 1 second
             // becomes the exit delay.
             resultViewAnimator.SetBool("gameLost", true);
-            GetAnimationDuration(resultViewAnimator, "ShowLossView", 1);
+            SetEndTimeFromAnimation(resultViewAnimator, "ShowLossView", 1);
             resultPhase = 4;
         }
     }
@@ -204,16 +204,16 @@ public class GameResultButtonManager : ButtonManager
         return starSolved && !portalIsOpen && playerData.currentMapInStar == WorldScript.instance.gameDatabase.MapCountInStar(playerData.currentStarIndex) - 1;
     }
 
-    // sets totalLenght to the moment the named animation clip ends, plus addTime
-    private void GetAnimationDuration(Animator currAnimAnimator, string clipName, float addTime)
+    // sets phaseEndTime to the moment the named animation clip ends, plus addTime
+    private void SetEndTimeFromAnimation(Animator animator, string clipName, float addTime)
     {
-        RuntimeAnimatorController ac = currAnimAnimator.runtimeAnimatorController;
-        // If no clip has that name, totalLenght keeps its old value.
+        RuntimeAnimatorController ac = animator.runtimeAnimatorController;
+        // If no clip has that name, phaseEndTime keeps its old value.
         for (int i = 0; i < ac.animationClips.Length; i++)
         {
             if (ac.animationClips[i].name == clipName)
             {
-                totalLenght = Time.time + ac.animationClips[i].length + addTime;
+                phaseEndTime = Time.time + ac.animationClips[i].length + addTime;
             }                
         }
     }
@@ -234,7 +234,7 @@ public class GameResultButtonManager : ButtonManager
         movesCounterText.text = playerData.GetSwipeCount().ToString();
 
         resultViewAnimator.SetBool("instantShow", true);
-        GetAnimationDuration(resultViewAnimator, "ShowAllInstantly", 0);
+        SetEndTimeFromAnimation(resultViewAnimator, "ShowAllInstantly", 0);
 
         resultPhase = 4;
     }
@@ -269,7 +269,7 @@ public class GameResultButtonManager : ButtonManager
         resultPhase = 0;
         movesCounter = 0;
         timeCountMoves = 0;
-        remainder = 6;
+        countStepDivisor = 6;
         starsFromLevel = 0;
         // Destroys the result view made for the GAME_OVER state. Leaving any other state calls
         // this too, and Destroy on a null reference is ignored.
@@ -376,9 +376,9 @@ public class GameResultButtonManager : ButtonManager
 
             // A fresh view is made on each GAME_OVER and destroyed on the next state change. It is
             // stretched to fill the canvas with z 0 and scale 1.
-            GameObject resultViewGameObject = Resources.Load("Graphics/Prefabs/GameResult/resultView") as GameObject;
+            GameObject resultViewPrefab = Resources.Load("Graphics/Prefabs/GameResult/resultView") as GameObject;
 
-            resultViewObject = GameObject.Instantiate(resultViewGameObject) as GameObject;
+            resultViewObject = GameObject.Instantiate(resultViewPrefab);
             RectTransform resultViewGameObjectTransform = resultViewObject.GetComponent<RectTransform>();
             resultViewGameObjectTransform.SetParent(this.canvasGroup.GetComponent<RectTransform>());
             resultViewGameObjectTransform.anchorMin = Vector2.zero;
@@ -393,7 +393,7 @@ public class GameResultButtonManager : ButtonManager
             CreateGameResultScreen();
 
             // Gives a 1.5 second delay before phase 1 shows the victory view.
-            totalLenght = Time.time + 1.5f;
+            phaseEndTime = Time.time + 1.5f;
             resultPhase = 1;
         }
         else
@@ -404,12 +404,12 @@ public class GameResultButtonManager : ButtonManager
         }
     }
 
-    private void HandelPortalOpen(bool isOpening)
+    private void HandlePortalOpen(bool isOpening)
     {
         this.portalIsOpen = isOpening;
     }
 
-    private void HandelLevelSkipRequest(int skipValue)
+    private void HandleLevelSkipRequest(int skipValue)
     {
         // Stays set until ResetToDefault, so a skip signalled before GAME_OVER affects that
         // result.

@@ -1,4 +1,4 @@
 /// <summary>
 /// Callback that receives game settings.
 /// </summary>
-public delegate void GameSettingsDelegate(GameSettings gridState);
+public delegate void GameSettingsDelegate(GameSettings settings);

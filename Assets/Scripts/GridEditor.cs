@@ -247,14 +247,14 @@ public class GridEditor
 
 	public void WriteTetraInfo()
 	{
-		Tetra tempTetra = WorldScript.instance.tetraManager.TetraAt(cursorPos);
-		if (tempTetra == null)
+		Tetra tetra = WorldScript.instance.tetraManager.TetraAt(cursorPos);
+		if (tetra == null)
 		{
 			Debug.Log("Tile is null");
 		}
 		else
 		{
-			Debug.Log(tempTetra);
+			Debug.Log(tetra);
 		}
 	}
 

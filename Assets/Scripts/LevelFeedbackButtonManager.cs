@@ -118,18 +118,18 @@ public class LevelFeedbackButtonManager : ButtonManager
 
         if (newState == GameState.GAME_LEVEL_FEEDBACK)
         {
-            GameObject reflect = Resources.Load(GameConstants.FEEDBACK_PREFAB_BASE_NAME + "LevelFeedbackPanel") as GameObject;
-            levelBasePanel = GameObject.Instantiate(reflect) as GameObject;
-            RectTransform reflectRect = levelBasePanel.GetComponent<RectTransform>();
-            reflectRect.SetParent(this.canvasGroup.GetComponent<RectTransform>());
-            reflectRect.anchorMin = Vector2.zero;
-            reflectRect.anchorMax = Vector2.one;
-            reflectRect.offsetMax = Vector2.zero;
-            reflectRect.offsetMin = Vector2.zero;
-            Vector3 reflectPosition = reflectRect.localPosition;
-            reflectPosition.z = 0;
-            reflectRect.localPosition = reflectPosition;
-            reflectRect.localScale = Vector3.one;
+            GameObject prefab = Resources.Load(GameConstants.FEEDBACK_PREFAB_BASE_NAME + "LevelFeedbackPanel") as GameObject;
+            levelBasePanel = GameObject.Instantiate(prefab);
+            RectTransform panelRect = levelBasePanel.GetComponent<RectTransform>();
+            panelRect.SetParent(this.canvasGroup.GetComponent<RectTransform>());
+            panelRect.anchorMin = Vector2.zero;
+            panelRect.anchorMax = Vector2.one;
+            panelRect.offsetMax = Vector2.zero;
+            panelRect.offsetMin = Vector2.zero;
+            Vector3 panelPosition = panelRect.localPosition;
+            panelPosition.z = 0;
+            panelRect.localPosition = panelPosition;
+            panelRect.localScale = Vector3.one;
 
             CreateFeedbackElements();
 
@@ -165,7 +165,7 @@ public class LevelFeedbackButtonManager : ButtonManager
 
     private Dictionary<string, object> GenerateLevelRatedFeedbackMessage()
     {
-        Dictionary<string, object> k = new Dictionary<string, object>()
+        return new Dictionary<string, object>()
         {
             { "star", WorldScript.instance.playerData.currentStarIndex  },
             { "MapID", this.CurrentMapID },
@@ -176,13 +176,11 @@ public class LevelFeedbackButtonManager : ButtonManager
             { "LevelSkip", this.skippedLevel},
             { "Comment", commentInput.text  }
         };
-
-        return k;
     }
 
     private LevelFeedbackMessage GenerateLevelFeedbackMessage()
     {
-        LevelFeedbackMessage k = new LevelFeedbackMessage
+        return new LevelFeedbackMessage
         {
             MapID = this.CurrentMapID,
             NumberOfMoves = this.movesInLevel,
@@ -192,8 +190,6 @@ public class LevelFeedbackButtonManager : ButtonManager
             Challenge = ExtensionMethods.GetToggleGroupValue(challengeToggles),
             Comment = commentInput.text
         };
-
-        return k;
     }
     
     private void ResetFields()

@@ -117,14 +117,14 @@ public static class MathUtils {
         // Returns null, not a list, when more items are asked for than the list holds.
         if (amount > list.Count) return null;
 
-        var checkedList = new List<T>(list);
+        var remainingItems = new List<T>(list);
         var resultList = new List<T>();
         for (var i = 0; i < amount; i++) {
-            T entry = RandomPick<T>(checkedList);
+            T entry = RandomPick<T>(remainingItems);
             resultList.Add(entry);
             // Remove takes out the first equal item, so duplicates are still picked one at a time
             // and none is used twice.
-            checkedList.Remove(entry);
+            remainingItems.Remove(entry);
         }
 
         return resultList;

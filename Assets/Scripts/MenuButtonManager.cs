@@ -5,7 +5,7 @@ class MenuButtonManager : ButtonManager
 {
     GameObject gameLogoObject;
     Animator animator;
-    bool logoHasBeenFadedIn;
+    bool logoFadeInPending;
 
     Button fbLoggInButton;
     Button fbLoggOutButton;
@@ -14,7 +14,7 @@ class MenuButtonManager : ButtonManager
     {
         gameLogoObject = ExtensionMethods.FindDescendantObject(canvasGroup, "GameLogoImage");
         animator = canvasGroup.GetComponent<Animator>();
-        logoHasBeenFadedIn = false;
+        logoFadeInPending = false;
     }
 
     protected override string CanvasGroupName
@@ -30,10 +30,10 @@ class MenuButtonManager : ButtonManager
     /// </summary>
     public void Update()
     {
-        if (logoHasBeenFadedIn)
+        if (logoFadeInPending)
         {
             animator.SetBool("start_fade_in", true);
-            logoHasBeenFadedIn = false;
+            logoFadeInPending = false;
         }
     }
 
@@ -131,10 +131,10 @@ class MenuButtonManager : ButtonManager
             {
                 gameLogoObject.SetActive(true);
             }
-            else if (!logoHasBeenFadedIn)
+            else if (!logoFadeInPending)
             {
                 gameLogoObject.SetActive(true);
-                logoHasBeenFadedIn = true;
+                logoFadeInPending = true;
             }
             // First startup with polls visible sends the player on to signup right after the menu.
             if (!GameConstants.HIDE_BETA_POLLS && WorldScript.instance.gameDatabase.IsFirstStartup())

@@ -65,7 +65,7 @@ public static class MeshTools {
 		// Reading .material gives this renderer its own material instance, so the colour and
 		// shader change only this object.
 		Material mat = mr.material;
-		mat.color  = new Color(1,1,1,1);
+		mat.color  = Color.white;
 		mat.shader = Shader.Find("Unlit/Color");
 		
 		var position = Tetra.centerCoordinatesForGridPos(xyPos.X, xyPos.Y);

@@ -70,7 +70,7 @@ public class ReaderButtonManager : ButtonManager
         helpButton = ExtensionMethods.FindDescendantObject(canvasGroup, "helpButton");
         helpButton.GetComponent<Button>().onClick.AddListener(() =>
         {
-            GameEvents.SignalTutorilaRecapRequest(1000);
+            GameEvents.SignalTutorialRecapRequest(1000);
             GameStateManager.EnterNewState(GameState.GAME_TUTORIAL_SCREEN);
         });
         markerScript = ExtensionMethods.FindDescendantObject(canvasGroup, "StarStageMarkers").GetComponent<StageMarkers>();
@@ -101,12 +101,12 @@ public class ReaderButtonManager : ButtonManager
         // tutorial (1000 or 1001) is shown until that id is in seenTutorials.
         if (WorldScript.instance.playerData.IsStarSolved(1) && !WorldScript.instance.playerData.seenTutorials.Contains(1000))
         {
-            GameEvents.SignalTutorilaRecapRequest(1000);
+            GameEvents.SignalTutorialRecapRequest(1000);
             GameStateManager.EnterNewState(GameState.GAME_TUTORIAL_SCREEN);
         }
         if (WorldScript.instance.playerData.IsStarSolved(2) && !WorldScript.instance.playerData.seenTutorials.Contains(1001))
         {
-            GameEvents.SignalTutorilaRecapRequest(1001);
+            GameEvents.SignalTutorialRecapRequest(1001);
             GameStateManager.EnterNewState(GameState.GAME_TUTORIAL_SCREEN);
         }
     }

@@ -167,7 +167,7 @@ public class SoundManager
 
         else if (newBackgroundMusicState == GameState.GAME_REGULAR)
         {
-            if(GameConstants.SUSPENCE_MUSIC_RESOURCE.Contains(star))
+            if(GameConstants.SUSPENSE_MUSIC_RESOURCE.Contains(star))
             {
                 musicInfo = new BackgroundMusicInfo {
                     resourceName = "Story/galaxy25_suspense_80s_td_style",

@@ -62,7 +62,7 @@ public class TetraManager
         GameEvents.SwipePerformed += HandleSwipePerformed;
         GameEvents.NetworkCommandDeserialize += HandleNetworkCommandDeserialize;
         GameEvents.NetworkCommandSerialize += HandleNetworkCommandSerialize;
-        GameEvents.LevelSkipped += HandelLevelSkipRequest;
+        GameEvents.LevelSkipped += HandleLevelSkipRequest;
     }
 
     #region Properties
@@ -791,7 +791,7 @@ public class TetraManager
     /// <summary>
     /// skipValue is ignored; the skip happens on the next COMMANDS frame as a game-over check.
     /// </summary>
-    private void HandelLevelSkipRequest(int skipValue)
+    private void HandleLevelSkipRequest(int skipValue)
     {
         this.levelSkipRequested = true;
     }

@@ -44,7 +44,7 @@ public class TutorialScreenButtonManager : ButtonManager {
 							GameEvents.SignalTutorialSeen(tutorialBeingShown);
 							tutorialBeingShown = 0;
 						}
-						GameEvents.SignalTutorilaRecapRequest(1001);
+						GameEvents.SignalTutorialRecapRequest(1001);
 						GameStateManager.EnterNewState(GameState.GAME_TUTORIAL_SCREEN);
 						return;
 					} else {
