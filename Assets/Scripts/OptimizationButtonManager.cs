@@ -28,13 +28,12 @@ internal class OptimizationButtonManager : ButtonManager
     {
         // Maps colour pack product ids to dropdown labels. GenerateConnectorDropdown indexes this
         // by each bought pack id, so a pack id missing here throws KeyNotFoundException.
-        Dictionary<string, string> themeStrings = new Dictionary<string, string>();
-        themeStrings.Add("IOT_color_pack", "Ice Of Titan");
-        themeStrings.Add("Exojungle_color_pack", "Exojungle");
-        themeStrings.Add("SpaceCandy_color_pack", "Space Candy");
-        themeStrings.Add("SIV_color_pack", "Summer In Venus");
-        themeStrings.Add("VR_color_pack", "Virtual World");
-        connectorThemeStrings = themeStrings;
+        connectorThemeStrings = new Dictionary<string, string>();
+        connectorThemeStrings.Add("IOT_color_pack", "Ice Of Titan");
+        connectorThemeStrings.Add("Exojungle_color_pack", "Exojungle");
+        connectorThemeStrings.Add("SpaceCandy_color_pack", "Space Candy");
+        connectorThemeStrings.Add("SIV_color_pack", "Summer In Venus");
+        connectorThemeStrings.Add("VR_color_pack", "Virtual World");
         // Stays null until the settings state is first entered, where it is taken from
         // WorldScript.
         pm = null;
@@ -74,8 +73,8 @@ internal class OptimizationButtonManager : ButtonManager
 
     protected override void BindButtonDelegates()
     {
-        Slider musicSlider = SliderFor("MusicVolumeSlider").GetComponent<Slider>();
-        Slider effectsSlider = SliderFor("EffectsVolumeSlider").GetComponent<Slider>();
+        Slider musicSlider = SliderFor("MusicVolumeSlider");
+        Slider effectsSlider = SliderFor("EffectsVolumeSlider");
         noInternetPanel = ExtensionMethods.FindDescendantObject(canvasGroup, "NoInternetPanel");
 
         musicSlider.onValueChanged.AddListener((float value) =>

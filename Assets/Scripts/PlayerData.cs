@@ -221,9 +221,9 @@ public class PlayerData
             {
                 foreach (GameObject go in StarUtils.AllStarsInGalaxy(galaxy))
                 {
-                    StarScript fromStar = go.GetComponent<StarScript>();
+                    StarScript starScript = go.GetComponent<StarScript>();
 
-                    int index = fromStar.index;
+                    int index = starScript.index;
 
                     // Break from loop if restrict planet is on and current index goes above restrict planet index.
                     if (GameConstants.RESTRICT_PLANETS && index > 112)
@@ -369,7 +369,7 @@ public class PlayerData
     /// <returns></returns>
     public bool IsStarSolved(int star)
     {
-        int mapCount = (int)WorldScript.instance.gameDatabase.MapCountInStar(star);
+        int mapCount = WorldScript.instance.gameDatabase.MapCountInStar(star);
         int maps = this.SolvedMapCountAtStar(star);
 
         return (maps >= mapCount);
@@ -408,7 +408,7 @@ public class PlayerData
     /// <returns></returns>
     public int FirstUnsolvedMapAtStar(int star)
     {
-        int mapCount = (int)WorldScript.instance.gameDatabase.MapCountInStar(star);
+        int mapCount = WorldScript.instance.gameDatabase.MapCountInStar(star);
         int maps = this.SolvedMapCountAtStar(star);
 
         if (maps > mapCount)
@@ -432,7 +432,7 @@ public class PlayerData
             this.solvedMaps.Add(starSolvedMaps);
         }
 
-        int mapCount = (int)WorldScript.instance.gameDatabase.MapCountInStar(star);
+        int mapCount = WorldScript.instance.gameDatabase.MapCountInStar(star);
 
         MathUtils.BoundedAdd(ref starSolvedMaps.solvedMaps, 1, 0, mapCount);
     }
@@ -479,7 +479,7 @@ public class PlayerData
 
     public bool IsLastSolvedMapInStar()
     {
-        int mapCount = (int)WorldScript.instance.gameDatabase.MapCountInStar(this.currentStarIndex);
+        int mapCount = WorldScript.instance.gameDatabase.MapCountInStar(this.currentStarIndex);
         return this.currentMapInStar == mapCount - 1;
     }
 
@@ -725,9 +725,7 @@ public class PlayerData
 
             if(pointer.starIndex == this.currentStarIndex)
             {
-                MapPointer pointer2 = tutorial.Value;
-
-                if(pointer2.mapIndex == this.currentMapInStar + 1)
+                if(pointer.mapIndex == this.currentMapInStar + 1)
                 {
                     this.tutorialToShow = tutorial.Key;
                     return tutorial.Key;
@@ -1036,17 +1034,16 @@ public class PlayerData
     /// </summary>
     public void LoadFastTravels()
     {
-        string playerDataRaw = string.Empty;
+        string fastTravelsRaw = string.Empty;
 
-        playerDataRaw = WorldScript.instance.gameDatabase.LoadFastTravelsJSONString();
+        fastTravelsRaw = WorldScript.instance.gameDatabase.LoadFastTravelsJSONString();
 
-        FastTravels loadedFastTravels = string.IsNullOrEmpty(playerDataRaw) ? new FastTravels() : JsonUtility.FromJson<FastTravels>(playerDataRaw);
-        this.fastTravels = loadedFastTravels;
+        this.fastTravels = string.IsNullOrEmpty(fastTravelsRaw) ? new FastTravels() : JsonUtility.FromJson<FastTravels>(fastTravelsRaw);
 
         // If fastravelrule is no longer in place, set static value back to false for the next adventure.
         GameConstants.HAS_GOT_COMPLIMENTARY_FT = fastTravels.complimentaryUsed;
 
-        if (playerDataRaw == string.Empty)
+        if (fastTravelsRaw == string.Empty)
         {
             // Save if PlayerPrefs for Fast travels is empty
             this.SaveFastTravelsToDatabase();

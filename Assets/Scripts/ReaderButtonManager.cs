@@ -35,7 +35,7 @@ public class ReaderButtonManager : ButtonManager
     private float currentScrollBarValue;
     private float lastScrollBarValue;
     private GameObject helpButton;
-    private bool allowMovignTextWithKeyboard;
+    private bool allowMovingTextWithKeyboard;
     private bool tutorialPlanet;
     private List<Button> allButtons = new List<Button>();
     private bool scanTextChosen = true;
@@ -74,7 +74,7 @@ public class ReaderButtonManager : ButtonManager
             GameStateManager.EnterNewState(GameState.GAME_TUTORIAL_SCREEN);
         });
         markerScript = ExtensionMethods.FindDescendantObject(canvasGroup, "StarStageMarkers").GetComponent<StageMarkers>();
-        buttonPanel = ExtensionMethods.FindDescendantObject(canvasGroup, "HidableButtonPanel").gameObject;
+        buttonPanel = ExtensionMethods.FindDescendantObject(canvasGroup, "HidableButtonPanel");
         starNameTextComponent = ExtensionMethods.FindDescendantObject(canvasGroup, "StarName").GetComponent<Text>();
         // starName comes from HandleStarClicked (a star click or a galaxy jump), which has to run before the reader opens.
         starNameTextComponent.text = starName;
@@ -123,7 +123,7 @@ public class ReaderButtonManager : ButtonManager
         textObject.GetComponent<Text>().text = text;
     }
 
-    public GameObject GetReaderPrefab()
+    public GameObject GetReaderPanel()
     {
         return readerPanel;
     }
@@ -206,14 +206,14 @@ public class ReaderButtonManager : ButtonManager
         });
     }
 
-    private void ToggleReaderContent(bool textType)
+    private void ToggleReaderContent(bool scanTextWasChosen)
     {
         // The flag is inverted, then the content reloads. The button label names the mode the next
         // press will switch to.
-        scanTextChosen = !textType;
+        scanTextChosen = !scanTextWasChosen;
         // A value of 1 scrolls the story back to the top.
         readerScreenScrollBar.value = 1f;
-        string buttonText = textType ? "Scan Result" : "Journal";
+        string buttonText = scanTextWasChosen ? "Scan Result" : "Journal";
         SetButtonText(synopsisButton, buttonText);
         LoadStoryContent();
     }
@@ -248,11 +248,11 @@ public class ReaderButtonManager : ButtonManager
                 // IndexOf runs a linear search for each paragraph, so this loop grows with the
                 // square of the paragraph count. With duplicate entries, every copy gets the first
                 // index.
-                paragraph.CreateStarComponent(readerScreenStoryCollection, paragraph.starIdentifier, paragraphContents.IndexOf(paragraph), default(Vector3));
+                paragraph.CreateStarComponent(readerScreenStoryCollection, paragraph.starIdentifier, paragraphContents.IndexOf(paragraph));
             }
             else
             {
-                paragraph.CreateComponent(readerScreenStoryCollection, paragraphContents.IndexOf(paragraph), scanTextChosen, default(Vector3));
+                paragraph.CreateComponent(readerScreenStoryCollection, paragraphContents.IndexOf(paragraph), scanTextChosen);
             }
         }
     }

@@ -51,7 +51,7 @@ class ShopViewManager : ButtonManager
     private bool IsEnteredFromGalaxyPortal;
     private bool IsInFastTravelView;
     private bool IsInGalaxyView;
-    private bool IsIncolorView;
+    private bool IsInColorView;
     /// <summary>
     /// True when the shop was opened straight into an inner view from gameplay. In that case the
     /// quit button leaves the shop instead of returning to the main view.
@@ -60,7 +60,7 @@ class ShopViewManager : ButtonManager
 
     private float lastViewScrollValue;
 
-    private ShopViews currenViewInShop;
+    private ShopViews currentViewInShop;
 
     /// <summary>
     /// Time before which a touch will not dismiss the result popup. A mouse click dismisses it at
@@ -116,14 +116,14 @@ class ShopViewManager : ButtonManager
               if (mainView.activeSelf
                   || (IsInGalaxyView && EnteredFromIngame)
                   || (IsInFastTravelView && EnteredFromIngame)
-                  || (IsIncolorView && EnteredFromIngame))
+                  || (IsInColorView && EnteredFromIngame))
               {
                   // Clears every view flag so the next shop entry starts without a stale view or
                   // entry source.
                   loadingPanel.SetActive(false);
                   IsInFastTravelView = false;
                   IsInGalaxyView = false;
-                  IsIncolorView = false;
+                  IsInColorView = false;
                   EnteredFromIngame = false;
                   GameStateManager.ExitStatus();
               }
@@ -136,7 +136,7 @@ class ShopViewManager : ButtonManager
                   {
                         GameEvents.SignalNavigationEvent("fastTravel_close");
                         loadingPanel.SetActive(false);
-                      SetRestoreButtonStatus();
+                      ToggleRestoreButton();
                       IsInFastTravelView = false;
                       mainView.SetActive(true);
                       // Destroying the view is what discards the click listeners added in
@@ -149,18 +149,18 @@ class ShopViewManager : ButtonManager
                   {
                         GameEvents.SignalNavigationEvent("newWorlds_close");
                         loadingPanel.SetActive(false);
-                      SetRestoreButtonStatus();
+                      ToggleRestoreButton();
                       IsInGalaxyView = false;
                       mainView.SetActive(true);
                       Destroy(galaxiesView);
 
                   }
-                  if (IsIncolorView && !EnteredFromIngame)
+                  if (IsInColorView && !EnteredFromIngame)
                   {
                         GameEvents.SignalNavigationEvent("colorTheme_close");
                         loadingPanel.SetActive(false);
-                      SetRestoreButtonStatus();
-                      IsIncolorView = false;
+                      ToggleRestoreButton();
+                      IsInColorView = false;
                       mainView.SetActive(true);
                       Destroy(colorView);
                       ciLeft.SetActive(false);
@@ -179,7 +179,7 @@ class ShopViewManager : ButtonManager
                 loadingPanel.SetActive(true);
               // Toggles the restore button. The matching close branch toggles it again, so the two
               // calls must stay paired.
-              SetRestoreButtonStatus();
+              ToggleRestoreButton();
               mainView.SetActive(false);
               // The inner view must exist before createSkipViewUI, which looks up its children.
               CreateInnerView(ShopViews.SKIP_VIEW, GameConstants.SHOP_SKIP_VIEW);
@@ -193,7 +193,7 @@ class ShopViewManager : ButtonManager
           {
                 GameEvents.SignalNavigationEvent("newWorlds_open");
                 loadingPanel.SetActive(true);
-              SetRestoreButtonStatus();
+              ToggleRestoreButton();
               mainView.SetActive(false);
               CreateInnerView(ShopViews.GALAXY_VIEW, GameConstants.SHOP_GALAXIES_VIEW);
               createNewWorldViewUI( false);
@@ -206,7 +206,7 @@ class ShopViewManager : ButtonManager
           {
                 GameEvents.SignalNavigationEvent("colorTheme_open");
                 loadingPanel.SetActive(true);
-              SetRestoreButtonStatus();
+              ToggleRestoreButton();
               mainView.SetActive(false);
               CreateInnerView(ShopViews.COLOR_VIEW, GameConstants.SHOP_COLORS_VIEW);
               createColorThemeViewUI(false);
@@ -222,7 +222,7 @@ class ShopViewManager : ButtonManager
     /// call this once, so the two calls cancel out. Skipping one leaves the button in the wrong
     /// state.
     /// </summary>
-    private void SetRestoreButtonStatus()
+    private void ToggleRestoreButton()
     {
       if (restorePurchases != null) {
         restorePurchases.SetActive(!restorePurchases.activeSelf);
@@ -235,9 +235,9 @@ class ShopViewManager : ButtonManager
     /// </summary>
     private void CreateInnerView(ShopViews view, string path)
     {
-        GameObject obj = Instantiate(Resources.Load(path) as GameObject);
+        GameObject innerView = Instantiate(Resources.Load(path) as GameObject);
 
-        RectTransform rect = obj.GetComponent<RectTransform>();
+        RectTransform rect = innerView.GetComponent<RectTransform>();
         rect.SetParent(shopPanel.GetComponent<RectTransform>());
         // Anchors at 0 and 1 with zero offsets make the view fill its parent completely.
         rect.anchorMin = Vector2.zero;
@@ -255,17 +255,17 @@ class ShopViewManager : ButtonManager
         switch (view)
         {
             case ShopViews.SKIP_VIEW:
-                skipView = obj;
+                skipView = innerView;
                 break;
             case ShopViews.GALAXY_VIEW:
-                galaxiesView = obj;
+                galaxiesView = innerView;
                 break;
             case ShopViews.COLOR_VIEW:
-                colorView = obj;
+                colorView = innerView;
                 break;
         }
 
-        currenViewInShop = view;
+        currentViewInShop = view;
 
         // Unity UI draws later siblings on top. Moving the scroll indicators and the result popup
         // last keeps them above the view just added.
@@ -283,7 +283,7 @@ class ShopViewManager : ButtonManager
         }
         IsInFastTravelView = false;
         IsInGalaxyView = false;
-        IsIncolorView = true;
+        IsInColorView = true;
 
         Scrollbar scroll = colorView.FindDescendantObject("Scrollbar").GetComponent<Scrollbar>();
 
@@ -427,33 +427,27 @@ class ShopViewManager : ButtonManager
         SetProductInfo(null, null, VR_BG_price, purchaser.GetProductInfo("VR_color_pack"));
         SetProductInfo(null, BUNDLE_description, BUNDLE_price, purchaser.GetProductInfo("Bundle_color_pack"));
 
-        ItemBuyButton IOTButton;
-        IOTButton = new ItemBuyButton();
+        ItemBuyButton IOTButton = new ItemBuyButton();
         IOTButton.itemID = "IOT_color_pack";
         IOTButton.button = IOT.FindDescendantObject("bottom");
 
-        ItemBuyButton ExojungleButton;
-        ExojungleButton = new ItemBuyButton();
+        ItemBuyButton ExojungleButton = new ItemBuyButton();
         ExojungleButton.itemID = "Exojungle_color_pack";
         ExojungleButton.button = Exojungle.FindDescendantObject("bottom");
 
-        ItemBuyButton SpaceCandyButton;
-        SpaceCandyButton = new ItemBuyButton();
+        ItemBuyButton SpaceCandyButton = new ItemBuyButton();
         SpaceCandyButton.itemID = "SpaceCandy_color_pack";
         SpaceCandyButton.button = SpaceCandy.FindDescendantObject("bottom");
 
-        ItemBuyButton SIVButton;
-        SIVButton = new ItemBuyButton();
+        ItemBuyButton SIVButton = new ItemBuyButton();
         SIVButton.itemID = "SIV_color_pack";
         SIVButton.button = SIV.FindDescendantObject("bottom");
 
-        ItemBuyButton VR_BGButton;
-        VR_BGButton = new ItemBuyButton();
+        ItemBuyButton VR_BGButton = new ItemBuyButton();
         VR_BGButton.itemID = "VR_color_pack";
         VR_BGButton.button = VR_BG.FindDescendantObject("bottom");
 
-        ItemBuyButton BUNDLEButton;
-        BUNDLEButton = new ItemBuyButton();
+        ItemBuyButton BUNDLEButton = new ItemBuyButton();
         BUNDLEButton.itemID = "Bundle_color_pack";
         BUNDLEButton.button = BUNDLE.FindDescendantObject("bottom");
 
@@ -489,7 +483,7 @@ class ShopViewManager : ButtonManager
         }
         IsInFastTravelView = false;
         IsInGalaxyView = true;
-        IsIncolorView = false;
+        IsInColorView = false;
 
         GameObject Episode2 = galaxiesView.FindDescendantObject("episode2");
         Episode2.FindDescendantObject("bottom").GetComponent<Button>().onClick.AddListener(
@@ -546,18 +540,15 @@ class ShopViewManager : ButtonManager
         SetProductInfo(null, Episode3_description, Episode3_price, purchaser.GetProductInfo("vr_galaxy"));
         SetProductInfo(null, Episode4_description, Episode4_price, purchaser.GetProductInfo("antagonist_galaxy"));
 
-        ItemBuyButton Episode2Button;
-        Episode2Button = new ItemBuyButton();
+        ItemBuyButton Episode2Button = new ItemBuyButton();
         Episode2Button.itemID = "meditative_galaxy";
         Episode2Button.button = Episode2.FindDescendantObject("bottom");
 
-        ItemBuyButton Episode3Button;
-        Episode3Button = new ItemBuyButton();
+        ItemBuyButton Episode3Button = new ItemBuyButton();
         Episode3Button.itemID = "vr_galaxy";
         Episode3Button.button = Episode3.FindDescendantObject("bottom");
 
-        ItemBuyButton Episode4Button;
-        Episode4Button = new ItemBuyButton();
+        ItemBuyButton Episode4Button = new ItemBuyButton();
         Episode4Button.itemID = "antagonist_galaxy";
         Episode4Button.button = Episode4.FindDescendantObject("bottom");
 
@@ -585,7 +576,7 @@ class ShopViewManager : ButtonManager
         }
         IsInFastTravelView = true;
         IsInGalaxyView = false;
-        IsIncolorView = false;
+        IsInColorView = false;
 
         Scrollbar scroll = skipView.FindDescendantObject("Scrollbar").GetComponent<Scrollbar>();
 
@@ -810,7 +801,7 @@ class ShopViewManager : ButtonManager
     /// Switches the Button component itself, not just its interactable state, on every tracked buy
     /// button.
     /// </summary>
-    private void CheckProcessingPurchaseStatus(bool value)
+    private void SetBuyButtonsEnabled(bool enabled)
     {
         if (productButtons != null && productButtons.Count > 0)
         {
@@ -818,7 +809,7 @@ class ShopViewManager : ButtonManager
             {
                 if (item.button != null)
                 {
-                    item.button.GetComponent<Button>().enabled = value;
+                    item.button.GetComponent<Button>().enabled = enabled;
                 }
             }
         }
@@ -876,7 +867,7 @@ class ShopViewManager : ButtonManager
             if (productButtons != null)
             {
                 productButtons.Clear();
-                // Nulled so that CheckProcessingPurchaseStatus skips the list while the shop is
+                // Nulled so that SetBuyButtonsEnabled skips the list while the shop is
                 // closed. CreateUIElements makes a new list on the next entry.
                 productButtons = null;
             }
@@ -943,7 +934,7 @@ class ShopViewManager : ButtonManager
     }
 
     //Update our Store based on its status. 
-    private void HandlePurchaseCompleted(Product p)
+    private void HandlePurchaseCompleted(Product product)
     {
         if (GameStateManager.currentState != GameState.SHOP_VIEW)
         {
@@ -951,7 +942,7 @@ class ShopViewManager : ButtonManager
         }
         // Only non-consumables and subscriptions change ownership. Consumables leave the button
         // labels as they are.
-        if (p.definition.type==ProductType.Subscription || p.definition.type == ProductType.NonConsumable )
+        if (product.definition.type==ProductType.Subscription || product.definition.type == ProductType.NonConsumable )
         {
             CheckAllButtonStatuses();
         }
@@ -961,7 +952,7 @@ class ShopViewManager : ButtonManager
         {
             purchaseResult.SetActive(true);
             purchaseResultText.text = "Purchasing product \n"
-                + p.metadata.localizedTitle
+                + product.metadata.localizedTitle
                 + "\n has completed succesfully.";
             waitForSecond = Time.time + 1.0f;
         }

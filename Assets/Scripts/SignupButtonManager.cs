@@ -113,7 +113,7 @@ public class SignupButtonManager : ButtonManager {
 		return returnedMessage;
 	}
 
-	public GameObject GetSignupPrefab()
+	public GameObject GetSignupPanel()
 	{
 		return signupBasePanel;
 	}
@@ -131,7 +131,7 @@ public class SignupButtonManager : ButtonManager {
 			return;
 
 		GameObject prefab = Resources.Load(GameConstants.FEEDBACK_PREFAB_BASE_NAME + "SignupBackground") as GameObject;
-		signupBasePanel                    = GameObject.Instantiate(prefab) as GameObject;
+		signupBasePanel                    = GameObject.Instantiate(prefab);
 		RectTransform prefabRT             = signupBasePanel.GetComponent<RectTransform>();
 		
 		// Stretches the panel over the whole canvas group with zero offsets, and resets z and
