@@ -10,6 +10,5 @@ public class Sink : Effect
 		this.persistence = EffectPersistence.PERSISTENT;
 		this.activationRequiresGridRecalc = false;
 		this.activationCharge = 1;
-		MapConfiguration mapConfig = WorldScript.instance.mapConfiguration;
 	}
 }

@@ -91,8 +91,7 @@ public class SoundManager
         mainSource.volume = 0f;
         mainSource.Play();
 
-        var fadein = GetFadeInBackgroundProcess();
-        fadein.Start();
+        GetFadeInBackgroundProcess().Start();
     }
 
     /// <summary>
@@ -121,11 +120,10 @@ public class SoundManager
         // depending on the current musicStateStack determine what is the proper music clip to play.
         // if different than the currently playing one, stop the current music clip and start playing the new one.
 
-        Dictionary<GameState, BackgroundMusicInfo> backgroundMusicInfo = GameConstants.BACKGROUND_MUSIC_INFO;
         // Music follows the topmost stacked state that has music configured, not just
         // currentState, so overlay screens keep the music underneath.
         GameState newMusicState = GameStateManager.TopmostStateFromList(
-            backgroundMusicInfo.Keys.ToList());
+            GameConstants.BACKGROUND_MUSIC_INFO.Keys.ToList());
 
         if (newMusicState != backgroundMusicPlayingForState)
         {
@@ -201,9 +199,7 @@ public class SoundManager
             musicInfo = GameConstants.BACKGROUND_MUSIC_INFO[newBackgroundMusicState];
         }
         
-        string path = musicInfo.resourceName;
-        float volume = musicInfo.volume;
-        PlayBackgroundMusicClip(path, volume);
+        PlayBackgroundMusicClip(musicInfo.resourceName, musicInfo.volume);
     }
 
     private BackgroundProcess GetFadeOutBackgroundProcess()
@@ -308,8 +304,7 @@ public class SoundManager
         // Update music volume only when coming back from optimize
         if (oldState == GameState.GAME_OPTIMIZATION)
         {
-            GameSettings settings = WorldScript.instance.playerData.ObtainGameSettings();
-            ResetVolumesAccordingToSettings(settings);
+            ResetVolumesAccordingToSettings(WorldScript.instance.playerData.ObtainGameSettings());
         }
 
        PlayBackgroundMusicForGameState();

@@ -62,17 +62,17 @@ public class SquareToolArea
 
 	public void Update(XY editorCursorPos)
 	{
-		bool itExists = false;
+		bool arrowKeyPressed = false;
 		foreach (UnityEngine.KeyCode keycode in KeyCodeTools.ArrowCodes)
 		{
 			if (UnityEngine.Input.GetKeyDown(keycode))
 			{
-				itExists = true;
+				arrowKeyPressed = true;
 			}
 		}
 		// An arrow without shift moves the pivot and clears the selection; with shift it extends
 		// the rectangle to the editor cursor.
-		if (itExists)
+		if (arrowKeyPressed)
 		{ if (!UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftShift) && !UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift))
 			{
 				this.ResetPivot(editorCursorPos);
@@ -92,8 +92,7 @@ public class SquareToolArea
 		List<XY> selectables = this.AllXYs();
 		foreach (SelectionMarker marker in this.markers)
 		{
-			bool status = selectables.Contains(marker.xy);
-			marker.SetStatus(status);
+			marker.SetStatus(selectables.Contains(marker.xy));
 		}
 	}
 }

@@ -38,7 +38,7 @@ public class StageMarkers : MonoBehaviour {
             int i = mapIndex; /* specific iteration's value needed for delegate */
             
             Image img = go.GetComponent<Image>();
-            Button b = go.GetComponent<Button>();
+            Button button = go.GetComponent<Button>();
 
             if (i < maps) {
                 // A marker hidden for a star with fewer maps is shown again.
@@ -54,7 +54,7 @@ public class StageMarkers : MonoBehaviour {
                     img.sprite = i < pd.FirstUnsolvedMapAtStar(star) ? completedStageMarker : uncompleteStageMarker;
                     // Completed maps can be replayed and the first unsolved map played; the maps
                     // after it cannot be clicked.
-                    b.interactable = i <= pd.FirstUnsolvedMapAtStar(star);
+                    button.interactable = i <= pd.FirstUnsolvedMapAtStar(star);
 
                     for (int j = 0; j < pd.GetStarsCollectedFromMap(star, i); j++) {
                         go.FindDescendantObject("star" + j).GetComponent<Image>().sprite = completedStar;
@@ -69,8 +69,8 @@ public class StageMarkers : MonoBehaviour {
             
             // Clears earlier listeners so that calling this again does not pile up several
             // handlers on one button.
-            b.onClick.RemoveAllListeners();
-            b.onClick.AddListener(() => {
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(() => {
                 //To set properties
                 WorldScript.instance.playerData.gameWasWon = false;
                 GameEvents.SignalMapRequested(i);

@@ -54,13 +54,10 @@ public static class StarUtils
         List<StarAndGalaxy> starAndGalaxyList = new List<StarAndGalaxy>();
         for (int i = 0; i < galaxies.Count; i++)
         {
-            // The copy holds the loop value for the struct; the struct is filled right away, so it
-            // matters only if this is ever turned into a deferred lambda.
-            int iCopy = i;
             GameObject starContainer = galaxies[i].GetComponent<StarMapScript>().starContainer;
             foreach (GameObject star in starContainer.AllDescendants(true))
             {
-                starAndGalaxyList.Add(new StarAndGalaxy { star = star, galaxy = iCopy });
+                starAndGalaxyList.Add(new StarAndGalaxy { star = star, galaxy = i });
             }
         }
         return starAndGalaxyList;

@@ -73,11 +73,10 @@ public class ParagraphContent
             paragraphObject.transform.localScale = new Vector3(1, 1, 1);
             paragraphObject.transform.localPosition = new Vector3(position.x, position.y, 0);
 
-            string tempString = GameConstants.STORY_STAR_COLLECTION_PREFAB + starCollectIndex;
             // The prefab name is the constant plus the collect index; a missing prefab leaves null
             // and Instantiate throws.
-            GameObject temp = Resources.Load(tempString) as GameObject;
-            GameObject storyStarCollection = GameObject.Instantiate(temp);
+            GameObject starCollectionPrefab = Resources.Load(GameConstants.STORY_STAR_COLLECTION_PREFAB + starCollectIndex) as GameObject;
+            GameObject storyStarCollection = GameObject.Instantiate(starCollectionPrefab);
 
             RectTransform starCollectionRect = storyStarCollection.GetComponent<RectTransform>();
 
@@ -176,7 +175,7 @@ public class StoryManager {
         return Int32.Parse(identifierString);
     }
 
-    private bool ProcessSingleParagraphDatabaseString(String content, ParagraphContent paragarphContent)
+    private bool ProcessSingleParagraphDatabaseString(String content, ParagraphContent paragraphContent)
     {
         List<String> strings = content.Split(new string[] { "\n" }, StringSplitOptions.None).ToList();
         // get the identifiers out first
@@ -185,14 +184,14 @@ public class StoryManager {
             if (contentString.Contains("{image_star"))
             {
                 int starIdentifier = ExtractIdentifier(contentString);
-                paragarphContent.hasStarImage = true;
+                paragraphContent.hasStarImage = true;
                 IsStarParagraph = true;
-                paragarphContent.starIdentifier = starIdentifier;
+                paragraphContent.starIdentifier = starIdentifier;
             }
-            else if (!paragarphContent.hasStarImage)
+            else if (!paragraphContent.hasStarImage)
             {
                 // Lines after a star image directive keep the paragraph a star paragraph.
-                paragarphContent.hasStarImage = false;
+                paragraphContent.hasStarImage = false;
                 IsStarParagraph = false;
             }
         }
@@ -251,17 +250,17 @@ public class StoryManager {
                 }
             }
 
-            paragarphContent.text = finalString;
+            paragraphContent.text = finalString;
         }
         else if (firstParagraph)
         {
             // A star image paragraph has no text, only blank lines to make room for the image.
-            paragarphContent.text = "\n\n";
+            paragraphContent.text = "\n\n";
             firstParagraph = false;
         }
         else
         {
-            paragarphContent.text = "\n";
+            paragraphContent.text = "\n";
         }
         return true;
     }
@@ -271,17 +270,17 @@ public class StoryManager {
         // Splitting on blank lines in any of three newline styles; RemoveEmptyEntries drops runs
         // of extra blank lines.
         string[] paragraphs = databaseString.Split(new string[] { "\n\n", "\r\r", "\r\n\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-        ParagraphContent paragarphContent = new ParagraphContent();
+        ParagraphContent paragraphContent = new ParagraphContent();
         firstParagraph = true;
 
         foreach (string paragraph in paragraphs)
         {
             // One object is reused until a paragraph is kept, so a skipped empty paragraph leaves
             // its flags on the next one.
-            if (ProcessSingleParagraphDatabaseString(paragraph, paragarphContent))
+            if (ProcessSingleParagraphDatabaseString(paragraph, paragraphContent))
             {
-                paragraphContents.Add(paragarphContent);
-                paragarphContent = new ParagraphContent();
+                paragraphContents.Add(paragraphContent);
+                paragraphContent = new ParagraphContent();
             }
         }
     }

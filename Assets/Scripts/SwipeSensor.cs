@@ -131,8 +131,7 @@ public class SwipeSensor {
 
             // Send trail data either way
             if (touch.phase == TouchPhase.Moved) {
-                Direction currentDirection = SwipeDirection(touchTotalDeltas[touch.fingerId]);
-                GameEvents.SignalSwipeMoved(true, currentDirection);
+                GameEvents.SignalSwipeMoved(true, SwipeDirection(touchTotalDeltas[touch.fingerId]));
                 
             }
 

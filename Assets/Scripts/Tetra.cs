@@ -300,8 +300,7 @@ public class Tetra {
 	}
 
 	public Tetra NeighbourAtDirection(int direction) {
-		Tetra result = this.Neighbours[direction];
-		return result;
+		return this.Neighbours[direction];
 	}
 
 	private Vector3 GetPositionVector() {
@@ -388,8 +387,8 @@ public class Tetra {
 			if (swipeDirection == null) return;
 			// In swipe mode exactly one charge moves per call: the last one not yet moving. Last
 			// throws if every charge is already moving.
-			Charge text = this.charges.Last(c => c.movingDirection == null);
-			text.movingDirection = swipeDirection;
+			Charge charge = this.charges.Last(c => c.movingDirection == null);
+			charge.movingDirection = swipeDirection;
 		} else if (flowMode == FlowMode.POTENTIAL) {
       foreach (Charge charge in this.charges) {
         charge.movingDirection = Direction.UP;
@@ -505,11 +504,11 @@ public class Tetra {
     if (GameConstants.EFFECT_PREFAB_NAMES.ContainsKey(effectType)) {
       prefabString = GameConstants.EFFECT_PREFAB_NAMES[effectType];
     }
-		GameObject prefab = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Graphics/Prefabs/" + prefabString));
-		gameObject = prefab;
-		prefab.transform.Translate(GetPositionVector());
-		prefab.AddComponent<BoxCollider>();
-		TetraScript tetraScript = prefab.AddComponent<TetraScript>();
+		GameObject blockObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Graphics/Prefabs/" + prefabString));
+		gameObject = blockObject;
+		blockObject.transform.Translate(GetPositionVector());
+		blockObject.AddComponent<BoxCollider>();
+		TetraScript tetraScript = blockObject.AddComponent<TetraScript>();
 		tetraScript.tetra = this;
 	}
 
