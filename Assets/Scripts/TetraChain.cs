@@ -117,9 +117,7 @@ public class TetraChain : List<Tetra>
         // return the tetras with the lowest repulsion, implying a connection.
         int lowestRepulsion = connectedSubset.Min(tetra => tetra.potential);
         // Several receivers can tie at the lowest potential, and all of them are returned.
-        List<Tetra> targets = connectedSubset.Where(tetra => tetra.potential == lowestRepulsion).ToList();
-
-        return targets;
+        return connectedSubset.Where(tetra => tetra.potential == lowestRepulsion).ToList();
     }
 
     /// <summary>
@@ -254,9 +252,9 @@ public class TetraChain : List<Tetra>
             foreach (TetraPath examinedPath in pathList)
             {
                 // Each path grows only from its last tetra.
-                Tetra existingPath = examinedPath[examinedPath.Count - 1];
+                Tetra lastTetra = examinedPath[examinedPath.Count - 1];
 
-                List<Tetra> branches = existingPath.ConnectedTetras.Where(tetra => !examined.Contains(tetra)).ToList();
+                List<Tetra> branches = lastTetra.ConnectedTetras.Where(tetra => !examined.Contains(tetra)).ToList();
 
                 // Branches are claimed as soon as one path reaches them, so no two paths share a
                 // tetra and the first path to touch the target wins.
@@ -265,10 +263,7 @@ public class TetraChain : List<Tetra>
                 if (branches.Count > 0)
                     moreTetrasToExamine = true;
 
-                if (branches.Count == 0)
-                {
-                }
-                else if (branches.Count == 1)
+                if (branches.Count == 1)
                 {
                     Tetra newTetra = branches.First();
                     // A single branch extends the path in place instead of copying it.

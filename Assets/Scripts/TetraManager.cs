@@ -74,7 +74,7 @@ public class TetraManager
         {
             this._locked = value;
             // A locked grid makes every tile collider unclickable.
-            this.SetTetrasClickability(!(value));
+            this.SetTetrasClickability(!value);
         }
     }
 
@@ -473,11 +473,8 @@ public class TetraManager
         // GridState.EFFECTS
         if (this.gridState == GridState.EFFECTS)
         {
-            var repeat = false;
-            var processesRunning = false;
-
-            repeat = EffectOperations();
-            processesRunning = BackgroundProcessManager.GroupProcessesRunning(BackgroundProcessGroupID.EFFECTS_BATCH);
+            var repeat = EffectOperations();
+            var processesRunning = BackgroundProcessManager.GroupProcessesRunning(BackgroundProcessGroupID.EFFECTS_BATCH);
 
             // set next gridState
             if (repeat)
@@ -627,15 +624,14 @@ public class TetraManager
         {
             for (int y = 0; y < size; y++)
             {
-                var tetra_proxy = sourceArray[x * size + y];
+                var tetraProxy = sourceArray[x * size + y];
                 // A proxy with an empty effect string is treated as an empty cell.
-                if (tetra_proxy == null || string.IsNullOrEmpty(tetra_proxy.effect))
+                if (tetraProxy == null || string.IsNullOrEmpty(tetraProxy.effect))
                 {
                     gridMatrix[x, y] = null;
                     continue;
                 }
-                var tetra = new Tetra(tetra_proxy);
-                gridMatrix[x, y] = tetra;
+                gridMatrix[x, y] = new Tetra(tetraProxy);
             }
         }
         return gridMatrix;
@@ -658,28 +654,26 @@ public class TetraManager
         // Old tiles are cleaned up before the array is replaced; this does not relink, since the
         // flag set here triggers the next recalculation.
         this.RemoveAllTetras();
-        var object_proxy = JsonUtility.FromJson<GridRepresentation>(gridJson);
-        this.tetraGrid = TetraGridFromOneDim(object_proxy.tetraGrid);
+        var gridProxy = JsonUtility.FromJson<GridRepresentation>(gridJson);
+        this.tetraGrid = TetraGridFromOneDim(gridProxy.tetraGrid);
         GameEvents.SignalGridDeserialized(gridJson);
     }
 
     public void SaveGridToSlot(int slot, string name = null)
     {
-        var gridJson = this.Serialize();
-        WorldScript.instance.gameDatabase.SaveGridToSlot(slot, gridJson, name);
+        WorldScript.instance.gameDatabase.SaveGridToSlot(slot, this.Serialize(), name);
     }
 
     public void LoadGridFromSlot(int slot)
     {
-        var gridJson = WorldScript.instance.gameDatabase.LoadGridBySlot(slot);
-        this.Deserialize(gridJson);
+        this.Deserialize(WorldScript.instance.gameDatabase.LoadGridBySlot(slot));
     }
 
     public void LoadStarGrid(int starIndex, int map)
     {
-        var gridJSON = WorldScript.instance.gameDatabase.LoadGridJSONByStarIndex(starIndex, map);
-        var gridJson = gridJSON.grid_data;
-        var sequenceID = gridJSON.sequenceID;
+        var storedGrid = WorldScript.instance.gameDatabase.LoadGridJSONByStarIndex(starIndex, map);
+        var gridJson = storedGrid.grid_data;
+        var sequenceID = storedGrid.sequenceID;
         this.Deserialize(gridJson);
         GameEvents.SignalGridCreated(starIndex, map, sequenceID);
     }
@@ -691,15 +685,14 @@ public class TetraManager
         var starSolved = WorldScript.instance.playerData.IsCurrentStarSolved();
 
         var currentMapInStar = WorldScript.instance.playerData.currentMapInStar;
-        // This holds the last valid map index, not the map count.
-        var mapCountAtStar = WorldScript.instance.gameDatabase.MapCountInStar(starIndex) - 1;
+        var lastMapIndexAtStar = WorldScript.instance.gameDatabase.MapCountInStar(starIndex) - 1;
         var gameWasWon = WorldScript.instance.playerData.gameWasWon;
 
         // it's neccessary because of the rare situation whe only one solved map remain unsolved
         if (currentMapInStar < firstUnsolved && gameWasWon)
         {
             // After a win, this advances past a solved map, capped at the star's last map.
-            if (currentMapInStar < mapCountAtStar) currentMapInStar++;
+            if (currentMapInStar < lastMapIndexAtStar) currentMapInStar++;
         }
 
         // Replay mode ends when the following map is still unsolved.
@@ -711,7 +704,6 @@ public class TetraManager
         WorldScript.instance.playerData.SetCurrentMapInStar(firstUnsolved);
         Debug.Log("Load game with Star: " + starIndex + " Map: " + firstUnsolved);
         this.LoadStarGrid(starIndex, firstUnsolved);
-        return;
     }
 
     #endregion Serialization

@@ -41,8 +41,7 @@ public class Timer
 
             if (running)
             {
-                float passedTime = thisTime - startTime;
-                callback(passedTime);
+                callback(thisTime - startTime);
                 // The termination check runs only after a callback, and it stops the timer without
                 // unregistering it.
                 if (terminationCallback != null && terminationCallback())

@@ -7,7 +7,7 @@ public class TutorialScreenButtonManager : ButtonManager {
 	private bool   helpRequested;
 	private int      tutorialBeingShown = 0;
 	private bool 	 IsTutorialRecapRequest = false;
-	private float	 tutorialTime = 0.0f;
+	private float	 recapRequestEndTime = 0.0f;
 	private Animator readerTutorialPanel_1;
 	private float    totalLength;
 	private float    waitTime;
@@ -67,7 +67,7 @@ public class TutorialScreenButtonManager : ButtonManager {
 					GameStateManager.ExitStatus();
 				}
 			}
-		} else if(Time.time > tutorialTime) {
+		} else if(Time.time > recapRequestEndTime) {
 			IsTutorialRecapRequest = false;
 		}
 	}
@@ -82,7 +82,7 @@ public class TutorialScreenButtonManager : ButtonManager {
 			// The prefab is chosen by tutorial number, so a resource named with the prefix plus
 			// that number must exist.
 			GameObject prefab                  = Resources.Load(GameConstants.TUTORIAL_PREFAB_BASE_NAME + tutorialBeingShown) as GameObject;
-			tutorialBasePanel                  = GameObject.Instantiate(prefab) as GameObject;
+			tutorialBasePanel                  = GameObject.Instantiate(prefab);
 			RectTransform prefabRT             = tutorialBasePanel.GetComponent<RectTransform>();
 			
 			prefabRT.SetParent(canvasGroup.GetComponent<RectTransform>());
@@ -101,7 +101,7 @@ public class TutorialScreenButtonManager : ButtonManager {
 
 	private void HandleTutorialRecapRequest(int tutorial) {
 		IsTutorialRecapRequest = true;
-		tutorialTime = Time.time  + 1.0f;
+		recapRequestEndTime = Time.time  + 1.0f;
 	}
 
 }

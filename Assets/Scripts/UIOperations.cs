@@ -5,8 +5,8 @@ class UIOperations {
 
     public static void CenterCanvasGroupsOnRootCanvas() {
         // Moves every object tagged "CG" to the centre of its parent's anchor.
-        GameObject[] list = GameObject.FindGameObjectsWithTag("CG");
-        foreach (GameObject go in list) {
+        GameObject[] canvasGroups = GameObject.FindGameObjectsWithTag("CG");
+        foreach (GameObject go in canvasGroups) {
 
             var rect = go.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(0, 0);
@@ -23,11 +23,11 @@ class UIOperations {
         }
     }
 
-    public static void ClearGameObjectList(List<GameObject> list) {
-        foreach (GameObject go in list) {
+    public static void ClearGameObjectList(List<GameObject> canvasGroups) {
+        foreach (GameObject go in canvasGroups) {
             GameObject.Destroy(go);
         }
-        // Empties the list once all its objects are queued for destruction.
-        list.Clear();
+        // Empties the canvasGroups once all its objects are queued for destruction.
+        canvasGroups.Clear();
     }
 }

@@ -48,12 +48,12 @@ public class VerticalRotator : MonoBehaviour {
         Quaternion endRotation = transform.localRotation;
         // Angle is unsigned, so this reads the tilt back as a 0 to 1 position only because
         // SetProperRotation always tilts in one direction; for example 4 degrees gives 0.5.
-        return Quaternion.Angle(startRotation, endRotation)/8f;
+        return Quaternion.Angle(startRotation, endRotation)/GameConstants.CAMERA_ROTATION_GALAXY1_ANGLE;
     }
 
     private void SetProperRotation(float verticalPosition)
     {
-        transform.localRotation = Quaternion.AngleAxis(-8f*verticalPosition, new Vector3(1f, 0f, 0f));
+        transform.localRotation = Quaternion.AngleAxis(-GameConstants.CAMERA_ROTATION_GALAXY1_ANGLE*verticalPosition, new Vector3(1f, 0f, 0f));
     }
 	
 	// Update is called once per frame
@@ -67,9 +67,9 @@ public class VerticalRotator : MonoBehaviour {
         
         if(!immediateMode && !transitionDone)
         {
-            float animationTarget = GameConstants.CAMERA_ROTATION_DURATION;
+            float animationDuration = GameConstants.CAMERA_ROTATION_DURATION;
                 
-            if(Time.time - timeLastSet > animationTarget){
+            if(Time.time - timeLastSet > animationDuration){
                 // Writing the target back into the field keeps the check above from starting the
                 // same transition again.
                 verticalPosition = targetVerticalPosition;
@@ -80,8 +80,8 @@ public class VerticalRotator : MonoBehaviour {
             
             // Normalised time from 0 to 1; for example 0.25 s into a 1 s duration gives 0.25,
             // which is then eased by cosine interpolation.
-            float timeY = (Time.time - timeLastSet)/animationTarget;
-            float yPos = MathUtils.CosineInterpolation(startingVerticalPosition,targetVerticalPosition, timeY);
+            float normalizedTime = (Time.time - timeLastSet)/animationDuration;
+            float yPos = MathUtils.CosineInterpolation(startingVerticalPosition,targetVerticalPosition, normalizedTime);
             SetProperRotation(yPos);
         }
     }

@@ -89,7 +89,7 @@ public class WorldScript : MonoBehaviour
 
     private void Start()
     {
-        // Taken first so the session play time added in CheckTotalPlayTime covers all of startup.
+        // Taken first so the session play time added in SaveTotalPlayTime covers all of startup.
         timeAtTheStartOfApplication = System.DateTime.Now;
 
         // Stays null until the first connectivity check succeeds; the check in
@@ -181,21 +181,21 @@ public class WorldScript : MonoBehaviour
     }
 
     // Accumulates the total play time across sessions in PlayerPrefs
-    private void CheckTotalPlayTime()
+    private void SaveTotalPlayTime()
     {
         // Time passed during this game session (to add to global total)
-        TimeSpan ts = DateTime.Now.Subtract(timeAtTheStartOfApplication);
+        TimeSpan playTime = DateTime.Now.Subtract(timeAtTheStartOfApplication);
 
         // The stored total is kept as a TimeSpan string, e.g. a stored "01:30:00" plus a 10 minute
         // session gives "01:40:00".
         if(PlayerPrefs.HasKey("totalPlayTime"))
         {
-            TimeSpan ts2 = TimeSpan.Parse(PlayerPrefs.GetString("totalPlayTime"));
-            ts = ts2.Add(ts);
+            TimeSpan storedPlayTime = TimeSpan.Parse(PlayerPrefs.GetString("totalPlayTime"));
+            playTime = storedPlayTime.Add(playTime);
         }
 
         // Without a stored key, the session time alone becomes the new total.
-        PlayerPrefs.SetString("totalPlayTime", ts.ToString());
+        PlayerPrefs.SetString("totalPlayTime", playTime.ToString());
         PlayerPrefs.Save();
     }
 
@@ -312,7 +312,7 @@ public class WorldScript : MonoBehaviour
     /// time.
     /// </summary>
     void OnApplicationQuit(){
-        this.CheckTotalPlayTime();
+        this.SaveTotalPlayTime();
         this.playerData.SaveToDatabase();
         this.playerData.SaveFastTravelsToDatabase(false);
     }
@@ -348,19 +348,19 @@ public class WorldScript : MonoBehaviour
     /// </summary>
     private IEnumerator CheckInternetConnection()
     {
-        checkInternetTime = 5f;
+        checkInternetInterval = 5f;
         isCheckingInternet = false;
 
         while(true){
 
-            Debug.Log("What about this? " + checkInternetTime);
+            Debug.Log("What about this? " + checkInternetInterval);
 
-            yield return new WaitForSeconds(checkInternetTime);
+            yield return new WaitForSeconds(checkInternetInterval);
 
             // The flag stops overlapping checks when a request takes longer than the wait.
             if (!isCheckingInternet)
             {
-                Debug.Log("Can't touch this! " + checkInternetTime);
+                Debug.Log("Can't touch this! " + checkInternetInterval);
                 isCheckingInternet = true;
 
                 StartCoroutine (ConnectToMasterServer(isConnected => {
@@ -374,11 +374,11 @@ public class WorldScript : MonoBehaviour
 
                     GameConstants.INTERNETCONNECTION_ENABLED = isConnected;
 
-                    Debug.Log ("Has internet connection? " + isConnected + " with time: " + (Time.time - timeTakenToConnect));
+                    Debug.Log ("Has internet connection? " + isConnected + " with time: " + (Time.time - connectionStartTime));
 
                     // The next check comes after 300 seconds when online and after 30 seconds when
                     // offline.
-                    checkInternetTime = isConnected ? 300f : 30f;
+                    checkInternetInterval = isConnected ? 300f : 30f;
 
                     if(purchaseManager == null && isConnected){
                         purchaseManager = new PurchaseManager ();
@@ -394,8 +394,8 @@ public class WorldScript : MonoBehaviour
 
     private IEnumerator ConnectToMasterServer(Action<bool> action)
     {
-        timeTakenToConnect = Time.time;
-        Debug.Log("Testing connection with time: " + timeTakenToConnect);
+        connectionStartTime = Time.time;
+        Debug.Log("Testing connection with time: " + connectionStartTime);
         WWW www = new WWW("http://google.com");
         yield return www;
         // The connection counts as up when the request returns no error, whether that is null or
@@ -403,8 +403,8 @@ public class WorldScript : MonoBehaviour
         action(www.error == string.Empty || www.error == null);
     }
 
-    private float checkInternetTime;
+    private float checkInternetInterval;
     private DateTime timeAtTheStartOfApplication;
     private bool isCheckingInternet;
-    private float timeTakenToConnect;
+    private float connectionStartTime;
 }
